@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class ChallengeLevelScrollerControls : MonoBehaviour
+{
+	LevelGroup associatedGroup;
+	
+	UIScrollList    scrollList;
+	
+	public
+
+	LevelGroup AssociatedGroup
+	{
+		get { return associatedGroup; }
+		set { associatedGroup = value; }
+	}
+
+	/// <summary>
+	/// AssociatedGroup must be set before Start runs, because the list is filled only once here.
+	/// </summary>
+	void Start ()
+	{
+		LevelCycle levelCycle = LevelCycle.Instance;
+	
+		LevelParameters[] challenges = levelCycle.GetLevelChallenges (associatedGroup);
+		scrollList = gameObject.GetComponent<UIScrollList> ();
+		AssertUtility.IsValid (scrollList, gameObject, "scrollList");
+		
+		int iter = 0;
+		foreach (LevelParameters cp in challenges)
+		{
+			// Incremented before use, so entries are labelled from "1" rather than "0".
+			++iter;
+		
+			GameObject levelChallengeItem = null;
+			if (cp.IsOpen ())
+				levelChallengeItem = cp.levelListItem;
+			else
+				levelChallengeItem = cp.lockedLevelListItem;
+			AssertUtility.IsValid (levelChallengeItem, gameObject, "levelListItem");
+			scrollList.CreateItem (levelChallengeItem, iter.ToString());
+			
+		}
+	}
+}

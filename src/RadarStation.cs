@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Resource satellite with no behaviour of its own.
+/// </summary>
+public class RadarStation : ResourceSatellite
+{
+    public RadarStation()
+    {
+    }
+}

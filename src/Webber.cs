@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts its looping sound each time it is enabled.
+/// </summary>
+public class Webber : ResourceSatellite
+{
+    public AudioSource soundEffect;
+    public Webber()
+    {
+    }
+
+    private void OnEnable()
+    {
+        AudioManager.Instance.PlayLoop(soundEffect, gameObject);
+    }
+}
