@@ -424,7 +424,7 @@ public class LevelCycle : MonoBehaviour
 		currentLevel.MarkPassed();
 
 		// Unlock next level.
-		if (ActiveLevelSession.CurrentGameMode == LevelSession.Mode.Story)
+		if (ActiveLevelSession.CurrentGameMode == LevelSession.GameMode.Story)
 			NextLevel().Unlock();
 	}
 

@@ -16,6 +16,6 @@ public class Logger : MonoBehaviour
     [Conditional("DEBUGLOGGING")]
     public static void DebugLog(string debugMessage)
     {
-        Debug.Log(debugMessage);
+        UnityEngine.Debug.Log(debugMessage);
     }
 }

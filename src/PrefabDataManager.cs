@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using Line = SettingsFileParser.Line;
 
 public class PrefabDataManager : MonoBehaviour {
     private class Node {
@@ -24,82 +25,6 @@ public class PrefabDataManager : MonoBehaviour {
             this.line = line;
         }
     }
-
-    private class Line {
-        public string sourceLine;
-        public LineType lineType = LineType.Invalid;
-        public int indentLength;
-        public string type;
-        public string name;
-        public string value;
-
-        public enum LineType {
-            Empty, Assignment, BlockStart, Invalid
-        }
-
-        public Line(string sourceLine) {
-            this.sourceLine = sourceLine;
-
-            string line = sourceLine.TrimEnd();
-            if (line.Length == 0) {
-                lineType = PrefabDataManager.Line.LineType.Empty;
-                return;
-            }
-
-            // extract indent length
-            indentLength = 0;
-            for (int i = 0; i < line.Length; ++i) {
-                if (line[i] == ' ') indentLength += 1;
-                else break;
-            }
-
-            if (indentLength % 4 != 0) {
-                UnityEngine.Debug.LogError("Invalid indentation: " + sourceLine);
-                return;
-            }
-
-            line = line.Substring(indentLength);
-            if (line[line.Length - 1] == ':') {
-                // block start
-                lineType = PrefabDataManager.Line.LineType.BlockStart;
-
-                line = line.Substring(0, line.Length - 1);
-                int split = line.IndexOf(' ');
-                if (split != -1) {
-                    type = line.Substring(0, split).Trim();
-                    name = line.Substring(split + 1).Trim();
-                } else {
-                    UnityEngine.Debug.LogError("Invalid block start: " + sourceLine);
-                    return;
-                }
-            } else {
-                // assignment start
-                string[] splitAssignment = line.Split('=');
-                if (splitAssignment.Length == 2) {
-                    value = splitAssignment[1].Trim();
-
-                    string[] splitDeclarationName = splitAssignment[0].Trim().Split(' ');
-                    if (splitDeclarationName.Length == 2) {
-                        lineType = PrefabDataManager.Line.LineType.Assignment;
-
-                        type = splitDeclarationName[0].Trim();
-                        name = splitDeclarationName[1].Trim();
-                    } else {
-                        UnityEngine.Debug.LogError("Invalid assignment: " + sourceLine);
-                        return;
-                    }
-                } else {
-                    UnityEngine.Debug.LogError("Invalid assignment: " + sourceLine);
-                    return;
-                }
-            }
-
-            if (lineType == LineType.Invalid) {
-                UnityEngine.Debug.LogError("Syntax error: " + sourceLine);
-            }
-        }
-    }
-
 
     public enum EditorMode {
         WriteUnityData,
@@ -277,25 +202,9 @@ public class PrefabDataManager : MonoBehaviour {
     }
 
     private void ReadString(string text) {
-        StringReader stringReader = new StringReader(text);
-        List<Line> lines = new List<Line>();
+        List<Line> lines = SettingsFileParser.ParseLines(text);
 
-        bool valid = true;
-        while (true) {
-            string lineString = stringReader.ReadLine();
-            if (lineString == null) break;
-
-            Line line = new Line(lineString);
-            if (line.lineType == Line.LineType.Empty) continue;
-            else if (line.lineType == Line.LineType.Invalid) {
-                valid = false;
-                break;
-            }
-
-            lines.Add(line);
-        }
-
-        if (valid) {
+        if (lines != null) {
             Block rootBlock = ParseLines(lines);
             ParseDocument(rootBlock);
         }
