@@ -1,4 +1,5 @@
 using UnityEngine;
+using static Kit;
 
 /// <summary>
 /// The scene builders: each creates only the objects the scripts look up in that scene, with the
@@ -8,40 +9,227 @@ public static class Scenes
 {
     public const string First = "Intro";
 
+    /// <summary>Where the statistics are posted: the GameServer stand-in on this machine.</summary>
+    public static string StatisticsUrl = "http://127.0.0.1:8765/statsreceive";
+
     public static void RegisterAll()
     {
-        Engine.RegisterScene(First, BuildIntro);
-        Engine.RegisterScene("MainMenu", () => new GameObject("MainMenu"));
+        Engine.RegisterScene(First, BuildFirst);
+        Engine.RegisterScene("CutSceneIntro", () => BuildCutscene("Intro", "MainMenu"));
+        Engine.RegisterScene("CutscenePlayer", () => BuildCutscene("", ""));
+        Engine.RegisterScene("MainMenu", BuildMainMenu);
+        Engine.RegisterScene("PreLevel", BuildPreLevel);
+        Engine.RegisterScene("PostLevel", BuildPostLevel);
+        foreach (string level in new[] { "Level1", "Level2", "Challenge1", "Challenge2", "Challenge3" })
+            Engine.RegisterScene(level, BuildLevel);
     }
 
-    public static GameObject Child(GameObject parent, string name)
+    static void Cameras()
     {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
+        Camera(null, new Vector3(0, 25, -12), Vector3.zero, false).name = "MainCamera";
+        Camera(null, new Vector3(0, 0, -1000), Vector3.zero, true).name = "GuiCamera";
     }
 
-    /// <summary>The first scene: the objects that live across scenes, and the intro.</summary>
-    public static void BuildIntro()
+    static Camera Camera(string name, Vector3 position, Vector3 lookAt, bool gui)
     {
-        GameObject waiting = new GameObject("WaitingScreen");
-        waiting.active = false;
-        Child(waiting, "ProgressBar").AddComponent<PackedSprite>();
-        Child(waiting, "ProgressEndGlow").AddComponent<PackedSprite>();
-        Set(waiting.AddComponent<WaitingScreen>(), "progressBarSprite", waiting.transform.FindChild("ProgressBar").GetComponent<PackedSprite>());
-        Set(waiting.GetComponent<WaitingScreen>(), "progressEndGlowSprite", waiting.transform.FindChild("ProgressEndGlow").GetComponent<PackedSprite>());
-        waiting.active = true;
-
-        new GameObject("IntroLoader").AddComponent<IntroLoader>();
+        return Kit.Camera(name ?? "Camera", position, lookAt, gui);
     }
 
-    /// <summary>Sets a serialized field, as the scene file would.</summary>
-    public static void Set(object target, string field, object value)
+    /// <summary>The first scene: the objects that live across scenes, the level tree, and the intro.</summary>
+    public static void BuildFirst()
     {
-        System.Type t = target.GetType();
-        System.Reflection.FieldInfo f = null;
-        for (; f == null && t != null; t = t.BaseType)
-            f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-        f.SetValue(target, value);
+        Prefabs.Create();
+
+        Obj("ComputerInfo").AddComponent<ComputerInfo>();
+        GameObject settings = Obj("VisualSettings");
+        settings.AddComponent<VisualSettings>();
+        settings.AddComponent<DontDestroyOnLoad>();
+        Obj("Localizer").AddComponent<Localizer>();
+        Obj("Steam").AddComponent<Steam>();
+        Obj("AudioManager").AddComponent<AudioManager>();
+        GameObject effects = Obj("AudioEffects");
+        Sounds(effects.AddComponent<AudioEffects>());
+        effects.AddComponent<DontDestroyOnLoad>();
+        GameObject music = Obj("BackgroundMusic");
+        BackgroundMusic backgroundMusic = music.AddComponent<BackgroundMusic>();
+        foreach (string track in new[] { "menuTheme", "ingameBasic", "ingameBoss", "ingameLosing", "ingameNewWave", "ingameWinning" })
+        {
+            GameObject source = Prefab(track);
+            AudioSource audio = source.AddComponent<AudioSource>();
+            audio.clip = new AudioClip { name = track, length = 60 };
+            audio.loop = true;
+            Set(backgroundMusic, track, audio);
+        }
+        music.AddComponent<DontDestroyOnLoad>();
+        Add<StatisticsCollector>(Obj("StatisticsCollector"), "statisticsUrl", StatisticsUrl);
+        GameObject achievements = Obj("Achievements");
+        achievements.AddComponent<Achievements>();
+        achievements.AddComponent<DontDestroyOnLoad>();
+        GameObject guiManager = Obj("EzGuiManager");
+        guiManager.AddComponent<UIManager>();
+        guiManager.AddComponent<DontDestroyOnLoad>();
+
+        GameObject waiting = Obj("WaitingScreen");
+        Add<WaitingScreen>(waiting, "progressBarSprite", Sprite(waiting, "ProgressBar"), "progressEndGlowSprite", Sprite(waiting, "ProgressEndGlow"));
+        Obj("Loader").AddComponent<Loader>();
+
+        GameObject scores = Obj("PersistentScores");
+        Add<PersistentScoreTexts>(scores, "totalScoreText", Text(scores, "TotalScore"));
+        scores.AddComponent<DontDestroyOnLoad>();
+
+        BuildLevelCycle();
+        Obj("IntroLoader").AddComponent<IntroLoader>();
+    }
+
+    /// <summary>Two chapters with a story level and challenges each, and the arcade level.</summary>
+    static void BuildLevelCycle()
+    {
+        GameObject cycle = Obj("LevelCycle");
+        Add<LevelCycle>(cycle, "preLevelName", "PreLevel", "postLevelName", "PostLevel");
+
+        GameObject group1 = Obj("Group1", cycle);
+        group1.AddComponent<LevelGroup>();
+        Level(Obj("Story", group1), "Level01", "Level1", "", "");
+        GameObject challenges = Obj("Challenges", group1);
+        Level(challenges, "Challenge01", "Challenge1", "", "");
+        Level(challenges, "Challenge02", "Challenge2", "", "");
+        Level(Obj("ArcadeLevel", group1), "Arcade", "Arcade", "", "");
+
+        GameObject group2 = Obj("Group2", cycle);
+        group2.AddComponent<LevelGroup>();
+        Level(Obj("Story", group2), "Level02", "Level2", "Arc2", "");
+        Level(Obj("Challenges", group2), "Challenge03", "Challenge3", "", "");
+    }
+
+    static void Level(GameObject parent, string name, string file, string cutsceneIn, string cutsceneOut)
+    {
+        Add<LevelParameters>(Obj(name, parent), "levelFile", file, "availableMoney", 300, "AvailableBuildBaySlots", 3,
+            "AvailableSatellites", new[] { Prefabs.Generator, Prefabs.Research, Prefabs.Gun },
+            "levelListItem", Prefabs.ListItem, "lockedLevelListItem", Prefabs.LockedListItem,
+            "researchPointTarget", 5, "medalMoneyTarget", 100, "cutsceneIn", cutsceneIn, "cutsceneOut", cutsceneOut);
+    }
+
+    /// <summary>A cutscene: the movie player with its subtitles; forced names for the intro.</summary>
+    static void BuildCutscene(string video, string next)
+    {
+        Cameras();
+        GameObject subtitles = Obj("Subtitles");
+        subtitles.AddComponent<SpriteText>();
+        Text(subtitles, "SubtitlesTextShadow");
+        MovieSubtitler subtitler = subtitles.AddComponent<MovieSubtitler>();
+        GameObject player = Obj("MoviePlayer");
+        player.AddComponent<GUITexture>();
+        player.AddComponent<AudioSource>();
+        Add<MoviePlayer>(player, "subtitler", subtitler, "forcedVideoName", video, "forcedNextLevelName", next);
+    }
+
+    public static void BuildMainMenu()
+    {
+        Cameras();
+        GameObject menu = Obj("Menu");
+        Button(menu, "StoryButton", LevelCycle.Instance, "GoToCurrentLevel");
+        Button(menu, "ArcadeButton", LevelCycle.Instance, "StartArcade");
+
+        GameObject difficulty = Obj("Difficulty", menu);
+        GameObject indicator = Obj("DifficultyIndicator", menu);
+        foreach (DifficultyManager.DifficultyLevel level in new[] { DifficultyManager.DifficultyLevel.Easy, DifficultyManager.DifficultyLevel.Moderate, DifficultyManager.DifficultyLevel.Hard, DifficultyManager.DifficultyLevel.Brutal })
+        {
+            UIButton button = Button(difficulty, level.ToString(), null, "SelectDifficulty");
+            button.scriptWithMethodToInvoke = Add<DifficultySelectorButton>(button.gameObject, "difficultyIndicator", indicator, "difficulty", level);
+        }
+
+        Add<ChallengeScrollerCreator>(Obj("Challenges", menu), "challengePanelPrefab", Prefabs.ChallengePanel);
+    }
+
+    public static void BuildPreLevel()
+    {
+        Cameras();
+        GameObject selector = Obj("SatelliteSelector");
+        Add<SatelliteSelector>(selector, "satelliteList", Obj("SatelliteList", selector).AddComponent<UIScrollList>());
+        Button(null, "LaunchLevelButton", LevelCycle.Instance, "LaunchLevel");
+    }
+
+    /// <summary>
+    /// A level: the habitat at the centre, two orbits with two slots each, a wormhole sending two
+    /// wavelets along a path, the controls and the game logic.
+    /// </summary>
+    public static void BuildLevel()
+    {
+        Cameras();
+        GameObject gameLogic = Prefab("GameLogic");
+        gameLogic.AddComponent<MainGameLogic>();
+        Add<IngameLevel>(Obj("Level"), "gameLogic", gameLogic.GetComponent<MainGameLogic>(), "debugElementsPrefab", Prefab("DebugElements"));
+
+        GameObject background = Obj("BackgroundCollider");
+        background.layer = LayerMask.NameToLayer("BackgroundCollider");
+        background.transform.localScale = new Vector3(100, 0.01f, 100);
+        background.AddComponent<MeshCollider>();
+
+        GameObject orbits = Obj("Orbits", Obj("Environment"));
+        Orbit(orbits, "orbit1", 4, OrbitManager.OrbitMovementType.Manual);
+        Orbit(orbits, "orbit2", 7, OrbitManager.OrbitMovementType.Automatic);
+
+        GameObject habitat = Obj("Habitat");
+        habitat.tag = "Habitat";
+        habitat.layer = LayerMask.NameToLayer("SatelliteLayer");
+        Add<SphereCollider>(habitat, "radius", 1f);
+        Sounds(Add<Habitat>(habitat, "health", 200f, "deathExplosion", Effect("HabitatExplosion")));
+
+        GameObject path = Obj("Path1", Obj("Paths"));
+        path.AddComponent<SplineNavigationPath>();
+        path.AddComponent<PathVisualizer>();
+        Vector3[] points = { new Vector3(16, 0, 0), new Vector3(10, 0, 6), new Vector3(5, 0, 3), new Vector3(0, 0, 0) };
+        for (int i = 0; i < points.Length; i++) Obj("Point" + i, path).transform.position = points[i];
+
+        GameObject timeline = Obj("Timeline");
+        timeline.AddComponent<Waves>();
+        GameObject wormhole = Obj("Wormhole", timeline);
+        Add<Wormhole>(wormhole, "openTime", 2f);
+        wormhole.transform.position = points[0];
+        Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Drone, "navigationPath", path.GetComponent<NavigationPath>(), "numberOfAliensToSpawn", 2, "delayBetweenSpawns", 1f);
+        Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", path.GetComponent<NavigationPath>(), "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 4f);
+
+        GameObject controls = Obj("Controls");
+        GameObject handle = Prefab("RotationHandle");
+        handle.AddComponent<PackedSprite>();
+        GameObject locked = Prefab("RotationLocked");
+        locked.AddComponent<PackedSprite>();
+        Add<PointerControls>(controls, "upgradeMenuPrefab", Prefab("UpgradeMenu"), "ghostMaterial", new Material(), "rotationHandlePrefab", handle, "rotationLockedPrefab", locked);
+        Add<BuildBayManager>(controls, "satelliteScrollerPrefab", Prefabs.SatelliteScroller);
+    }
+
+    static void Orbit(GameObject parent, string name, float radius, OrbitManager.OrbitMovementType movement)
+    {
+        GameObject orbit = Obj(name, parent);
+        Add<CircularOrbit>(orbit, "radius", radius, "allowRotating", movement == OrbitManager.OrbitMovementType.Manual);
+        Add<OrbitManager>(orbit, "orbitRadius", radius, "orbitMovementType", movement);
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject slot = Obj("slot" + i, orbit);
+            slot.transform.position = new Vector3(i == 0 ? radius : -radius, 0, 0);
+            Add<SphereCollider>(slot, "radius", 0.8f, "isTrigger", true);
+            slot.AddComponent<PackedSprite>().Hide(true);
+            slot.AddComponent<SatelliteSlot>();
+        }
+    }
+
+    /// <summary>The post-level screen: result texts, the victory node, the medals and the continue button.</summary>
+    public static void BuildPostLevel()
+    {
+        Cameras();
+        Add<VictoryText>(Obj("VictoryText"), "prefabToInstantiate", Prefab("VictoryBanner"));
+        Add<VictoryText>(Obj("GameOverText"), "prefabToInstantiate", Prefab("GameOverBanner"), "showOnVictory", false);
+        GameObject nodes = Obj("VictoryNodes");
+        Add<VictoryScreenSelector>(nodes, "storyVictoryNode", Obj("StoryVictory", nodes), "challengeVictoryNode", Obj("ChallengeVictory", nodes));
+
+        GameObject results = Obj("Results");
+        GameObject medals = Obj("Medals", results);
+        foreach (MedalManager.Medals medal in System.Enum.GetValues(typeof(MedalManager.Medals)))
+            Sprite(medals, medal.ToString());
+        medals.AddComponent<MedalManager>();
+
+        GameObject proceed = Obj("ContinueButton");
+        ContinueButtonControls continueControls = proceed.AddComponent<ContinueButtonControls>();
+        Button(proceed, "Button", continueControls, "ProceedFromPostLevel");
     }
 }

@@ -44,8 +44,8 @@ public class AchievementLauncher : MonoBehaviour {
 
     private void Start()
     {
-        // NONE never fires.
-        if (type != Achievements.AchievementType.NONE && !launchedAchievements.Contains(type))
+        // None never fires.
+        if (type != Achievements.AchievementType.None && !launchedAchievements.Contains(type))
         {
             launchedAchievements.Add(type);
             EventManager.Send<AchievementEvent>(new AchievementEvent(Achievements.GetId(type)));

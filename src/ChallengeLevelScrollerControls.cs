@@ -37,7 +37,15 @@ public class ChallengeLevelScrollerControls : MonoBehaviour
 			else
 				levelChallengeItem = cp.lockedLevelListItem;
 			AssertUtility.IsValid (levelChallengeItem, gameObject, "levelListItem");
-			scrollList.CreateItem (levelChallengeItem, iter.ToString());
+			IUIListObject item = scrollList.CreateItem (levelChallengeItem, iter.ToString());
+			// An open challenge plays when its item is tapped.
+			if (cp.IsOpen ()) {
+				LevelParameters challenge = cp;
+				item.AddInputDelegate (delegate (ref POINTER_INFO ptr) {
+					if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
+						levelCycle.GoToLevel (challenge);
+				});
+			}
 			
 		}
 	}

@@ -500,6 +500,13 @@ public class LevelCycle : MonoBehaviour
 		Loader.Instance.LoadLevel(Application.loadedLevelName);
 	}
 
+	// Tell the menu music and statistics that the main menu has started.
+	private void OnLevelWasLoaded()
+	{
+		if (Application.loadedLevelName == "MainMenu")
+			EventManager.Send(new MainMenuStartEvent());
+	}
+
 	// Return to main menu.
 	public void ReturnToMainMenu()
 	{

@@ -407,7 +407,7 @@ public class PrefabDataManager : MonoBehaviour {
 
         // check that
         //   1) there is a valid block start in current position
-        if (position >= lines.Count || lines[position].lineType != PrefabDataManager.Line.LineType.BlockStart) {
+        if (position >= lines.Count || lines[position].lineType != Line.LineType.BlockStart) {
             return null;
         }
 
@@ -419,11 +419,11 @@ public class PrefabDataManager : MonoBehaviour {
         while (position < lines.Count) {
             Line line = lines[position];
 
-            if (line.lineType == PrefabDataManager.Line.LineType.BlockStart && line.indentLength == nodeIndent) {
+            if (line.lineType == Line.LineType.BlockStart && line.indentLength == nodeIndent) {
                 Block child = ParseBlock(lines, ref position, nodeIndent);
                 node.children.Add(child);
 
-            } else if (line.lineType == PrefabDataManager.Line.LineType.Assignment && line.indentLength == nodeIndent) {
+            } else if (line.lineType == Line.LineType.Assignment && line.indentLength == nodeIndent) {
                 node.children.Add(new Assignment(line));
                 ++position;
 

@@ -15,6 +15,9 @@ public class StatisticsCollector : MonoBehaviour
 	private const string arcadeScoreKey = "arcade_score";
 	
 	private static StatisticsCollector instance = null;
+
+	/** Where the zipped statistics of the previous run are posted. */
+	public string statisticsUrl = "http://clients.example/calico/unstoppablegorg/statsreceive";
 	
 	private string platform;
 	private string gameVersion;
@@ -579,7 +582,7 @@ public class StatisticsCollector : MonoBehaviour
 		WWWForm form = new WWWForm();
 		form.AddBinaryData("upfile", rawData);
 		
-		StartCoroutine(PostData("http://clients.example/calico/unstoppablegorg/statsreceive", form));
+		StartCoroutine(PostData(statisticsUrl, form));
 	}
 
 	IEnumerator PostData(string url, WWWForm form)

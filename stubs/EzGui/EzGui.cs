@@ -106,7 +106,8 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
         for (Type t = script.GetType(); t != null && m == null; t = t.BaseType)
             m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
         if (m == null) { Debug.LogError("No method " + method + " on " + script.name); return; }
-        m.Invoke(script, null);
+        try { m.Invoke(script, null); }
+        catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
     }
 }
 

@@ -55,6 +55,13 @@ namespace UnityEngine
             Physics.touching.Clear();
         }
 
+        /** Ends the run as the engine does on quit: OnApplicationQuit, then every object is destroyed. */
+        public static void Shutdown()
+        {
+            foreach (MonoBehaviour b in LiveBehaviours()) Call(b, "OnApplicationQuit");
+            DestroyAll(SceneObjects().Where(g => g.transform.parent == null).ToArray());
+        }
+
         /** Registers the builder that creates a scene's objects when the game loads it by name. */
         public static void RegisterScene(string name, Action builder)
         {
@@ -67,6 +74,18 @@ namespace UnityEngine
         {
             go.isPrefab = true;
             return go;
+        }
+
+        internal static bool building;
+
+        /** Runs a builder as a scene load does: Awake and OnEnable come once all its objects and fields are set. */
+        public static void Build(Action builder)
+        {
+            building = true;
+            try { builder(); }
+            finally { building = false; }
+            foreach (GameObject go in allObjects.Where(g => g.Live).ToArray())
+                foreach (Component c in go.components.ToArray()) if (go.Live) Wake(c);
         }
 
         internal static IEnumerable<GameObject> SceneObjects()
@@ -90,11 +109,10 @@ namespace UnityEngine
         {
             string name = pendingLevel;
             pendingLevel = null;
-            foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray())
-                DestroyNow(go);
+            DestroyAll(SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray());
             Application.loadedLevelName = name;
             Time.levelLoadTime = Time.time;
-            scenes[name]();
+            Build(scenes[name]);
             int index = sceneOrder.IndexOf(name);
             foreach (MonoBehaviour b in LiveBehaviours()) Call(b, "OnLevelWasLoaded", index);
             foreach (AsyncOperation op in pendingLoads) op.done = true;
@@ -106,6 +124,7 @@ namespace UnityEngine
         {
             if (LevelPending && Time.frameCount == 0) LoadPendingLevel();
             Time.frameCount++;
+            StartNew();
             Time.realtime += dt;
             Time.frameDelta = dt * Time.timeScale;
             Time.time += Time.frameDelta;
@@ -119,11 +138,7 @@ namespace UnityEngine
                 Physics.Step(Time.fixedDeltaTime);
                 inFixedUpdate = false;
             }
-            foreach (MonoBehaviour b in LiveBehaviours().Where(b => !b.started))
-            {
-                b.started = true;
-                Call(b, "Start");
-            }
+            StartNew();
             foreach (MonoBehaviour b in LiveBehaviours().Where(b => b.started)) Call(b, "Update");
             RunCoroutines(false);
             if (Frames != null) Frames();
@@ -137,6 +152,16 @@ namespace UnityEngine
             }
             Input.EndFrame();
             if (LevelPending) LoadPendingLevel();
+        }
+
+        /** Start comes before a behaviour's first FixedUpdate or Update. */
+        private static void StartNew()
+        {
+            foreach (MonoBehaviour b in LiveBehaviours().Where(b => !b.started))
+            {
+                b.started = true;
+                Call(b, "Start");
+            }
         }
 
         /** Runs frames until the given real time has passed. */
@@ -165,6 +190,7 @@ namespace UnityEngine
         /** Sends Awake/OnEnable or OnDisable to a hierarchy whose live state changed. */
         internal static void LiveChanged(GameObject go, bool wasLive)
         {
+            if (building) return;
             bool live = go.Live;
             if (live == wasLive) return;
             foreach (Transform t in go.transform.SelfAndDescendants().ToArray())
@@ -182,33 +208,33 @@ namespace UnityEngine
         {
             if (o.destroyed) return;
             GameObject go = o as GameObject;
-            if (go != null)
-            {
-                bool live = go.Live;
-                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyComponent(c, live);
-                go.destroyed = true;
-                if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
-                allObjects.Remove(go);
-            }
-            else
-            {
-                Component c = (Component)o;
-                DestroyComponent(c, c.gameObject.Live);
-                c.gameObject.components.Remove(c);
-            }
-        }
-
-        private static void DestroyComponent(Component c, bool live)
-        {
+            if (go != null) { DestroyAll(new[] { go }); return; }
+            Component c = (Component)o;
             Behaviour b = c as Behaviour;
             if (b != null && b.awoken)
             {
-                if (live && b.enabled) Call(b, "OnDisable");
+                if (c.gameObject.Live && b.enabled) Call(b, "OnDisable");
                 Call(b, "OnDestroy");
             }
             c.destroyed = true;
             StopCoroutines(c);
+            c.gameObject.components.Remove(c);
+        }
+
+        /** Destroys hierarchies as Unity does: every OnDisable, then every OnDestroy, then the objects go. */
+        private static void DestroyAll(IEnumerable<GameObject> roots)
+        {
+            GameObject[] all = roots.Where(g => !g.destroyed).SelectMany(g => g.transform.SelfAndDescendants()).Select(t => t.gameObject).ToArray();
+            Behaviour[] behaviours = all.SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.awoken).ToArray();
+            foreach (Behaviour b in behaviours.Where(b => b.enabled && b.gameObject.Live).ToArray()) Call(b, "OnDisable");
+            foreach (Behaviour b in behaviours) Call(b, "OnDestroy");
+            foreach (GameObject g in all)
+            {
+                foreach (Component c in g.components) { c.destroyed = true; StopCoroutines(c); }
+                g.destroyed = true;
+                if (g.transform.parent != null && !g.transform.parent.gameObject.destroyed) g.transform.parent.children.Remove(g.transform);
+                allObjects.Remove(g);
+            }
         }
 
         // ---- messages ----
@@ -236,7 +262,12 @@ namespace UnityEngine
             object[] args = ps.Length == 0 ? new object[0] : new object[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
             object result;
             try { result = m.Invoke(target, args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e)
+            {
+                // As in Unity, an exception in a script is logged and the frame goes on.
+                Debug.LogError(e.InnerException);
+                return true;
+            }
             IEnumerator routine = result as IEnumerator;
             if (routine != null && target is MonoBehaviour) StartCoroutine((MonoBehaviour)target, routine);
             return true;
@@ -301,7 +332,8 @@ namespace UnityEngine
             GameObject copy = CopyHierarchy(source, map);
             copy.name = source.name + "(Clone)";
             copy.transform.localPosition = position ?? source.transform.position;
-            copy.transform.localRotation = rotation ?? source.transform.rotation;
+            Quaternion r = rotation ?? source.transform.rotation;
+            copy.transform.localRotation = r.x == 0 && r.y == 0 && r.z == 0 && r.w == 0 ? Quaternion.identity : r;
             copy.transform.localScale = source.transform.localScale;
             foreach (KeyValuePair<Object, Object> pair in map)
             {
@@ -439,7 +471,7 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value; } }
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup { get { return realtime; } }
-        public static float timeScale { get; set; }
+        public static float timeScale { get; set; } = 1;
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
     }
 
@@ -499,11 +531,7 @@ namespace UnityEngine
             Engine.RequestLevelAsync(levelName, op);
             return op;
         }
-        public static void Quit()
-        {
-            foreach (MonoBehaviour b in Engine.LiveBehaviours()) Engine.Call(b, "OnApplicationQuit");
-            Engine.QuitRequested = true;
-        }
+        public static void Quit() { Engine.QuitRequested = true; }
     }
 
     public static class Screen

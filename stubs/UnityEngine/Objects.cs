@@ -136,7 +136,7 @@ namespace UnityEngine
             components.Add(c);
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.type) == null) AddComponent(r.type);
-            if (Live) Engine.Wake(c);
+            if (Live && !Engine.building) Engine.Wake(c);
             return c;
         }
 

@@ -8,6 +8,8 @@ namespace UnityEngine
     public class Collider : Component
     {
         [SerializeField] private bool isEnabled = true;
+        /** A trigger is hit by raycasts but takes part in no collision. */
+        public bool isTrigger;
         public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
         internal bool Live { get { return isEnabled && !destroyed && gameObject.Live; } }
         internal virtual Vector3 Size { get { return Vector3.Scale(transform.lossyScale, new Vector3(1, 1, 1)); } }
@@ -88,6 +90,16 @@ namespace UnityEngine
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "",
             "AlienLayer", "AlienProjectile", "AsteroidLayer", "BackgroundCollider", "EzGui", "SatelliteLayer", "SatelliteProjectile" };
         public static int NameToLayer(string layerName) { return Array.IndexOf(layers, layerName); }
+
+        /** The project's collision matrix: a side's projectiles pass through that side, and the
+            background and GUI layers take part in raycasts only. */
+        internal static bool Collide(int a, int b)
+        {
+            string x = layers[a], y = layers[b];
+            if (x == "BackgroundCollider" || y == "BackgroundCollider" || x == "EzGui" || y == "EzGui") return false;
+            string[] satellites = { "SatelliteLayer", "SatelliteProjectile" }, aliens = { "AlienLayer", "AlienProjectile" };
+            return !(satellites.Contains(x) && satellites.Contains(y)) && !(aliens.Contains(x) && aliens.Contains(y));
+        }
     }
 
     public static class Physics
@@ -133,14 +145,14 @@ namespace UnityEngine
         /** Moves the rigid bodies one fixed step and sends OnCollisionEnter to both sides of a new contact. */
         internal static void Step(float dt)
         {
-            List<Collider> colliders = Engine.SceneObjects().Where(g => g.Live).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToList();
+            List<Collider> colliders = Engine.SceneObjects().Where(g => g.Live).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live && !c.isTrigger).ToList();
             foreach (Rigidbody body in Engine.SceneObjects().Where(g => g.Live).SelectMany(g => g.components.OfType<Rigidbody>()))
                 body.transform.position += body.velocity * dt;
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
             foreach (Collider a in colliders.Where(c => c.GetComponent<Rigidbody>() != null))
                 foreach (Collider b in colliders)
                 {
-                    if (a.gameObject == b.gameObject || !Touch(a, b)) continue;
+                    if (a.gameObject == b.gameObject || !LayerMask.Collide(a.gameObject.layer, b.gameObject.layer) || !Touch(a, b)) continue;
                     Tuple<Collider, Collider> pair = a.GetHashCode() < b.GetHashCode() ? Tuple.Create(a, b) : Tuple.Create(b, a);
                     if (!now.Add(pair) || touching.Contains(pair)) continue;
                     Engine.Deliver(a.gameObject, "OnCollisionEnter", new Collision { other = b.gameObject });

@@ -20,7 +20,7 @@ public abstract class Fresh : IDisposable
 
     protected Fresh()
     {
-        Directory.CreateDirectory(home);
+        Directory.CreateDirectory(Path.Combine(home, ".local", "share"));
         Environment.SetEnvironmentVariable("HOME", home);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
         Restart();
@@ -44,7 +44,7 @@ public abstract class Fresh : IDisposable
             manager.MakeGenericType(evt).GetField("onEvent").SetValue(null, null);
     }
 
-    private static readonly Assembly game = typeof(GameProgress).Assembly;
+    private static readonly Assembly game = typeof(LevelCycle).Assembly;
     private static Dictionary<FieldInfo, object> initial;
 
     private static IEnumerable<FieldInfo> Statics()
@@ -74,5 +74,47 @@ public abstract class Fresh : IDisposable
     {
         Engine.Reset();
         try { Directory.Delete(home, true); } catch (IOException) { }
+    }
+}
+
+/// <summary>
+/// A test that plays through the example host's scenes, as the program itself joins them.
+/// </summary>
+public abstract class HostTest : Fresh
+{
+    protected HostTest()
+    {
+        Scenes.StatisticsUrl = "http://127.0.0.1:1/statsreceive";
+        Scenes.RegisterAll();
+    }
+
+    /// <summary>Loads the first scene and waits in the main menu.</summary>
+    protected static void StartToMainMenu()
+    {
+        Application.LoadLevel(Scenes.First);
+        Program.RunUntil(() => Application.loadedLevelName == "MainMenu", 10);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+        Engine.Frame();
+    }
+
+    /// <summary>Launches the level and waits until its session runs.</summary>
+    protected static void EnterLevel(string name)
+    {
+        LevelCycle.Instance.CurrentLevel = Level(name);
+        LevelCycle.Instance.LaunchLevel();
+        Program.RunUntil(() => Application.loadedLevelName == Level(name).levelFile, 10);
+        Engine.Frame();
+        Assert.True(LevelCycle.Instance.ActiveLevelSession.SessionActive);
+    }
+
+    protected static LevelParameters Level(string name)
+    {
+        return LevelCycle.Instance.FindLevelByName(name);
+    }
+
+    /// <summary>No script threw and no check failed.</summary>
+    protected static void AssertNoErrors()
+    {
+        Assert.DoesNotContain(UnityEngine.Debug.Messages, m => m.StartsWith("[error]"));
     }
 }

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the player's total score.
+/// </summary>
+public class PersistentScoreTexts : MonoBehaviour
+{
+	[SerializeField]
+	private SpriteText totalScoreText;
+
+	public void UpdateText()
+	{
+		totalScoreText.Text = StatisticsCollector.Instance.GetTotalScore().ToString();
+	}
+
+	private void Start()
+	{
+		AssertUtility.IsValid(totalScoreText, gameObject, "totalScoreText");
+		UpdateText();
+	}
+}
