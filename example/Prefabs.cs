@@ -30,9 +30,9 @@ public static class Prefabs
         Sounds(Add<Projectile>(Bullet, "health", 1f, "deathExplosion", Effect("BulletHit"), "speed", 15f, "lifetime", 3f,
             "targetingMode", Projectile.TargetingMode.homingToInitialTarget, "flightSound", Sound(Bullet, "flightSound", 1, true)));
 
-        Generator = Satellite<GeneratorStation>("SolarGenerator", "ListButtonGeneratorSolar", 100, "moneyIncreasePerUpdate", 20, "moneyGenerateTimeStep", 2f);
-        Research = Satellite<ResearchStation>("ResearchStationLevel1", "ListButtonResearchStation1", 150, "researchPointGenerateTimeStep", 1f);
-        Gun = Satellite<WeaponSatellite>("ChainGunLevel1", "ListButtonChainGun", 120);
+        Generator = Satellite<GeneratorStation>("SolarGenerator", "ListButtonGeneratorSolar", 80, "moneyIncreasePerUpdate", 20, "moneyGenerateTimeStep", 2f);
+        Research = Satellite<ResearchStation>("ResearchStationLevel1", "ListButtonResearchStation1", 60, "researchPointGenerateTimeStep", 1f);
+        Gun = Satellite<WeaponSatellite>("ChainGunLevel1", "ListButtonChainGun", 100);
         GameObject pivot = Obj("ShootingPivot", Gun.gameObject);
         GameObject weapon = Obj("Weapon", Gun.gameObject);
         ProjectileShooter shooter = Sounds(Add<ProjectileShooter>(weapon, "projectile", Bullet, "shootingPivotHost", Gun.gameObject,

@@ -14,65 +14,82 @@ public static class Program
     {
         UnityEngine.Debug.LogToConsole = args.Contains("--log");
         Scenes.RegisterAll();
-        Application.LoadLevel(Scenes.First);
-        RunUntil(() => Application.loadedLevelName == "MainMenu", 10);
-        Say("progress: current story level " + LevelCycle.Instance.CurrentStoryLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore());
+        ToMainMenu();
+        Say("progress: story level " + LevelCycle.Instance.CurrentStoryLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore()
+            + ", upgrade points " + LevelCycle.Instance.ActiveLevelSession.TotalUpgradePoints);
 
         Press("Hard");
         Say("difficulty: " + LevelCycle.Instance.Difficulty.ActiveDifficulty);
         Press("StoryButton");
         RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
-
-        Press("ListButtonChainGun(Clone)");
-        Press("ListButtonGeneratorSolar(Clone)");
-        Press("ListButtonResearchStation1(Clone)");
-        Say("chosen: " + string.Join(", ", LevelCycle.Instance.SelectedSatellites.Select(s => s.name)));
-        Press("LaunchLevelButton");
+        ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)", "ListButtonResearchStation1(Clone)");
         PlayLevel();
 
-        if (GameObject.Find("Button"))
+        if (GameObject.Find("ContinueButton"))
         {
             Press("Button");
             RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
-            Press("ListButtonChainGun(Clone)");
-            Press("LaunchLevelButton");
+            ChooseAndLaunch("ListButtonChainGun(Clone)");
             RunUntil(() => Application.loadedLevelName == LevelCycle.Instance.CurrentLevel.levelFile, 10);
+            LevelCycle.Instance.ReturnToMainMenu();
+            RunUntil(() => Application.loadedLevelName == "MainMenu", 5);
         }
 
         Engine.Shutdown();
-        Say("saved: current story level " + GameProgress.GetInt("LastStoryLevel") + ", upgrade points " + GameProgress.GetInt(LevelSession.UpgradePointKey));
+        Say("saved: story level " + GameProgress.GetInt("LastStoryLevel") + ", upgrade points " + GameProgress.GetInt(LevelSession.UpgradePointKey));
         return 0;
     }
 
-    /// <summary>Builds the gun and the generator into slots, then plays until the post-level.</summary>
-    static void PlayLevel()
+    /// <summary>Loads the first scene and runs until the main menu is up.</summary>
+    public static void ToMainMenu()
     {
+        Application.LoadLevel(Scenes.First);
+        RunUntil(() => Application.loadedLevelName == "MainMenu", 10);
+        Frame();
+    }
+
+    /// <summary>In the pre-level: chooses the satellites by their buttons and launches the level.</summary>
+    public static void ChooseAndLaunch(params string[] buttons)
+    {
+        foreach (string button in buttons) Press(button);
+        Say("chosen: " + string.Join(", ", LevelCycle.Instance.SelectedSatellites.Select(s => s.name)));
+        Press("LaunchLevelButton");
         RunUntil(() => GameObject.Find("SatelliteScroller(Clone)"), 10);
+    }
+
+    /// <summary>Builds the gun, the generator and the research station into slots, then plays until the post-level.</summary>
+    public static void PlayLevel()
+    {
         LevelSession session = LevelCycle.Instance.ActiveLevelSession;
         Say("money " + session.Money);
-        Press("ListButtonChainGun(Clone)");
-        Click(GameObject.Find("Environment/Orbits/orbit1/slot0").transform.position);
-        Press("ListButtonGeneratorSolar(Clone)");
-        Click(GameObject.Find("Environment/Orbits/orbit1/slot0").transform.position);
+        Build("ListButtonChainGun(Clone)", "orbit1/slot0");
+        Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot0");
         Say("a second build on the taken slot: money still " + session.Money);
-        Click(GameObject.Find("Environment/Orbits/orbit1/slot1").transform.position);
-        Press("ListButtonGeneratorSolar(Clone)");
-        Click(GameObject.Find("Environment/Orbits/orbit1/slot1").transform.position);
+        Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot1");
+        Build("ListButtonResearchStation1(Clone)", "orbit2/slot0");
         Say("money " + session.Money);
         int aliens = 0;
         RunUntil(() =>
         {
             int now = GameObject.FindGameObjectsWithTag("Alien").Length;
-            if (now != aliens) Say("aliens in play: " + now + ", money " + session.Money + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00"));
+            if (now != aliens) Say("aliens in play: " + now + ", money " + session.Money + ", research " + session.ResearchPoints
+                + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00"));
             aliens = now;
             return Application.loadedLevelName == "PostLevel";
         }, 120);
+        Frame();
         Say("result: " + (session.Victory ? "won" : "lost") + ", enemies destroyed " + StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed
-            + ", score " + StatisticsCollector.Instance.GetLevelStatistics().score);
-        MedalManager medals = GameObject.Find("Medals").GetComponent<MedalManager>();
+            + ", score " + StatisticsCollector.Instance.GetLevelStatistics().score + ", upgrade token " + session.UpgradeTokenEarned);
         Say("medals: " + string.Join(", ", Enum.GetValues(typeof(MedalManager.Medals)).Cast<MedalManager.Medals>()
             .Where(m => LevelCycle.Instance.CurrentLevel.HasMedal(LevelCycle.Instance.Difficulty.ActiveDifficulty, m))));
         Say("next level open: " + LevelCycle.Instance.IsNextLevelOpen());
+    }
+
+    /// <summary>Presses a build button, then clicks the slot.</summary>
+    public static void Build(string button, string slot)
+    {
+        Press(button);
+        Click(GameObject.Find("Environment/Orbits/" + slot).transform.position);
     }
 
     static void Say(string line)
@@ -80,7 +97,7 @@ public static class Program
         Console.WriteLine("   " + line);
     }
 
-    /// <summary>Runs frames until the condition holds, printing each scene change.</summary>
+    /// <summary>Runs frames until the condition holds.</summary>
     public static void RunUntil(Func<bool> condition, float seconds)
     {
         for (float t = 0; t < seconds && !condition(); t += 1f / 30f) Frame();
@@ -97,8 +114,8 @@ public static class Program
         }
     }
 
-    /// <summary>A player's click on a GUI control.</summary>
-    public static void Press(string name)
+    /// <summary>A player's click on a GUI control; false when the control does not take it.</summary>
+    public static bool Press(string name)
     {
         Frame();
         GameObject go = GameObject.Find(name);
@@ -106,6 +123,7 @@ public static class Program
         bool taken = control && control.Press();
         Say("press " + name + (taken ? "" : " (not taken)"));
         Frame();
+        return taken;
     }
 
     /// <summary>A player's click on a point of the level.</summary>

@@ -7,7 +7,7 @@ using static Kit;
 /// </summary>
 public static class Scenes
 {
-    public const string First = "Intro";
+    public const string First = "Splash";
 
     /// <summary>Where the statistics are posted: the GameServer stand-in on this machine.</summary>
     public static string StatisticsUrl = "http://127.0.0.1:8765/statsreceive";
@@ -15,6 +15,7 @@ public static class Scenes
     public static void RegisterAll()
     {
         Engine.RegisterScene(First, BuildFirst);
+        Engine.RegisterScene("Intro", () => Obj("IntroLoader").AddComponent<IntroLoader>());
         Engine.RegisterScene("CutSceneIntro", () => BuildCutscene("Intro", "MainMenu"));
         Engine.RegisterScene("CutscenePlayer", () => BuildCutscene("", ""));
         Engine.RegisterScene("MainMenu", BuildMainMenu);
@@ -35,7 +36,7 @@ public static class Scenes
         return Kit.Camera(name ?? "Camera", position, lookAt, gui);
     }
 
-    /// <summary>The first scene: the objects that live across scenes, the level tree, and the intro.</summary>
+    /// <summary>The first scene: the objects that live across scenes, the level tree, and the splash screen.</summary>
     public static void BuildFirst()
     {
         Prefabs.Create();
@@ -78,7 +79,7 @@ public static class Scenes
         scores.AddComponent<DontDestroyOnLoad>();
 
         BuildLevelCycle();
-        Obj("IntroLoader").AddComponent<IntroLoader>();
+        Add<KeypressLevelLoader>(Obj("Splash"), "levelNameToLoad", "Intro", "timeOutForLoad", 1f);
     }
 
     /// <summary>Two chapters with a story level and challenges each, and the arcade level.</summary>

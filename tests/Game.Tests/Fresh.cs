@@ -91,10 +91,8 @@ public abstract class HostTest : Fresh
     /// <summary>Loads the first scene and waits in the main menu.</summary>
     protected static void StartToMainMenu()
     {
-        Application.LoadLevel(Scenes.First);
-        Program.RunUntil(() => Application.loadedLevelName == "MainMenu", 10);
+        Program.ToMainMenu();
         Assert.Equal("MainMenu", Application.loadedLevelName);
-        Engine.Frame();
     }
 
     /// <summary>Launches the level and waits until its session runs.</summary>
