@@ -51,6 +51,9 @@ public static class Scenes
         GameObject effects = Obj("AudioEffects");
         Sounds(effects.AddComponent<AudioEffects>());
         effects.AddComponent<DontDestroyOnLoad>();
+        GameObject time = Obj("GameTime");
+        time.AddComponent<GameTime>();
+        time.AddComponent<DontDestroyOnLoad>();
         GameObject music = Obj("BackgroundMusic");
         BackgroundMusic backgroundMusic = music.AddComponent<BackgroundMusic>();
         foreach (string track in new[] { "menuTheme", "ingameBasic", "ingameBoss", "ingameLosing", "ingameNewWave", "ingameWinning" })
@@ -157,9 +160,13 @@ public static class Scenes
     public static void BuildLevel()
     {
         Cameras();
-        GameObject gameLogic = Prefab("GameLogic");
-        gameLogic.AddComponent<MainGameLogic>();
-        Add<IngameLevel>(Obj("Level"), "gameLogic", gameLogic.GetComponent<MainGameLogic>(), "debugElementsPrefab", Prefab("DebugElements"));
+        GameObject mainCamera = GameObject.Find("MainCamera");
+        Obj("SkyboxCamera", mainCamera);
+        CameraController cameraController = mainCamera.AddComponent<CameraController>();
+        GameObject gameLogic = GameLogicPrefab();
+        GameObject level = Obj("Level");
+        Add<IngameLevel>(level, "gameLogic", gameLogic.GetComponent<MainGameLogic>(), "debugElementsPrefab", Prefab("DebugElements"));
+        Button(level, "TopViewButton", cameraController, "ToggleCamera");
 
         GameObject background = Obj("BackgroundCollider");
         background.layer = LayerMask.NameToLayer("BackgroundCollider");
@@ -189,14 +196,104 @@ public static class Scenes
         wormhole.transform.position = points[0];
         Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Drone, "navigationPath", path.GetComponent<NavigationPath>(), "numberOfAliensToSpawn", 2, "delayBetweenSpawns", 1f);
         Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", path.GetComponent<NavigationPath>(), "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 4f);
+    }
 
-        GameObject controls = Obj("Controls");
+    /// <summary>
+    /// The game logic prefab that IngameLevel instantiates: the controls, the HUD (money, wave
+    /// meter, surveillance list with its faction stats) and the in-game menu with its how-to-play pages.
+    /// </summary>
+    static GameObject GameLogicPrefab()
+    {
+        GameObject gameLogic = Prefab("GameLogic");
+        gameLogic.AddComponent<MainGameLogic>();
+
+        GameObject controls = Obj("Controls", gameLogic);
         GameObject handle = Prefab("RotationHandle");
         handle.AddComponent<PackedSprite>();
         GameObject locked = Prefab("RotationLocked");
         locked.AddComponent<PackedSprite>();
-        Add<PointerControls>(controls, "upgradeMenuPrefab", Prefab("UpgradeMenu"), "ghostMaterial", new Material(), "rotationHandlePrefab", handle, "rotationLockedPrefab", locked);
+        Add<PointerControls>(controls, "upgradeMenuPrefab", UpgradeMenuPrefab(), "ghostMaterial", new Material(), "rotationHandlePrefab", handle, "rotationLockedPrefab", locked);
         Add<BuildBayManager>(controls, "satelliteScrollerPrefab", Prefabs.SatelliteScroller);
+
+        GameObject hud = Obj("Hud", gameLogic);
+        Add<GuiInfoText>(Text(hud, "MoneyText").gameObject, "infoFieldType", System.Enum.Parse(typeof(GuiInfoText).GetNestedType("FieldType", System.Reflection.BindingFlags.NonPublic), "MoneyInfo"));
+        GameObject counter = Obj("WaveCounter", hud);
+        Add<WaveCounter>(counter, "waveCounterMeterSprite", Sprite(counter, "Meter"), "waveCounterGlowSprite", Sprite(counter, "Glow"),
+            "waveMarkerGorgPrefab", Add<PackedSprite>(Prefab("GorgMarker")), "waveMarkerSundroidPrefab", Add<PackedSprite>(Prefab("SundroidMarker")),
+            "waveMarkerBrainriderPrefab", Add<PackedSprite>(Prefab("BrainMarker")));
+        counter.transform.FindChild("Meter").GetComponent<PackedSprite>().width = 200;
+
+        GameObject stats = Obj("FactionStats", hud);
+        Add<FactionStatsController>(stats, "healthStat", Stat(stats, "Health"), "damageStat", Stat(stats, "Damage"), "rangeStat", Stat(stats, "Range"),
+            "speedStat", Stat(stats, "Speed"), "typeStat", Text(Obj("Type", stats), "TypeValueText").transform.parent.gameObject,
+            "weaknessStat", Text(Obj("Weakness", stats), "WeaknessValueText").transform.parent.gameObject);
+        GameObject surveillance = Obj("SurveillanceScroller", hud);
+        UIScrollList list = surveillance.AddComponent<UIScrollList>();
+        SurveillanceScroller scroller = Add<SurveillanceScroller>(surveillance, "surveillanceListItemPrefab", new[] { SurveillanceItem(Prefabs.Drone), SurveillanceItem(Prefabs.Saucer) },
+            "infoPanelHeaderText", Text(surveillance, "InfoHeader"), "infoPanelText", Text(surveillance, "InfoText"));
+        list.scriptWithMethodToInvoke = scroller;
+        list.methodToInvoke = "SurveillanceItemClicked";
+
+        GameObject menu = Obj("IngameMenu", gameLogic);
+        GameObject panels = Obj("HowToPlayPanels", menu);
+        UIPanelManager panelManager = panels.AddComponent<UIPanelManager>();
+        for (int i = 1; i <= 4; i++)
+        {
+            GameObject panel = Obj("HowToPlayPanel" + i, panels);
+            Add<UIPanel>(panel, "index", 20 + i);
+            Add<HowToPlayInstancer>(panel, "howToPlayScreen", Prefab("HowToPlayScreen" + i), "howToPlayNotes", Prefab("HowToPlayNotes" + i));
+        }
+        IngameMenuControls menuControls = Add<IngameMenuControls>(menu, "howToPlayPanelParent", panels);
+        foreach (string[] button in new[] { new[] { "PauseButton", "Pause" }, new[] { "ResumeButton", "Unpause" }, new[] { "ReplayButton", "ReplayLevel" },
+            new[] { "SkipButton", "SkipLevel" }, new[] { "ExitButton", "ExitToMain" }, new[] { "HowToPlayButton", "OpenHowToPlay" } })
+            Button(menu, button[0], menuControls, button[1]);
+        UIStateToggleBtn fastForward = Toggle(menu, "FastForwardButton", "InvokeToggleFastForward");
+        fastForward.states = new[] { "Normal", "Fast" };
+        fastForward.scriptWithMethodToInvoke = fastForward.gameObject.AddComponent<IngameMenuControls>();
+
+        GameObject graphics = Obj("HowToPlayControlGraphics", menu);
+        Text(graphics, "HowToPlayPageText");
+        foreach (string[] button in new[] { new[] { "NextPageButton", "NextHowToPlay" }, new[] { "PreviousPageButton", "PreviousHowToPlay" }, new[] { "BackButton", "HideHowToPlayControls" } })
+        {
+            GameObject go = Obj(button[0], graphics);
+            go.AddComponent<BoxCollider>();
+            Text(go, "control_text");
+            Add<UIBtnChangePanel>(go, "panelManager", panelManager, "methodToInvoke", button[1], "scriptWithMethodToInvoke", go.AddComponent<HowToPlayControls>());
+        }
+        return gameLogic;
+    }
+
+    static FactionStat Stat(GameObject parent, string name)
+    {
+        return Add<FactionStat>(Obj(name, parent), "fullStarPrefab", Prefab("FullStar"), "emptyStarPrefab", Prefab("EmptyStar"), "alienStarPrefab", Prefab("AlienStar"));
+    }
+
+    static SurveillanceListItem SurveillanceItem(GameObject alien)
+    {
+        GameObject item = Prefab("Surveillance" + alien.name);
+        item.AddComponent<BoxCollider>();
+        Text(item, "control_text", alien.name);
+        item.AddComponent<UIButton>();
+        return Add<SurveillanceListItem>(item, "assignedAlienPrefab", alien.GetComponent<Alien>());
+    }
+
+    /// <summary>The menu over a built satellite: upgrade, sell and repair, and the upgrade pad.</summary>
+    static GameObject UpgradeMenuPrefab()
+    {
+        GameObject menu = Prefab("UpgradeMenu");
+        foreach (string[] button in new[] { new[] { "UpgradeButton", "UpgradeSatellite" }, new[] { "SellButton", "SellSatellite" } })
+        {
+            GameObject go = Obj(button[0], menu);
+            go.layer = LayerMask.NameToLayer("EzGui");
+            go.AddComponent<BoxCollider>();
+            Text(go, "control_text");
+            Text(go, "shadow_text");
+            Add<UIButton>(go, "methodToInvoke", button[1]);
+            if (button[0] == "UpgradeButton") go.AddComponent<UpgradeButtonControls>();
+            else go.AddComponent<SellButtonControls>();
+        }
+        Add<SatelliteUpgradePadControls>(Obj("UpgradePad", menu), "emptyButtonPrefab", Prefab("EmptyButton"));
+        return menu;
     }
 
     static void Orbit(GameObject parent, string name, float radius, OrbitManager.OrbitMovementType movement)

@@ -25,15 +25,14 @@ public class DirectAttackNavigator : MonoBehaviour, Navigator {
 			alienNavigator.MoveAroundHabitat();
 		}
 		else {
-			// If the habitat is gone, the alien keeps heading for the last known position, but the
-			// LookAt below still reads target.
+			// If the habitat is gone, the alien keeps heading for the last known position.
 			if (target != null) {
 				targetPosition = target.transform.position;
 			}
 			var direction = (targetPosition - transform.position).normalized;
 			// The speed multiplies the alien's own factors by the level-wide alien speed factor.
 			transform.Translate(Time.deltaTime * alienNavigator.SpeedFactor * alienNavigator.SpeedOnSpline * ingameLevel.AlienSpeedFactor * direction, Space.World);
-			transform.LookAt(target.transform.position);
+			transform.LookAt(targetPosition);
 		}
 	}
 }

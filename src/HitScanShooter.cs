@@ -110,7 +110,7 @@ public class HitScanShooter : Weapon
 		cachedTransform = transform;
 
 		int alienLayer = LayerMask.NameToLayer( "AlienLayer" );
-		int alienProjectiles = LayerMask.NameToLayer( "AlienProjectiles" );
+		int alienProjectiles = LayerMask.NameToLayer( "AlienProjectile" );
 		int asteroidLayer = LayerMask.NameToLayer( "AsteroidLayer" );
 
 		AssertUtility.Check( alienLayer != 0, "Alien layer mask is not valid" );

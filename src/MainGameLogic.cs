@@ -119,6 +119,13 @@ public class MainGameLogic : MonoBehaviour
 		return timeline ? timeline.GetComponentsInChildren<Wavelet>() : new Wavelet[0];
 	}
 
+	/** The wave timeline is known once the level's objects are there, before any Start. */
+	private void Awake()
+	{
+		foreach (Wavelet wavelet in Wavelets())
+			waveEndTime = Mathf.Max(waveEndTime, wavelet.LastSpawnTime());
+	}
+
 	private void Start()
 	{
 		LevelParameters level = LevelCycle.Instance.CurrentLevel;
@@ -132,8 +139,6 @@ public class MainGameLogic : MonoBehaviour
 		StatisticsCollector.Instance.LevelStarted();
 
 		levelStartTime = Time.timeSinceLevelLoad;
-		foreach (Wavelet wavelet in Wavelets())
-			waveEndTime = Mathf.Max(waveEndTime, wavelet.LastSpawnTime());
 
 		EventManager.Send(new InGameStartEvent());
 	}

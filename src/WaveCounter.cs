@@ -44,6 +44,7 @@ public class WaveCounter : MonoBehaviour
     void Start()
     {
         gameLogic = MainGameLogic.FindGameLogic();
+        AddWaveMarkers();
 
         StartCoroutine(UpdateTexts());
     }

@@ -134,24 +134,10 @@ public class UIStateToggleBtn : AutoSpriteControlBase
     }
 }
 
+/** A button that belongs to a panel manager; the scripts it calls move the panels. */
 public class UIBtnChangePanel : UIButton
 {
-    public enum CHANGE_TYPE { BringIn, BringInBack, BringInNext, BringInPrev }
     public UIPanelManager panelManager;
-    public CHANGE_TYPE changeType;
-    public int panel;
-    protected override void Tapped()
-    {
-        base.Tapped();
-        if (!panelManager) return;
-        int current = panelManager.CurrentPanel ? panelManager.CurrentPanel.index : 0;
-        switch (changeType)
-        {
-            case CHANGE_TYPE.BringIn: panelManager.BringIn(panel, UIPanelManager.MENU_DIRECTION.Auto); break;
-            case CHANGE_TYPE.BringInNext: panelManager.BringIn(current + 1, UIPanelManager.MENU_DIRECTION.Forwards); break;
-            default: panelManager.BringIn(current - 1, UIPanelManager.MENU_DIRECTION.Backwards); break;
-        }
-    }
 }
 
 /** Counts input locks; while any is held no control takes a press. */
