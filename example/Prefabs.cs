@@ -72,7 +72,8 @@ public static class Prefabs
         Saucer = Alien("GorgSaucer", global::Alien.Race.Gorg, 40, 25);
         AlienGun(Saucer, 10);
         Kamikazoid = Alien("SundroidKamikazoid", global::Alien.Race.Sundroid, 20, 15);
-        Sounds(Add<Kamikaze>(Kamikazoid, "damageToHabitat", Damage(30, 0), "detonationEffect", Prefab("KamikazeBlast"), "detonationRange", 2f));
+        Sounds(Add<Kamikaze>(Kamikazoid, "damageToHabitat", Damage(30, 0), "detonationEffect", Prefab("KamikazeBlast"), "detonationRange", 2f,
+            "attackToHabitat", Kamikazoid.AddComponent<Animation>(), "attackAnimationName", "Attack"));
         Parasite = Alien("BrainParasite", global::Alien.Race.Brain, 10, 5);
         Breeder = Alien("BrainBreeder", global::Alien.Race.Brain, 20, 10);
         Add<SpawnerOnDestruct>(Breeder, "spawnParams", new[] { SpawnParameters(Parasite, 0), SpawnParameters(Parasite, -0.3f) });

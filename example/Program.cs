@@ -30,9 +30,10 @@ public static class Program
             Press("Button");
             RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
             ChooseAndLaunch("ListButtonChainGun(Clone)");
-            RunUntil(() => Application.loadedLevelName == LevelCycle.Instance.CurrentLevel.levelFile, 10);
-            LevelCycle.Instance.ReturnToMainMenu();
-            RunUntil(() => Application.loadedLevelName == "MainMenu", 5);
+            Say("no defence built in " + Application.loadedLevelName);
+            WatchLevel();
+            Say("result: " + (LevelCycle.Instance.ActiveLevelSession.Victory ? "won" : "lost") + ", game over shown: " + (bool)GameObject.Find("GameOverBanner(Clone)")
+                + ", continue offered: " + (bool)GameObject.Find("ContinueButton"));
         }
 
         Engine.Shutdown();
@@ -68,21 +69,29 @@ public static class Program
         Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot1");
         Build("ListButtonResearchStation1(Clone)", "orbit2/slot0");
         Say("money " + session.Money);
-        int aliens = 0;
-        RunUntil(() =>
-        {
-            int now = GameObject.FindGameObjectsWithTag("Alien").Length;
-            if (now != aliens) Say("aliens in play: " + now + ", money " + session.Money + ", research " + session.ResearchPoints
-                + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00"));
-            aliens = now;
-            return Application.loadedLevelName == "PostLevel";
-        }, 120);
-        Frame();
+        WatchLevel();
         Say("result: " + (session.Victory ? "won" : "lost") + ", enemies destroyed " + StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed
             + ", score " + StatisticsCollector.Instance.GetLevelStatistics().score + ", upgrade token " + session.UpgradeTokenEarned);
         Say("medals: " + string.Join(", ", Enum.GetValues(typeof(MedalManager.Medals)).Cast<MedalManager.Medals>()
             .Where(m => LevelCycle.Instance.CurrentLevel.HasMedal(LevelCycle.Instance.Difficulty.ActiveDifficulty, m))));
         Say("next level open: " + LevelCycle.Instance.IsNextLevelOpen());
+    }
+
+    /// <summary>Runs the level to its end, printing the aliens in play, money, research and wave progress.</summary>
+    public static void WatchLevel()
+    {
+        LevelSession session = LevelCycle.Instance.ActiveLevelSession;
+        int aliens = 0;
+        RunUntil(() =>
+        {
+            int now = GameObject.FindGameObjectsWithTag("Alien").Length;
+            Habitat habitat = MainGameLogic.FindGameLogic() ? MainGameLogic.FindGameLogic().GetHabitat() : null;
+            if (now != aliens && habitat) Say("aliens in play: " + now + ", habitat " + habitat.Health + ", money " + session.Money + ", research " + session.ResearchPoints
+                + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00"));
+            aliens = now;
+            return Application.loadedLevelName == "PostLevel";
+        }, 120);
+        Frame();
     }
 
     /// <summary>Presses a build button, then clicks the slot.</summary>

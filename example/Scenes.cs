@@ -194,8 +194,17 @@ public static class Scenes
         GameObject wormhole = Obj("Wormhole", timeline);
         Add<Wormhole>(wormhole, "openTime", 2f);
         wormhole.transform.position = points[0];
-        Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Drone, "navigationPath", path.GetComponent<NavigationPath>(), "numberOfAliensToSpawn", 2, "delayBetweenSpawns", 1f);
-        Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", path.GetComponent<NavigationPath>(), "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 4f);
+        NavigationPath navigation = path.GetComponent<NavigationPath>();
+        if (Application.loadedLevelName == "Level2")
+        {
+            // The second chapter: kamikazes, saucers and a lancer.
+            Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Kamikazoid, "navigationPath", navigation, "numberOfAliensToSpawn", 3, "delayBetweenSpawns", 1f);
+            Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", navigation, "numberOfAliensToSpawn", 2, "spawnTimeFromWormholeStart", 3f);
+            Add<Wavelet>(Obj("Wave3", wormhole), "alienPrefab", Prefabs.Lancer, "navigationPath", navigation, "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 5f);
+            return;
+        }
+        Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Drone, "navigationPath", navigation, "numberOfAliensToSpawn", 2, "delayBetweenSpawns", 1f);
+        Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", navigation, "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 4f);
     }
 
     /// <summary>

@@ -298,7 +298,15 @@ namespace UnityEngine
 
         private static void Step(Coroutine c)
         {
-            if (!c.routine.MoveNext()) { c.done = true; coroutines.Remove(c); return; }
+            bool more;
+            try { more = c.routine.MoveNext(); }
+            catch (Exception e)
+            {
+                // As in Unity, an exception ends the coroutine and is logged.
+                Debug.LogError(e);
+                more = false;
+            }
+            if (!more) { c.done = true; coroutines.Remove(c); return; }
             c.wait = c.routine.Current;
             c.frame = Time.frameCount;
             WaitForSeconds w = c.wait as WaitForSeconds;

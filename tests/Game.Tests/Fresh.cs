@@ -105,6 +105,31 @@ public abstract class HostTest : Fresh
         Assert.True(LevelCycle.Instance.ActiveLevelSession.SessionActive);
     }
 
+    /// <summary>Puts a copy of the prefab into the slot, as a build does.</summary>
+    protected static Satellite Place(Satellite prefab, string slot)
+    {
+        GameObject built = (GameObject)UnityEngine.Object.Instantiate(prefab.gameObject);
+        built.name = prefab.name;
+        GameObject.Find("Environment/Orbits/" + slot).GetComponent<SatelliteSlot>().SetSatellite(built);
+        return built.GetComponent<Satellite>();
+    }
+
+    /// <summary>A copy of the prefab at the position, with no path.</summary>
+    protected static T Spawn<T>(GameObject prefab, Vector3 position) where T : Component
+    {
+        return ((GameObject)UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity)).GetComponent<T>();
+    }
+
+    protected static void Run(float seconds)
+    {
+        Program.RunUntil(() => false, seconds);
+    }
+
+    protected static LevelSession Session
+    {
+        get { return LevelCycle.Instance.ActiveLevelSession; }
+    }
+
     protected static LevelParameters Level(string name)
     {
         return LevelCycle.Instance.FindLevelByName(name);

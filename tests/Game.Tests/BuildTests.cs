@@ -1,0 +1,132 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Building, upgrading, selling and repairing satellites, and turning orbits.</summary>
+public class BuildTests : HostTest
+{
+    private static Vector3 SlotPosition(string slot)
+    {
+        return GameObject.Find("Environment/Orbits/" + slot).transform.position;
+    }
+
+    [Fact]
+    public void J6_ASatelliteIsBuiltIntoAFreeSlotAndPaidForButNotIntoATakenOne()
+    {
+        StartToMainMenu();
+        EnterLevel("Level01");
+        Engine.Frame();
+        Program.Build("ListButtonChainGun(Clone)", "orbit1/slot0");
+        SatelliteSlot slot = GameObject.Find("Environment/Orbits/orbit1/slot0").GetComponent<SatelliteSlot>();
+        Assert.Equal("ChainGunLevel1", slot.GetSatellite().name);
+        Assert.Equal(200f, Session.Money);
+
+        Program.Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot0");
+        Assert.Equal("ChainGunLevel1", slot.GetSatellite().name);
+        Assert.Equal(200f, Session.Money);
+        Assert.Null(GameObject.Find("SolarGenerator"));
+
+        Session.ChangeMoney(-150);
+        Program.Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot1");
+        Assert.True(GameObject.Find("Environment/Orbits/orbit1/slot1").GetComponent<SatelliteSlot>().IsFree());
+    }
+
+    [Fact]
+    public void J6_ADroppedBombFliesFromTheHabitatAndBlastsTheAliensThere()
+    {
+        StartToMainMenu();
+        EnterLevel("Level01");
+        Alien alien = Spawn<Alien>(Prefabs.Drone, new Vector3(0, 4, 0));
+        Object.Destroy(alien.GetComponent<AttackerNavigator>());
+        GameObject.Find("Controls").GetComponent<BuildBayManager>().BuildBomb(Prefabs.Bomb, new Vector3(0, 4, 0));
+        Assert.Equal(250f, Session.Money);
+        Run(3);
+        Assert.False(alien);
+        Assert.True(StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed == 1);
+    }
+
+    [Fact]
+    public void J7_TheUpgradeMenuUpgradesWhenAffordableAndSells()
+    {
+        StartToMainMenu();
+        EnterLevel("Level01");
+        Satellite gun = Place(Prefabs.Gun, "orbit1/slot0");
+        gun.MaxRankForThisSatellite = 2;
+        Program.Click(SlotPosition("orbit1/slot0"));
+        Assert.True(GameObject.Find("UpgradeMenu(Clone)"));
+        Assert.Equal("50", GameObject.Find("UpgradeButton/control_text").GetComponent<SpriteText>().Text);
+        Assert.True(Program.Press("UpgradeButton"));
+        SatelliteSlot slot = GameObject.Find("Environment/Orbits/orbit1/slot0").GetComponent<SatelliteSlot>();
+        Assert.Equal(250f, Session.Money);
+        Assert.Equal("ChainGunLevel1", slot.GetSatellite().name);
+        Assert.Equal("ChainGunLevel2", Kit.Get<GameObject>(gun, "upgradedSatellitePrefab").name);
+        Assert.False(gun);
+        Assert.False(slot.GetSatellite().GetComponent<Satellite>().Upgradeable());
+
+        Program.Click(SlotPosition("orbit1/slot0"));
+        Assert.False(GameObject.Find("UpgradeButton"));
+        Assert.True(Program.Press("SellButton"));
+        Assert.Equal(300f, Session.Money);
+        Engine.Frame();
+        Assert.True(slot.IsFree());
+    }
+
+    [Fact]
+    public void J7_AnUpgradeThatCannotBePaidIsOffAndARepairHealsForItsPrice()
+    {
+        StartToMainMenu();
+        EnterLevel("Level01");
+        Satellite gun = Place(Prefabs.Gun, "orbit1/slot0");
+        gun.MaxRankForThisSatellite = 2;
+        Session.ChangeMoney(-270);
+        Program.Click(SlotPosition("orbit1/slot0"));
+        Run(0.5f);
+        Assert.False(Program.Press("UpgradeButton"));
+        Assert.True(gun);
+
+        gun.ApplyTypedDamage(Prefabs.Damage(50, 0));
+        gun.InstantRepair();
+        Assert.Equal(gun.MaxHealth, gun.Health);
+        Assert.Equal(10f, Session.Money);
+    }
+
+    [Fact]
+    public void J8_DraggingTurnsAManualOrbitAndHighlightsIt()
+    {
+        StartToMainMenu();
+        EnterLevel("Level01");
+        Satellite gun = Place(Prefabs.Gun, "orbit2/slot0");
+        Camera camera = MainGameLogic.FindMainCamera();
+        GameObject orbit = GameObject.Find("Environment/Orbits/orbit1");
+        Vector3 slot = SlotPosition("orbit1/slot0");
+
+        Input.mousePosition = camera.WorldToScreenPoint(new Vector3(0, 0, -4));
+        Input.PressMouse(0);
+        Engine.Frame();
+        for (int i = 1; i <= 6; i++)
+        {
+            float angle = -90 + 15 * i;
+            Input.mousePosition = camera.WorldToScreenPoint(4 * new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), 0, Mathf.Sin(angle * Mathf.Deg2Rad)));
+            Engine.Frame();
+        }
+        Assert.Equal(new Color(0, 0, 0.75f, 1), orbit.GetComponent<LineCircle>().c1);
+        Input.ReleaseMouse(0);
+        Engine.Frame();
+
+        Vector3 turned = SlotPosition("orbit1/slot0");
+        Assert.True(Vector3.Distance(slot, turned) > 1, "slot at " + turned);
+        Assert.Equal(4f, turned.magnitude, 2);
+        Assert.Equal(new Color(0.8f, 0.8f, 0.8f, 1), orbit.GetComponent<LineCircle>().c1);
+    }
+
+    [Fact]
+    public void J8_ChoosingASatelliteHighlightsTheFreeSlotsOnly()
+    {
+        StartToMainMenu();
+        EnterLevel("Level01");
+        Engine.Frame();
+        Place(Prefabs.Gun, "orbit1/slot0");
+        Program.Press("ListButtonGeneratorSolar(Clone)");
+        Assert.True(GameObject.Find("Environment/Orbits/orbit1/slot0").GetComponent<PackedSprite>().IsHidden());
+        Assert.False(GameObject.Find("Environment/Orbits/orbit1/slot1").GetComponent<PackedSprite>().IsHidden());
+    }
+}
