@@ -51,7 +51,7 @@ public static class Prefabs
 
         Sweeper = Satellite<WeaponSatellite>("SweeperLevel1", "ListButtonSweeper", 100);
         Obj("Turret", Sweeper.gameObject).AddComponent<ControllableWeaponTurret>();
-        Sounds(Add<SweeperRay>(Sweeper.gameObject, "damage", Damage(0, 40), "range", 6f, "minimumRange", 0.1f, "sweeperRayRenderer", RayRenderer(Sweeper.gameObject)));
+        Sounds(Add<SweeperRay>(Sweeper.gameObject, "damage", Damage(0, 300), "range", 6f, "minimumRange", 0.1f, "sweeperRayRenderer", RayRenderer(Sweeper.gameObject)));
 
         Repair = Satellite<RepairStation>("RepairStationLevel1", "ListButtonRepairStation", 100, "range", 6f, "healAmount", 5f);
         RayRenderer(Repair.gameObject);
@@ -172,7 +172,7 @@ public static class Prefabs
 
     static void Area(Satellite station, string affects, bool value, string parameter, object amount)
     {
-        Sounds(Add<AreaOfEffect>(station.gameObject, "range", 6f, "duration", 0f, affects, value, "affectThisObject", false,
+        Sounds(Add<AreaOfEffect>(station.gameObject, "range", 9f, "duration", 100000f, affects, value, "affectThisObject", false,
             "areaOfEffectParameters", AreaParameters(parameter, amount)));
     }
 
