@@ -246,6 +246,7 @@ public static class Scenes
         GameObject menu = Obj("IngameMenu", gameLogic);
         GameObject panels = Obj("HowToPlayPanels", menu);
         UIPanelManager panelManager = panels.AddComponent<UIPanelManager>();
+        Obj("MenuPanel", panels).AddComponent<UIPanel>();
         for (int i = 1; i <= 4; i++)
         {
             GameObject panel = Obj("HowToPlayPanel" + i, panels);

@@ -164,7 +164,8 @@ public class UIPanelManager : MonoBehaviour
 {
     public enum MENU_DIRECTION { Auto, Forwards, Backwards }
     private UIPanelBase current;
-    public UIPanelBase CurrentPanel { get { return current; } }
+    /** The panel shown; at first the first child panel. */
+    public UIPanelBase CurrentPanel { get { return current ? current : GetComponentsInChildrenAll().FirstOrDefault(); } }
     public void BringIn(int panelIndex, MENU_DIRECTION dir)
     {
         foreach (UIPanelBase p in GetComponentsInChildrenAll())
