@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -13,8 +14,21 @@ public static class Program
     public static int Main(string[] args)
     {
         UnityEngine.Debug.LogToConsole = args.Contains("--log");
+        string served = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(served);
+        using GameServer server = new GameServer(served);
+        Scenes.StatisticsUrl = server.Url + "statsreceive";
+        Scenes.DataUrl = server.Url + "PrefabData.dat";
         Scenes.RegisterAll();
+        Engine.Build(() =>
+        {
+            Prefabs.Create();
+            PrefabDataManager writer = Kit.Add<PrefabDataManager>(Kit.Prefab("TuningDataWriter"), "dataVersion", 2,
+                "prefabs", new System.Collections.Generic.List<GameObject> { Prefabs.Gun.gameObject });
+            Kit.WriteTuningData(writer, Path.Combine(served, "PrefabData"));
+        });
         ToMainMenu();
+        Say("tuning data version " + VersionManager.GetDataVersion() + ", statistics uploads received " + (Directory.Exists(server.UploadFolder) ? Directory.GetFiles(server.UploadFolder).Length : 0));
         Say("progress: story level " + LevelCycle.Instance.CurrentStoryLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore()
             + ", upgrade points " + LevelCycle.Instance.ActiveLevelSession.TotalUpgradePoints);
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using static Kit;
 
@@ -11,6 +12,9 @@ public static class Scenes
 
     /// <summary>Where the statistics are posted: the GameServer stand-in on this machine.</summary>
     public static string StatisticsUrl = "http://127.0.0.1:8765/statsreceive";
+
+    /// <summary>Where the tuning data is downloaded from: the GameServer stand-in on this machine.</summary>
+    public static string DataUrl = "http://127.0.0.1:8765/PrefabData.dat";
 
     public static void RegisterAll()
     {
@@ -66,6 +70,8 @@ public static class Scenes
         }
         music.AddComponent<DontDestroyOnLoad>();
         Add<StatisticsCollector>(Obj("StatisticsCollector"), "statisticsUrl", StatisticsUrl);
+        Add<PrefabDataManager>(Obj("PrefabDataManager"), "dataUrl", DataUrl, "prefabs", new System.Collections.Generic.List<GameObject>(
+            new[] { Prefabs.Generator, Prefabs.Research, Prefabs.Gun, Prefabs.Cannon, Prefabs.SpaceRay }.Select(p => p.gameObject)));
         GameObject achievements = Obj("Achievements");
         achievements.AddComponent<Achievements>();
         achievements.AddComponent<DontDestroyOnLoad>();
@@ -77,6 +83,10 @@ public static class Scenes
         Add<WaitingScreen>(waiting, "progressBarSprite", Sprite(waiting, "ProgressBar"), "progressEndGlowSprite", Sprite(waiting, "ProgressEndGlow"));
         Obj("Loader").AddComponent<Loader>();
 
+        GameObject fps = Obj("FpsCounter");
+        fps.AddComponent<GUIText>();
+        fps.AddComponent<FpsCounter>();
+        fps.AddComponent<DontDestroyOnLoad>();
         GameObject scores = Obj("PersistentScores");
         Add<PersistentScoreTexts>(scores, "totalScoreText", Text(scores, "TotalScore"));
         scores.AddComponent<DontDestroyOnLoad>();
@@ -143,6 +153,41 @@ public static class Scenes
         }
 
         Add<ChallengeScrollerCreator>(Obj("Challenges", menu), "challengePanelPrefab", Prefabs.ChallengePanel);
+        BuildOptions(Obj("Options", menu));
+    }
+
+    /// <summary>The options: volumes, graphics quality, full screen, subtitles, language, and the Steam and leaderboard buttons.</summary>
+    static void BuildOptions(GameObject options)
+    {
+        Slider<VolumeSlider>(options, "SliderMusic", new string[0], "audioLayer", AudioManager.AudioLayer.Music);
+        Slider<VolumeSlider>(options, "SliderSound", new string[0], "audioLayer", AudioManager.AudioLayer.SoundEffects, "testEffect", Sound(options, "testEffect", 0.5f, false));
+        Slider<GraphicsQualitySlider>(options, "SliderGraphicsQuality", new[] { "quality_fastest", "quality_simple", "quality_good", "quality_fantastic" }, "localizeSliderValues", true);
+        foreach (System.Type toggle in new[] { typeof(FullscreenButton), typeof(SubtitlesButton), typeof(LanguageButton) })
+        {
+            UIStateToggleBtn button = Toggle(options, toggle.Name, "OnStateChanged");
+            button.scriptWithMethodToInvoke = (MonoBehaviour)button.gameObject.AddComponent(toggle);
+        }
+        Add<LanguageSwitch>(Text(options, "GermanOnlyNote", "Deutsch").gameObject, "visibleOnLanguage", Localizer.Language.German);
+        foreach (string name in new[] { "SteamButton", "LeaderboardButton" })
+        {
+            GameObject button = Obj(name, options);
+            button.AddComponent<BoxCollider>();
+            Text(button, "control_text", name);
+        }
+        GameObject.Find("Options/SteamButton").AddComponent<SteamButtonToggle>();
+        GameObject.Find("Options/LeaderboardButton").AddComponent<LeaderboardButtonToggle>();
+        Text(options, "SteamIdText").gameObject.AddComponent<SteamIdText>();
+    }
+
+    static T Slider<T>(GameObject parent, string name, string[] values, params object[] fields) where T : SliderControls
+    {
+        GameObject slider = Obj(name, parent);
+        slider.AddComponent<BoxCollider>();
+        slider.AddComponent<UIButton>();
+        GameObject knob = Obj("Knob", slider);
+        T controls = Add<T>(slider, "sliderKnob", knob, "valueText", Text(slider, "ValueText"), "valueEnumeration", values, "knobLimitLeft", -100f, "knobLimitRight", 100f);
+        for (int i = 0; i < fields.Length; i += 2) Set(controls, (string)fields[i], fields[i + 1]);
+        return controls;
     }
 
     public static void BuildPreLevel()

@@ -228,6 +228,7 @@ public class BackgroundMusic : MonoBehaviour
 
     void BossAttack(BossAttackEvent data)
     {
+        bossMusicStarted = true;
         ChangeMusic(ingameBoss);
         SetTimer(120.0f);
     }

@@ -67,6 +67,7 @@ public class LanguageButton : MonoBehaviour
 		}
 		
 		localizationChanged = true;
+		UserSettings.Save();
 		
 		localizer.ReLocalizeAllSpriteTexts();
 

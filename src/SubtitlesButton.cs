@@ -42,5 +42,6 @@ public class SubtitlesButton : MonoBehaviour {
         } else {
             audioManager.Subtitles = false;
         }
+        UserSettings.Save();
     }
 }

@@ -22,6 +22,7 @@ public class VolumeSlider : SliderControls
     {        
         // SliderValue is saved for this slider's own layer, music or sound.
         AudioManager.Instance.SetVolume(SliderValue, audioLayer);
+        AudioManager.Instance.SaveVolumes();
 
         PlayTestEffect();
     }
