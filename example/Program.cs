@@ -28,6 +28,14 @@ public static class Program
             Kit.WriteTuningData(writer, Path.Combine(served, "PrefabData"));
         });
         ToMainMenu();
+        if (args.Contains("arcade"))
+        {
+            Press("ArcadeButton");
+            RunUntil(() => Application.loadedLevelName == "Arcade", 5);
+            PlayArcade();
+            Engine.Shutdown();
+            return 0;
+        }
         Say("tuning data version " + VersionManager.GetDataVersion() + ", statistics uploads received " + (Directory.Exists(server.UploadFolder) ? Directory.GetFiles(server.UploadFolder).Length : 0));
         Say("progress: story level " + LevelCycle.Instance.CurrentStoryLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore()
             + ", upgrade points " + LevelCycle.Instance.ActiveLevelSession.TotalUpgradePoints);
@@ -89,6 +97,33 @@ public static class Program
         Say("medals: " + string.Join(", ", Enum.GetValues(typeof(MedalManager.Medals)).Cast<MedalManager.Medals>()
             .Where(m => LevelCycle.Instance.CurrentLevel.HasMedal(LevelCycle.Instance.Difficulty.ActiveDifficulty, m))));
         Say("next level open: " + LevelCycle.Instance.IsNextLevelOpen());
+    }
+
+    /// <summary>Builds a gun and a generator in the arcade and plays waves until the habitat falls.</summary>
+    public static void PlayArcade()
+    {
+        RunUntil(() => GameObject.Find("SatelliteScroller(Clone)"), 5);
+        Say("arcade satellites: " + string.Join(", ", LevelCycle.Instance.CurrentLevel.AvailableSatellites.Select(s => s.name)));
+        Build("ListButtonChainGun(Clone)", "orbit1/slot0");
+        int wave = 0;
+        bool clicked = false;
+        RunUntil(() =>
+        {
+            if (GameTime.TutorialPaused)
+            {
+                if (!clicked) Say("a tutorial note holds the game: click it away");
+                clicked = true;
+                Click(Vector3.zero);
+            }
+            if (LevelCycle.Instance.ActiveLevelSession.ArcadeWaveCount != wave)
+            {
+                wave = LevelCycle.Instance.ActiveLevelSession.ArcadeWaveCount;
+                Say("arcade wave " + wave + ", " + GameObject.Find("ScoreText").GetComponent<SpriteText>().Text + ", money " + LevelCycle.Instance.ActiveLevelSession.Money);
+            }
+            return Application.loadedLevelName == "PostLevel";
+        }, 300);
+        Frame();
+        Say("arcade over: score " + StatisticsCollector.Instance.GetLevelStatistics().score + ", arcade best " + StatisticsCollector.Instance.GetArcadeScore());
     }
 
     /// <summary>Runs the level to its end, printing the aliens in play, money, research and wave progress.</summary>

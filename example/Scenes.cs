@@ -27,6 +27,7 @@ public static class Scenes
         Engine.RegisterScene("PostLevel", BuildPostLevel);
         foreach (string level in new[] { "Level1", "Level2", "Challenge1", "Challenge2", "Challenge3" })
             Engine.RegisterScene(level, BuildLevel);
+        Engine.RegisterScene("Arcade", BuildArcade);
     }
 
     static void Cameras()
@@ -120,7 +121,8 @@ public static class Scenes
         Add<LevelParameters>(Obj(name, parent), "levelFile", file, "availableMoney", 300, "AvailableBuildBaySlots", 3,
             "AvailableSatellites", new[] { Prefabs.Generator, Prefabs.Research, Prefabs.Gun },
             "levelListItem", Prefabs.ListItem, "lockedLevelListItem", Prefabs.LockedListItem,
-            "researchPointTarget", 5, "medalMoneyTarget", 100, "cutsceneIn", cutsceneIn, "cutsceneOut", cutsceneOut);
+            "researchPointTarget", 5, "medalMoneyTarget", 100, "cutsceneIn", cutsceneIn, "cutsceneOut", cutsceneOut,
+            "encyclopediaEntriesSilentOpen", file == "Level1" ? new[] { "GorgDrone", "GorgSaucer", "SundroidKamikazoid", "SolarGenerator", "ResearchStationLevel1", "ChainGunLevel1" } : new string[0]);
     }
 
     /// <summary>A cutscene: the movie player with its subtitles; forced names for the intro.</summary>
@@ -236,6 +238,7 @@ public static class Scenes
 
         GameObject timeline = Obj("Timeline");
         timeline.AddComponent<Waves>();
+        if (Application.loadedLevelName == "Arcade") return;
         GameObject wormhole = Obj("Wormhole", timeline);
         Add<Wormhole>(wormhole, "openTime", 2f);
         wormhole.transform.position = points[0];
@@ -250,6 +253,42 @@ public static class Scenes
         }
         Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Drone, "navigationPath", navigation, "numberOfAliensToSpawn", 2, "delayBetweenSpawns", 1f);
         Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", navigation, "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 4f);
+    }
+
+    /// <summary>
+    /// The arcade: the level without its wormhole, two paths for the generated waves, and the
+    /// arcade logic with its enemies, wave texts, score text and asteroid spawner.
+    /// </summary>
+    public static void BuildArcade()
+    {
+        BuildLevel();
+        GameObject second = Obj("Path2", GameObject.Find("Paths"));
+        second.AddComponent<SplineNavigationPath>();
+        second.AddComponent<PathVisualizer>();
+        Vector3[] points = { new Vector3(-16, 0, 0), new Vector3(-10, 0, -6), new Vector3(-5, 0, -3), new Vector3(0, 0, 0) };
+        for (int i = 0; i < points.Length; i++) Obj("Point" + i, second).transform.position = points[i];
+
+        GameObject waveletTemplate = Prefab("WaveletTemplate");
+        waveletTemplate.AddComponent<Wavelet>();
+        GameObject waveInfo = Prefab("WaveInfoText");
+        Text(waveInfo, "Text");
+        Add<TimedObjectDestructor>(waveInfo, "timeOut", 3f);
+        GameObject spawner = Prefab("AsteroidSpawner");
+        Add<AsteroidSpawner>(spawner, "hazardPrefab", Prefabs.Asteroid, "spawnInterval", 2f);
+        GameObject tutorial = Prefab("ArcadeTutorial");
+        Add<TutorialNote>(tutorial, "tutorialContentsId", "arcade_tutorial");
+        Text(tutorial, "TutorialText");
+        tutorial.AddComponent<TutorialControls>();
+        GameObject arcade = Obj("ArcadeLogic");
+        Add<ArcadeLogic>(arcade, "waveletTemplatePrefab", waveletTemplate, "waveInfoTextPrefab", waveInfo, "asteroidSpawnerPrefab", spawner,
+            "arcadeTutorialPrefab", tutorial.GetComponent<TutorialControls>(), "scoreText", Text(arcade, "ScoreText"),
+            "gorgPath", new PathVisualizationParameters(), "brainriderPath", new PathVisualizationParameters(), "sunbotPath", new PathVisualizationParameters(),
+            "enemyPrefabs", new[] { Enemy(Prefabs.Drone, 10, 1, 1f), Enemy(Prefabs.Kamikazoid, 15, 2, 1.5f), Enemy(Prefabs.Saucer, 25, 3, 2f) });
+    }
+
+    static ArcadeEnemy Enemy(GameObject alien, int cost, int wave, float interval)
+    {
+        return new ArcadeEnemy { alienPrefab = alien, cost = cost, wave = wave, spawnInterval = interval };
     }
 
     /// <summary>

@@ -136,6 +136,8 @@ public class MainGameLogic : MonoBehaviour
 			mode = LevelSession.GameMode.Challenge;
 
 		LevelCycle.Instance.ActiveLevelSession.NewSession(mode);
+		foreach (string entry in level.EncyclopediaEntriesSilentOpen)
+			Encyclopedia.UnlockCardSilently(entry);
 		StatisticsCollector.Instance.LevelStarted();
 
 		levelStartTime = Time.timeSinceLevelLoad;

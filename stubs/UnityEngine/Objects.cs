@@ -45,8 +45,12 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static Object[] FindObjectsOfType(Type type)
         {
-            return Engine.SceneObjects().Where(g => g.active).SelectMany(g => g.components)
-                .Where(c => type.IsInstanceOfType(c)).Cast<Object>().ToArray();
+            Object[] found = Engine.SceneObjects().Where(g => g.active).SelectMany(g => g.components)
+                .Where(c => type.IsInstanceOfType(c) && !c.destroyed).Cast<Object>().ToArray();
+            // As in Unity, the array is of the type asked for, so callers may cast it.
+            Array typed = Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return (Object[])typed;
         }
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
