@@ -36,6 +36,12 @@ public static class Program
             Engine.Shutdown();
             return 0;
         }
+        if (args.Contains("tutorial"))
+        {
+            PlayTutorial();
+            Engine.Shutdown();
+            return 0;
+        }
         Say("tuning data version " + VersionManager.GetDataVersion() + ", statistics uploads received " + (Directory.Exists(server.UploadFolder) ? Directory.GetFiles(server.UploadFolder).Length : 0));
         Say("progress: story level " + LevelCycle.Instance.CurrentStoryLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore()
             + ", upgrade points " + LevelCycle.Instance.ActiveLevelSession.TotalUpgradePoints);
@@ -76,6 +82,12 @@ public static class Program
     {
         foreach (string button in buttons) Press(button);
         Say("chosen: " + string.Join(", ", LevelCycle.Instance.SelectedSatellites.Select(s => s.name)));
+        for (int note = 0; note < 5 && !GameObject.Find("LaunchLevelButton").GetComponent<BoxCollider>().enabled; note++)
+        {
+            Say("the selection tutorial shows a note: read it and click");
+            RunUntil(() => false, 1.2f);
+            Click(Vector3.zero);
+        }
         Press("LaunchLevelButton");
         RunUntil(() => GameObject.Find("SatelliteScroller(Clone)"), 10);
     }
@@ -97,6 +109,39 @@ public static class Program
         Say("medals: " + string.Join(", ", Enum.GetValues(typeof(MedalManager.Medals)).Cast<MedalManager.Medals>()
             .Where(m => LevelCycle.Instance.CurrentLevel.HasMedal(LevelCycle.Instance.Difficulty.ActiveDifficulty, m))));
         Say("next level open: " + LevelCycle.Instance.IsNextLevelOpen());
+    }
+
+    /// <summary>The tutorial level: reads and clicks away its notes, builds what it asks for, then skips the rest.</summary>
+    public static void PlayTutorial()
+    {
+        LevelCycle.Instance.CurrentLevel = LevelCycle.Instance.StoryLevels[0];
+        Application.LoadLevel("Tutorial");
+        SpriteText progress = null;
+        string step = "";
+        Func<bool> stepChanged = () =>
+        {
+            progress = progress ?? (GameObject.Find("TutorialLauncher/ProgressText") ? GameObject.Find("TutorialLauncher/ProgressText").GetComponent<SpriteText>() : null);
+            if (progress == null || progress.Text == step) return false;
+            step = progress.Text;
+            Say(step + (GameTime.TutorialPaused ? ", game paused for a note" : ""));
+            return true;
+        };
+        foreach (string[] action in new[] { new[] { "", "" }, new[] { "ListButtonGeneratorSolar(Clone)", "orbit1/slot1" }, new[] { "", "" }, new[] { "ListButtonResearchStation1(Clone)", "orbit1/slot0" } })
+        {
+            RunUntil(stepChanged, 20);
+            RunUntil(() => false, 1.2f);
+            Click(Vector3.zero);
+            if (action[0] != "") Build(action[0], action[1]);
+        }
+        RunUntil(stepChanged, 20);
+        Say("skip the rest of the tutorial");
+        Input.mousePosition = new Vector3(512 + 400, 384 + 300, 0);
+        Input.PressMouse(0);
+        Frame();
+        Input.ReleaseMouse(0);
+        RunUntil(() => false, 1);
+        Say("tutorial over: " + !GameObject.Find("TutorialLauncher") + ", wormhole open " + GameObject.Find("Timeline/Wormhole").GetComponent<Wormhole>().enabled
+            + ", research " + LevelCycle.Instance.ActiveLevelSession.ResearchPoints);
     }
 
     /// <summary>Builds a gun and a generator in the arcade and plays waves until the habitat falls.</summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using static Kit;
 
@@ -28,6 +29,7 @@ public static class Scenes
         foreach (string level in new[] { "Level1", "Level2", "Challenge1", "Challenge2", "Challenge3" })
             Engine.RegisterScene(level, BuildLevel);
         Engine.RegisterScene("Arcade", BuildArcade);
+        Engine.RegisterScene("Tutorial", BuildTutorial);
     }
 
     static void Cameras()
@@ -198,6 +200,61 @@ public static class Scenes
         GameObject selector = Obj("SatelliteSelector");
         Add<SatelliteSelector>(selector, "satelliteList", Obj("SatelliteList", selector).AddComponent<UIScrollList>());
         Button(null, "LaunchLevelButton", LevelCycle.Instance, "LaunchLevel");
+
+        // Before the first level is played, the selection is taught step by step.
+        LevelParameters level = LevelCycle.Instance.CurrentLevel;
+        if (level == LevelCycle.Instance.StoryLevels[0] && level.LevelCompletionState != LevelParameters.LevelCompletionStates.Passed)
+        {
+            GameObject launcher = Obj("SelectionTutorial");
+            Add<SelectionTutorialLauncher>(launcher, "tutorialProgressText", Text(launcher, "ProgressText"), "selectSatelliteInfo", Card("SelectSatelliteInfo", false),
+                "researchInfo", Card("ResearchInfo", false), "assignResearchInfo", Card("AssignResearchInfo", false), "upgradeInfo", Card("UpgradeInfo", false));
+            SkipButton(launcher);
+        }
+    }
+
+    /// <summary>A tutorial card: its controls and a note with its text.</summary>
+    static TutorialControls Card(string name, bool pauseGame = true)
+    {
+        GameObject card = Prefab(name);
+        GameObject note = Obj("Note", card);
+        Text(note, "TutorialText");
+        Add<TutorialNote>(note, "tutorialContentsId", "tutorial_" + Regex.Replace(name, "(?<=[a-z])([A-Z])", "_$1").ToLowerInvariant());
+        return Add<TutorialControls>(card, "pauseGame", pauseGame);
+    }
+
+    static TutorialArrow Arrow(string name)
+    {
+        GameObject arrow = Prefab(name);
+        arrow.AddComponent<PackedSprite>();
+        return arrow.AddComponent<TutorialArrow>();
+    }
+
+    /// <summary>The skip button in the GUI's top right corner, on the GUI layer.</summary>
+    static void SkipButton(GameObject launcher)
+    {
+        UIButton skip = Button(null, "SkipTutorialsButton", null, "");
+        skip.transform.position = new Vector3(400, 300, 0);
+        Set(skip.GetComponent<BoxCollider>(), "size", new Vector3(100, 40, 10));
+        Add<TutorialSkipButton>(skip.gameObject, "tutorialLauncher", launcher, "tutorialContentsId", "tutorial_skip");
+    }
+
+    /// <summary>The tutorial level: the first level's field with the mothership wavelet and the tutorial launcher.</summary>
+    public static void BuildTutorial()
+    {
+        BuildLevel();
+        GameObject wormhole = GameObject.Find("Timeline/Wormhole");
+        Add<Wavelet>(Obj("5Mothership", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", GameObject.Find("Paths/Path1").GetComponent<NavigationPath>(),
+            "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 20f);
+        GameObject launcher = Obj("TutorialLauncher");
+        GameObject marker = Obj("ChaingunPositionMarker");
+        marker.transform.position = new Vector3(0, 0, 7);
+        Add<TutorialLauncher>(launcher, "tutorialProgressText", Text(launcher, "ProgressText"), "chaingunPositionMarker", marker.AddComponent<SphereCollider>(),
+            "generalInfo", Card("GeneralInfo"), "generatorBuildInfo", Card("GeneratorBuildInfo"), "generatorBuiltMoney", Card("GeneratorBuiltMoney"),
+            "researchBuildInfo", Card("ResearchBuildInfo"), "researchPoints", Card("ResearchPoints"), "weaponInfo", Card("WeaponInfo"), "orbitInfo", Card("OrbitInfo"),
+            "chaingunPlacedInfo", Card("ChaingunPlacedInfo"), "damageInfo", Card("DamageInfo"), "repairInfo", Card("RepairInfo"), "finishedInfo", Card("FinishedInfo"),
+            "tutorialArrowSw", Arrow("ArrowSw"), "tutorialArrowN", Arrow("ArrowN"), "tutorialArrowE", Arrow("ArrowE"), "tutorialArrowW", Arrow("ArrowW"),
+            "chaingunPlacementArrow", Arrow("PlacementArrow"));
+        SkipButton(launcher);
     }
 
     /// <summary>
