@@ -87,6 +87,8 @@ public static class Prefabs
         Asteroid.tag = "Asteroid";
         Asteroid.layer = LayerMask.NameToLayer("AsteroidLayer");
         Add<SphereCollider>(Asteroid, "radius", 0.5f);
+        Asteroid.AddComponent<Renderer>();
+        Asteroid.AddComponent<DestroyObjectWhenOffCamera>();
         Sounds(Add<global::Asteroid>(Asteroid, "health", 10f, "deathExplosion", Effect("AsteroidExplosion"), "damage", Damage(25, 0), "accuracyDistortion", 0f));
     }
 

@@ -145,8 +145,24 @@ public static class Scenes
     {
         Cameras();
         GameObject menu = Obj("Menu");
-        Button(menu, "StoryButton", LevelCycle.Instance, "GoToCurrentLevel");
-        Button(menu, "ArcadeButton", LevelCycle.Instance, "StartArcade");
+        GameObject buttons = Obj("MenuButtons", menu);
+        Button(buttons, "1StoryButton", LevelCycle.Instance, "GoToCurrentLevel").name = "StoryButton";
+        Add<MenuItemUnlock>(Button(buttons, "ArcadeButton", LevelCycle.Instance, "StartArcade").gameObject, "unlockingLevel", "Level01", "openColor", Color.green);
+        UIButton encyclopedia = Button(buttons, "EncyclopediaButton", null, "OpenEncyclopedia");
+        encyclopedia.scriptWithMethodToInvoke = Add<EncyclopediaMenuButton>(encyclopedia.gameObject, "encyclopediaScrollerPrefab", EncyclopediaScrollerPrefab());
+        GameObject panels = Obj("MenuPanels", menu);
+        Obj("MainPanel", panels).AddComponent<UIPanel>();
+        GameObject creditsPanel = Obj("CreditsPanel", panels);
+        Add<UIPanel>(creditsPanel, "index", 1);
+        Add<Instancer>(creditsPanel, "prefab", CreditsPrefab());
+        UIButton back = Button(creditsPanel, "BackButton", null, "ExitMenu");
+        back.scriptWithMethodToInvoke = creditsPanel.AddComponent<DestroyButton>();
+        creditsPanel.SetActiveRecursively(false);
+        GameObject credits = Obj("CreditsButton", buttons);
+        credits.AddComponent<BoxCollider>();
+        Text(credits, "control_text", "Credits");
+        Add<UIBtnChangePanel>(credits, "panelManager", panels.AddComponent<UIPanelManager>(), "panel", 1);
+        Add<TextButtonList>(buttons, "lineOffset", new Vector3(0, -60, 0), "setFontSize", true, "fontSize", 48f);
 
         GameObject difficulty = Obj("Difficulty", menu);
         GameObject indicator = Obj("DifficultyIndicator", menu);
@@ -158,6 +174,62 @@ public static class Scenes
 
         Add<ChallengeScrollerCreator>(Obj("Challenges", menu), "challengePanelPrefab", Prefabs.ChallengePanel);
         BuildOptions(Obj("Options", menu));
+    }
+
+    /// <summary>
+    /// The encyclopedia: a scroll list of the unlocked cards with its page dots, the card screen it
+    /// opens, and the close button.
+    /// </summary>
+    static GameObject EncyclopediaScrollerPrefab()
+    {
+        GameObject cardBack = Prefab("EncyclopediaCardBack");
+        cardBack.AddComponent<BoxCollider>();
+        GameObject graphics = Obj("CardGraphics", cardBack);
+        Text(graphics, "CardName");
+        Sprite(graphics, "EncyclopediaSelectorFrames");
+        cardBack.AddComponent<UIButton>();
+
+        GameObject scroller = Prefab("EncyclopediaScrollerPrefab");
+        UIScrollList list = scroller.AddComponent<UIScrollList>();
+        EncyclopediaScroller controls = Add<EncyclopediaScroller>(scroller, "cardOpenedScreenPrefab", EncyclopediaPrefab(false),
+            "encyclopediaCardBack", cardBack, "encyclopediaCardBackMobile", cardBack, "gorgColor", Color.green);
+        list.scriptWithMethodToInvoke = controls;
+        list.methodToInvoke = "OpenCard";
+        GameObject dots = Prefab("PageDot");
+        Sprite(dots, "Full");
+        Sprite(dots, "Empty");
+        Add<ScrollPositionIndicator>(Obj("PageDots", scroller), "scrollList", list, "indicatorPrefab", dots, "indicatorOffset", new Vector3(20, 0, 0));
+        UIButton close = Button(scroller, "CloseButton", null, "Close");
+        close.scriptWithMethodToInvoke = close.gameObject.AddComponent<CloseEncyclopediaButton>();
+        return scroller;
+    }
+
+    /// <summary>The card screen: the card with its image, texts and stat stars.</summary>
+    public static Encyclopedia EncyclopediaPrefab(bool advanceOnClick)
+    {
+        GameObject card = Prefab("EncyclopediaEntry");
+        GameObject image = Obj("EncyclopediaCardImage", card);
+        image.AddComponent<GUITexture>();
+        image.AddComponent<TextureLoader>();
+        Text(image, "ImageHeaderText");
+        Text(image, "ImageNameText");
+        GameObject back = Obj("CardBack", card);
+        Text(back, "CardDescriptionText");
+        Text(back, "CardHeaderText");
+        FactionStats(back);
+
+        GameObject screen = Prefab("EncyclopediaScreen");
+        return Add<Encyclopedia>(screen, "encyclopediaEntry", card, "headerTextNode", Text(screen, "Header"), "keypressTextNode", Obj("KeypressText", screen),
+            "advanceCardOnMouseClick", advanceOnClick);
+    }
+
+    /// <summary>The credits roll.</summary>
+    static GameObject CreditsPrefab()
+    {
+        GameObject credits = Prefab("CreditsRoll");
+        credits.AddComponent<SpriteText>().Text = "Credits";
+        credits.AddComponent<Credits>();
+        return credits;
     }
 
     /// <summary>The options: volumes, graphics quality, full screen, subtitles, language, and the Steam and leaderboard buttons.</summary>
@@ -373,10 +445,7 @@ public static class Scenes
             "waveMarkerBrainriderPrefab", Add<PackedSprite>(Prefab("BrainMarker")));
         counter.transform.FindChild("Meter").GetComponent<PackedSprite>().width = 200;
 
-        GameObject stats = Obj("FactionStats", hud);
-        Add<FactionStatsController>(stats, "healthStat", Stat(stats, "Health"), "damageStat", Stat(stats, "Damage"), "rangeStat", Stat(stats, "Range"),
-            "speedStat", Stat(stats, "Speed"), "typeStat", Text(Obj("Type", stats), "TypeValueText").transform.parent.gameObject,
-            "weaknessStat", Text(Obj("Weakness", stats), "WeaknessValueText").transform.parent.gameObject);
+        FactionStats(hud);
         GameObject surveillance = Obj("SurveillanceScroller", hud);
         UIScrollList list = surveillance.AddComponent<UIScrollList>();
         SurveillanceScroller scroller = Add<SurveillanceScroller>(surveillance, "surveillanceListItemPrefab", new[] { SurveillanceItem(Prefabs.Drone), SurveillanceItem(Prefabs.Saucer) },
@@ -412,6 +481,14 @@ public static class Scenes
             Add<UIBtnChangePanel>(go, "panelManager", panelManager, "methodToInvoke", button[1], "scriptWithMethodToInvoke", go.AddComponent<HowToPlayControls>());
         }
         return gameLogic;
+    }
+
+    static void FactionStats(GameObject parent)
+    {
+        GameObject stats = Obj("FactionStats", parent);
+        Add<FactionStatsController>(stats, "healthStat", Stat(stats, "Health"), "damageStat", Stat(stats, "Damage"), "rangeStat", Stat(stats, "Range"),
+            "speedStat", Stat(stats, "Speed"), "typeStat", Text(Obj("Type", stats), "TypeValueText").transform.parent.gameObject,
+            "weaknessStat", Text(Obj("Weakness", stats), "WeaknessValueText").transform.parent.gameObject);
     }
 
     static FactionStat Stat(GameObject parent, string name)
@@ -476,6 +553,10 @@ public static class Scenes
         foreach (MedalManager.Medals medal in System.Enum.GetValues(typeof(MedalManager.Medals)))
             Sprite(medals, medal.ToString());
         medals.AddComponent<MedalManager>();
+        Add<NewSatelliteInfo>(Obj("NewSatelliteInfo", results), "encyclopediaPrefab", EncyclopediaPrefab(true));
+        GameObject token = Obj("UpgradeTokenInfo", results);
+        token.AddComponent<SpriteText>();
+        Add<UpgradeTokenInfo>(token, "effects", Obj("TokenEffects", token));
 
         GameObject proceed = Obj("ContinueButton");
         ContinueButtonControls continueControls = proceed.AddComponent<ContinueButtonControls>();

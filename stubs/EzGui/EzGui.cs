@@ -134,10 +134,16 @@ public class UIStateToggleBtn : AutoSpriteControlBase
     }
 }
 
-/** A button that belongs to a panel manager; the scripts it calls move the panels. */
+/** A button that belongs to a panel manager: a press brings in its panel, where it names one (-1: none). */
 public class UIBtnChangePanel : UIButton
 {
     public UIPanelManager panelManager;
+    public int panel = -1;
+    protected override void Tapped()
+    {
+        base.Tapped();
+        if (panel >= 0 && panelManager) panelManager.BringIn(panel, UIPanelManager.MENU_DIRECTION.Forwards);
+    }
 }
 
 /** Counts input locks; while any is held no control takes a press. */

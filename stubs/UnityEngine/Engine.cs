@@ -53,6 +53,7 @@ namespace UnityEngine
             QualitySettings.currentLevel = QualityLevel.Good;
             AudioListener.volume = 1;
             Physics.touching.Clear();
+            Random.seed = 0;
         }
 
         /** Ends the run as the engine does on quit: OnApplicationQuit, then every object is destroyed. */
@@ -324,7 +325,7 @@ namespace UnityEngine
                 if (w is WaitForSeconds) ready = Time.time >= c.resumeTime;
                 else if (w is WaitForEndOfFrame) ready = true;
                 else if (w is AsyncOperation) ready = ((AsyncOperation)w).isDone;
-                else if (w is WWW) ready = ((WWW)w).isDone;
+                else if (w is WWW) ready = c.frame < Time.frameCount && ((WWW)w).WaitDone();
                 else if (w is Coroutine) ready = ((Coroutine)w).done;
                 else ready = c.frame < Time.frameCount;
                 if (ready) Step(c);

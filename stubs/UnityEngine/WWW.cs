@@ -27,6 +27,13 @@ namespace UnityEngine
         }
 
         internal bool isDone { get { return request.IsCompleted; } }
+
+        /** Waits for the answer, so that a run sees it one frame after the request whatever the network's speed. */
+        internal bool WaitDone()
+        {
+            try { request.Wait(TimeSpan.FromSeconds(15)); } catch (AggregateException) { }
+            return isDone;
+        }
         public byte[] bytes { get { return isDone ? data : new byte[0]; } }
         public string error { get { return isDone ? failure : null; } }
         public void Dispose() { }

@@ -56,6 +56,10 @@ public class TutorialTests : HostTest
         foreach (string seen in new[] { "GorgDrone", "GorgSaucer", "SundroidKamikazoid", "ChainGunLevel1", "SolarGenerator" })
             Encyclopedia.UnlockCardSilently(seen);
         GameProgress.SetBool(ArcadeLogic.tutorialKey, true);
+        Assert.False(Program.Press("ArcadeButton"));
+        Level("Level01").LevelCompletionState = LevelParameters.LevelCompletionStates.Passed;
+        Application.LoadLevel("MainMenu");
+        Engine.Frame();
         Assert.True(Program.Press("ArcadeButton"));
         Program.RunUntil(() => Application.loadedLevelName == "Arcade", 5);
         Program.RunUntil(() => GameObject.Find("SatelliteScroller(Clone)"), 5);
