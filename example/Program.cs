@@ -104,6 +104,12 @@ public static class Program
         Build("ListButtonResearchStation1(Clone)", "orbit2/slot0");
         Say("money " + session.Money);
         WatchLevel();
+        for (int card = 0; card < 10 && (GameObject.Find("NewSatelliteInfo") && Kit.Get<bool>(GameObject.Find("NewSatelliteInfo").GetComponent<NewSatelliteInfo>(), "inputLocked") || GameObject.Find("Encyclopedia")); card++)
+        {
+            RunUntil(() => false, 1);
+            if (GameObject.Find("EncyclopediaCard")) Say("new entry card: " + GameObject.Find("EncyclopediaCard/CardBack/CardHeaderText").GetComponent<SpriteText>().Text);
+            Click(Vector3.zero);
+        }
         Say("result: " + (session.Victory ? "won" : "lost") + ", enemies destroyed " + StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed
             + ", score " + StatisticsCollector.Instance.GetLevelStatistics().score + ", upgrade token " + session.UpgradeTokenEarned);
         Say("medals: " + string.Join(", ", Enum.GetValues(typeof(MedalManager.Medals)).Cast<MedalManager.Medals>()

@@ -124,7 +124,7 @@ public static class Scenes
             "AvailableSatellites", new[] { Prefabs.Generator, Prefabs.Research, Prefabs.Gun },
             "levelListItem", Prefabs.ListItem, "lockedLevelListItem", Prefabs.LockedListItem,
             "researchPointTarget", 5, "medalMoneyTarget", 100, "cutsceneIn", cutsceneIn, "cutsceneOut", cutsceneOut,
-            "encyclopediaEntriesSilentOpen", file == "Level1" ? new[] { "GorgDrone", "GorgSaucer", "SundroidKamikazoid", "SolarGenerator", "ResearchStationLevel1", "ChainGunLevel1" } : new string[0]);
+            "encyclopediaEntriesSilentOpen", file == "Level1" ? new[] { "GorgDrone", "GorgSaucer", "SundroidKamikazoid" } : new string[0]);
     }
 
     /// <summary>A cutscene: the movie player with its subtitles; forced names for the intro.</summary>

@@ -13,6 +13,8 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5;
         public float nearClipPlane = 0.3f;
+        /** The layers the camera renders. */
+        public int cullingMask = -1;
 
         public static Camera main
         {
@@ -56,6 +58,7 @@ namespace UnityEngine
             {
                 bool visible = cameras.Any(c =>
                 {
+                    if ((c.cullingMask & (1 << r.gameObject.layer)) == 0) return false;
                     Vector3 v = c.WorldToViewportPoint(r.transform.position);
                     return v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
                 });
