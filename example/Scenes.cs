@@ -554,6 +554,9 @@ public static class Scenes
             Sprite(medals, medal.ToString());
         medals.AddComponent<MedalManager>();
         Add<NewSatelliteInfo>(Obj("NewSatelliteInfo", results), "encyclopediaPrefab", EncyclopediaPrefab(true));
+        GameObject upgradeNote = (GameObject)Object.Instantiate(Card("UpgradeInfo", false).gameObject);
+        upgradeNote.name = "UpgradeTutorial";
+        Add<TutorialUpgrade>(upgradeNote, "stageForRemoval", TutorialUpgrade.TutorialStages.UpgradeTutorial);
         GameObject token = Obj("UpgradeTokenInfo", results);
         token.AddComponent<SpriteText>();
         Add<UpgradeTokenInfo>(token, "effects", Obj("TokenEffects", token));

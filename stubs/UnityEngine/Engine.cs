@@ -165,12 +165,6 @@ namespace UnityEngine
             }
         }
 
-        /** Runs frames until the given real time has passed. */
-        public static void Run(float seconds, float dt = 1f / 30f)
-        {
-            for (float t = 0; t < seconds; t += dt) Frame(dt);
-        }
-
         internal static IEnumerable<MonoBehaviour> LiveBehaviours()
         {
             return allObjects.Where(g => g.Live).SelectMany(g => g.components.OfType<MonoBehaviour>())

@@ -85,6 +85,7 @@ public abstract class HostTest : Fresh
     protected HostTest()
     {
         Scenes.StatisticsUrl = "http://127.0.0.1:1/statsreceive";
+        Scenes.DataUrl = "http://127.0.0.1:1/PrefabData.dat";
         Scenes.RegisterAll();
     }
 

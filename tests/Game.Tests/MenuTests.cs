@@ -49,6 +49,8 @@ public class MenuTests : HostTest
         EnterLevel("Level01");
         LevelCycle.Instance.GoToPostLevel(true);
         Program.RunUntil(() => Application.loadedLevelName == "PostLevel", 3);
+        Run(0.2f);
+        Assert.True(GameObject.Find("UpgradeTutorial").GetComponent<TutorialControls>().IsActive());
         Run(3);
         Assert.True(GameObject.Find("Encyclopedia"));
         Assert.Equal("Solar Generator", GameObject.Find("EncyclopediaCard/CardBack/CardHeaderText").GetComponent<SpriteText>().Text);
