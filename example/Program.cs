@@ -16,7 +16,19 @@ public static class Program
         UnityEngine.Debug.LogToConsole = args.Contains("--log");
         string served = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(served);
-        using GameServer server = new GameServer(served);
+        try
+        {
+            using (GameServer server = new GameServer(served)) return Play(args, server, served);
+        }
+        finally
+        {
+            Directory.Delete(served, true);
+        }
+    }
+
+    /// <summary>Starts the game against the server and plays the story, the arcade or the tutorial.</summary>
+    static int Play(string[] args, GameServer server, string served)
+    {
         Scenes.StatisticsUrl = server.Url + "statsreceive";
         Scenes.DataUrl = server.Url + "PrefabData.dat";
         Scenes.RegisterAll();
