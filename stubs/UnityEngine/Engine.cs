@@ -370,7 +370,7 @@ namespace UnityEngine
             foreach (Transform child in source.transform.children)
             {
                 GameObject childCopy = CopyHierarchy(child.gameObject, map);
-                childCopy.transform.parentLink(copy.transform);
+                childCopy.transform.Attach(copy.transform);
             }
             return copy;
         }
@@ -416,15 +416,6 @@ namespace UnityEngine
             object copy = Activator.CreateInstance(value.GetType(), true);
             CopyFields(value, copy, map);
             return copy;
-        }
-    }
-
-    internal static class TransformLinks
-    {
-        internal static void parentLink(this Transform child, Transform parent)
-        {
-            typeof(Transform).GetField("parentTransform", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(child, parent);
-            parent.children.Add(child);
         }
     }
 

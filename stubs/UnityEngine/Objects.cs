@@ -235,6 +235,13 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
+        /** Links a copied child under its copied parent, keeping its local values. */
+        internal void Attach(Transform newParent)
+        {
+            parentTransform = newParent;
+            newParent.children.Add(this);
+        }
+
         internal Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         internal IEnumerable<Transform> SelfAndDescendants()
         {
