@@ -20,6 +20,11 @@ public static class Program
         {
             using (GameServer server = new GameServer(served)) return Play(args, server, served);
         }
+        catch (OperationCanceledException)
+        {
+            Console.WriteLine("== the game quit");
+            return 0;
+        }
         finally
         {
             Directory.Delete(served, true);
@@ -60,6 +65,9 @@ public static class Program
 
         Press("Hard");
         Say("difficulty: " + LevelCycle.Instance.Difficulty.ActiveDifficulty);
+        Press("LanguageButton");
+        Say("language: " + Localizer.Instance.CurrentLanguage);
+        Press("LanguageButton");
         Press("StoryButton");
         RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
         ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)", "ListButtonResearchStation1(Clone)");
@@ -198,8 +206,9 @@ public static class Program
         {
             int now = GameObject.FindGameObjectsWithTag("Alien").Length;
             Habitat habitat = MainGameLogic.FindGameLogic() ? MainGameLogic.FindGameLogic().GetHabitat() : null;
+            GameObject glow = GameObject.Find("WaveCounter/Glow");
             if (now != aliens && habitat) Say("aliens in play: " + now + ", habitat " + habitat.Health + ", money " + session.Money + ", research " + session.ResearchPoints
-                + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00"));
+                + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00") + (glow ? ", meter glow at x " + glow.transform.localPosition.x.ToString("0") : ""));
             aliens = now;
             return Application.loadedLevelName == "PostLevel";
         }, 120);
@@ -224,10 +233,11 @@ public static class Program
         for (float t = 0; t < seconds && !condition(); t += 1f / 30f) Frame();
     }
 
-    /// <summary>Runs one frame and prints the scene when it changes.</summary>
+    /// <summary>Runs one frame and prints the scene when it changes; once the game has quit, the run ends.</summary>
     public static void Frame()
     {
         Engine.Frame();
+        if (Engine.QuitRequested) throw new OperationCanceledException("the game quit");
         if (Application.loadedLevelName != scene)
         {
             scene = Application.loadedLevelName;

@@ -33,7 +33,7 @@ public abstract class SpriteRoot : MonoBehaviour
     public float truncateRight = 1, truncateTop = 1;
     private bool hidden;
     public Vector2 TopLeft { get { return new Vector2(-width / 2, height / 2); } }
-    public Vector2 BottomRight { get { return new Vector2(width / 2, -height / 2); } }
+    public Vector2 BottomRight { get { return new Vector2(width * (truncateRight - 0.5f), -height / 2); } }
     public void Hide(bool tf) { hidden = tf; }
     public bool IsHidden() { return hidden; }
     public void SetColor(Color c) { color = c; }

@@ -26,7 +26,7 @@ namespace UnityEngine
         /** Called once a frame after Update, for stand-ins that run on their own (GUI animations). */
         public static event Action Frames;
 
-        /** Set by Application.Quit. */
+        /** Set by Application.Quit: the run ends with the frame, and later frames do nothing. */
         public static bool QuitRequested { get; internal set; }
 
         /** Starts afresh: no objects, no scenes, time at zero. */
@@ -108,9 +108,10 @@ namespace UnityEngine
 
         private static void LoadPendingLevel()
         {
+            // The level still loads while the old scene is torn down: isLoadingLevel holds in its OnDisable.
             string name = pendingLevel;
-            pendingLevel = null;
             DestroyAll(SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray());
+            pendingLevel = null;
             Application.loadedLevelName = name;
             Time.levelLoadTime = Time.time;
             Build(scenes[name]);
@@ -123,6 +124,7 @@ namespace UnityEngine
         /** Runs one frame of dt seconds of real time (scaled by Time.timeScale for game time). */
         public static void Frame(float dt = 1f / 30f)
         {
+            if (QuitRequested) return;
             if (LevelPending && Time.frameCount == 0) LoadPendingLevel();
             Time.frameCount++;
             StartNew();
@@ -152,7 +154,8 @@ namespace UnityEngine
                 DestroyNow(o);
             }
             Input.EndFrame();
-            if (LevelPending) LoadPendingLevel();
+            if (LevelPending && !QuitRequested) LoadPendingLevel();
+            if (QuitRequested) Shutdown();
         }
 
         /** Start comes before a behaviour's first FixedUpdate or Update. */

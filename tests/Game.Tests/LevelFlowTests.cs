@@ -50,7 +50,9 @@ public class LevelFlowTests : HostTest
         GameObject counter = GameObject.Find("WaveCounter");
         Assert.Equal(new[] { -33f, 100f }, counter.GetComponentsInChildren<PackedSprite>().Where(s => s.name.EndsWith("(Clone)")).Select(s => Mathf.Round(s.transform.localPosition.x)));
         Run(2.5f);
-        Assert.Equal(MainGameLogic.FindGameLogic().CurrentWaveProgress(), counter.transform.FindChild("Meter").GetComponent<PackedSprite>().truncateRight, 1);
+        float shown = counter.transform.FindChild("Meter").GetComponent<PackedSprite>().truncateRight;
+        Assert.Equal(MainGameLogic.FindGameLogic().CurrentWaveProgress(), shown, 1);
+        Assert.Equal(-100 + 200 * shown, counter.transform.FindChild("Glow").localPosition.x, 3);
 
         UIScrollList list = GameObject.Find("SurveillanceScroller").GetComponent<UIScrollList>();
         Assert.Equal(2, list.Count);

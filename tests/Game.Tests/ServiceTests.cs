@@ -71,6 +71,10 @@ public class ServiceTests : HostTest
         Localizer.Instance.Resolve("no_such_text", ref text);
         Assert.Equal("LOC_ERROR:no_such_text", text.Text);
 
+        Assert.True(Program.Press("StoryButton"));
+        Program.RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        Run(1);
+        Assert.Equal("PreLevel", Application.loadedLevelName);
         Application.LoadLevel("MainMenu");
         Engine.Frame();
         Assert.True(GameObject.Find("GermanOnlyNote"));
@@ -234,5 +238,24 @@ public class ServiceTests : HostTest
         AssertUtility.Check(false, "second");
         Assert.Contains("[error] second", UnityEngine.Debug.Messages);
         Assert.False(Engine.QuitRequested);
+    }
+
+    [System.Runtime.InteropServices.DllImport("libc")]
+    private static extern int setenv(string name, string value, int overwrite);
+
+    [Fact]
+    public void J32_CancelOnTheFirstFailedCheckEndsTheRun()
+    {
+        StartToMainMenu();
+        setenv("MESSAGEBOX_ANSWER", "Cancel", 1);
+        try { LevelCycle.Instance.FindLevelByName("Level99"); }
+        finally { setenv("MESSAGEBOX_ANSWER", "OK", 1); }
+        Assert.Throws<System.OperationCanceledException>(() => Program.Frame());
+        int frame = Time.frameCount;
+        Engine.Frame();
+        Engine.Shutdown();
+        Assert.Equal(frame, Time.frameCount);
+        Assert.False(GameObject.Find("LevelCycle"));
+        Assert.Single(UnityEngine.Debug.Messages, m => m.StartsWith("[log] Time played"));
     }
 }
