@@ -8,7 +8,7 @@ using static Kit;
 public static class Prefabs
 {
     public static Satellite Generator, Research, Gun, Cannon, SpaceRay, BeamLink, Sweeper, Repair, Shield, Webber, Radar, Bomb;
-    public static GameObject Drone, Saucer, Kamikazoid, Abductor, Breeder, Parasite, Lancer, Asteroid, Bullet, AlienBullet;
+    public static GameObject Drone, Saucer, Kamikazoid, Abductor, Breeder, Parasite, Lancer, Mothership, Asteroid, SunLancer, Bullet, AlienBullet;
     public static GameObject ListItem, LockedListItem, ChallengePanel, SatelliteScroller;
 
     public static void Create()
@@ -63,7 +63,7 @@ public static class Prefabs
         Area(Radar, "affectSatellites", true, "WeaponRangeBonusInArea", 2f);
 
         GameObject blast = Prefab("ElectroBlast");
-        Sounds(Add<AreaOfEffect>(blast, "range", 3f, "duration", 0.5f, "affectAliens", true, "affectThisObject", false,
+        Sounds(Add<AreaOfEffect>(blast, "range", 6f, "duration", 0.5f, "affectAliens", true, "affectThisObject", false,
             "areaOfEffectParameters", AreaParameters("damagePerSecondInArea", Damage(0, 200))));
         Bomb = Satellite<BombSatellite>("ElectroBomb", "ListButtonElectroBomb", 50, "detonationPrefab", blast, "instantExplosion", false);
 
@@ -82,6 +82,16 @@ public static class Prefabs
             "speedOnSpline", 2f, "habitatKillZoneRadius", 1.5f, "timeToStayInKillZone", 1f, "raySound", Sound(Abductor, "raySound", 1, true)));
         Lancer = Alien("SundroidLancer", global::Alien.Race.Sundroid, 30, 20);
         Lancer.AddComponent<DirectAttackNavigator>();
+        Mothership = Alien("GorgMothership", global::Alien.Race.Gorg, 150, 100);
+        Set(Mothership.GetComponent<global::Alien>(), "destructAchievement", Achievements.AchievementType.GorgMothership);
+        AlienGun(Mothership, 1, 9);
+        Sounds(Add<AreaOfEffect>(Mothership, "range", 3f, "duration", 100000f, "affectSatellites", true, "affectThisObject", false,
+            "areaOfEffectParameters", AreaParameters("damagePerSecondInArea", Damage(0, 5))));
+
+        // The sun lance: a beam along its turret that burns the satellites and the habitat in its way.
+        SunLancer = Prefab("SunLancer");
+        Obj("Turret", SunLancer).AddComponent<SunLanceHost>();
+        Add<SunLance>(SunLancer, "damage", Damage(0, 10), "range", 16f, "soundEffect", Sound(SunLancer, "lance"));
 
         Asteroid = Prefab("Asteroid");
         Asteroid.tag = "Asteroid";
@@ -198,10 +208,10 @@ public static class Prefabs
     }
 
     /// <summary>An alien's gun, shooting the habitat and satellites.</summary>
-    static void AlienGun(GameObject alien, float damage)
+    static void AlienGun(GameObject alien, float damage, float range = 3)
     {
         Obj("ShootingPivot", alien);
         Controller(alien, Sounds(Add<ProjectileShooter>(Obj("Weapon", alien), "projectile", AlienBullet, "shootingPivotHost", alien,
-            "damage", Damage(damage, 0), "range", 3f, "minimumRange", 0.1f)), false);
+            "damage", Damage(damage, 0), "range", range, "minimumRange", 0.1f)), false);
     }
 }

@@ -10,10 +10,13 @@ using UnityEngine;
 public static class Program
 {
     static string scene = "";
+    static int logRead;
 
     public static int Main(string[] args)
     {
         UnityEngine.Debug.LogToConsole = args.Contains("--log");
+        // The game keeps its files in the local application data folder, which .NET names only once it exists.
+        Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
         string served = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(served);
         try
@@ -31,7 +34,7 @@ public static class Program
         }
     }
 
-    /// <summary>Starts the game against the server and plays the story, the arcade or the tutorial.</summary>
+    /// <summary>Starts the game against the server and plays the story, the arcade, the tutorial or the challenges.</summary>
     static int Play(string[] args, GameServer server, string served)
     {
         Scenes.StatisticsUrl = server.Url + "statsreceive";
@@ -45,24 +48,28 @@ public static class Program
             Kit.WriteTuningData(writer, Path.Combine(served, "PrefabData"));
         });
         ToMainMenu();
-        if (args.Contains("arcade"))
-        {
-            Press("ArcadeButton");
-            RunUntil(() => Application.loadedLevelName == "Arcade", 5);
-            PlayArcade();
-            Engine.Shutdown();
-            return 0;
-        }
-        if (args.Contains("tutorial"))
-        {
-            PlayTutorial();
-            Engine.Shutdown();
-            return 0;
-        }
         Say("tuning data version " + VersionManager.GetDataVersion() + ", statistics uploads received " + (Directory.Exists(server.UploadFolder) ? Directory.GetFiles(server.UploadFolder).Length : 0));
         Say("progress: story level " + LevelCycle.Instance.CurrentStoryLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore()
             + ", upgrade points " + LevelCycle.Instance.ActiveLevelSession.TotalUpgradePoints);
+        if (args.Contains("arcade"))
+        {
+            if (Press("ArcadeButton")) PlayArcade();
+            else Say("the arcade opens once Level01 is passed: play the story first");
+        }
+        else if (args.Contains("tutorial")) PlayTutorial();
+        else if (args.Contains("challenges")) PlayChallenges();
+        else PlayStory();
+        Engine.Shutdown();
+        Say("saved: story level " + GameProgress.GetInt("LastStoryLevel") + ", upgrade points " + GameProgress.GetInt(LevelSession.UpgradePointKey));
+        return 0;
+    }
 
+    /// <summary>
+    /// The story: the first level won (its tutorial skipped), the second lost without defence, then
+    /// retried and won, its closing movie, and back in the main menu the arcade.
+    /// </summary>
+    static void PlayStory()
+    {
         Press("Hard");
         Say("difficulty: " + LevelCycle.Instance.Difficulty.ActiveDifficulty);
         Press("LanguageButton");
@@ -71,22 +78,54 @@ public static class Program
         Press("StoryButton");
         RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
         ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)", "ListButtonResearchStation1(Clone)");
-        PlayLevel();
-
-        if (GameObject.Find("ContinueButton"))
+        PlayLevel("ListButtonChainGun(Clone)", "orbit1/slot0", "ListButtonGeneratorSolar(Clone)", "orbit1/slot0", "ListButtonGeneratorSolar(Clone)", "orbit1/slot1",
+            "ListButtonResearchStation1(Clone)", "orbit2/slot0");
+        if (!Press("Button")) return;
+        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        ChooseAndLaunch("ListButtonChainGun(Clone)");
+        Say("no defence built in " + Application.loadedLevelName);
+        WatchLevel();
+        ReadNewCards();
+        Say("result: " + (LevelCycle.Instance.ActiveLevelSession.Victory ? "won" : "lost") + ", game over shown: " + (bool)GameObject.Find("GameOverBanner(Clone)")
+            + ", continue offered: " + (bool)GameObject.Find("ContinueButton"));
+        Press("RetryButton");
+        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonCannon(Clone)", "ListButtonRepairStation(Clone)");
+        PlayLevel("ListButtonChainGun(Clone)", "orbit1/slot0", "ListButtonCannon(Clone)", "orbit1/slot1", "ListButtonRepairStation(Clone)", "orbit2/slot0");
+        if (Press("Button"))
         {
-            Press("Button");
-            RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+            RunUntil(() => Application.loadedLevelName == "PreLevel", 10);
             ChooseAndLaunch("ListButtonChainGun(Clone)");
-            Say("no defence built in " + Application.loadedLevelName);
-            WatchLevel();
-            Say("result: " + (LevelCycle.Instance.ActiveLevelSession.Victory ? "won" : "lost") + ", game over shown: " + (bool)GameObject.Find("GameOverBanner(Clone)")
-                + ", continue offered: " + (bool)GameObject.Find("ContinueButton"));
+            Press("ExitButton");
+            RunUntil(() => Application.loadedLevelName == "MainMenu", 5);
         }
+        Frame();
+        Say("main menu: total score shown " + GameObject.Find("PersistentScores/TotalScore").GetComponent<SpriteText>().Text);
+        if (Press("ArcadeButton")) PlayArcade();
+    }
 
-        Engine.Shutdown();
-        Say("saved: story level " + GameProgress.GetInt("LastStoryLevel") + ", upgrade points " + GameProgress.GetInt(LevelSession.UpgradePointKey));
-        return 0;
+    /// <summary>Plays each challenge of the first chapter's list in turn, and the one the last leads on to.</summary>
+    static void PlayChallenges()
+    {
+        UIScrollList list = GameObject.Find("Group1/ChallengeList").GetComponent<UIScrollList>();
+        Say("chapter 1 challenges: " + string.Join(", ", Enumerable.Range(0, list.Count).Select(i => list.GetItem(i).gameObject.name)));
+        if (!LevelCycle.Instance.FindLevelByName("Challenge01").IsOpen())
+        {
+            Say("challenges open once their chapter's story level is won with its money medal: play the story first");
+            return;
+        }
+        ((UIButton)list.GetItem(0)).Press();
+        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        ChooseAndLaunch("ListButtonGeneratorSolar(Clone)", "ListButtonChainGun(Clone)", "ListButtonElectroBomb(Clone)");
+        PlayLevel("ListButtonGeneratorSolar(Clone)", "orbit1/slot0", "ListButtonChainGun(Clone)", "orbit1/slot1", "ListButtonElectroBomb(Clone)", "");
+        Press("Button");
+        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        ChooseAndLaunch("ListButtonResearchStation1(Clone)", "ListButtonChainGun(Clone)", "ListButtonWebber(Clone)");
+        PlayLevel("ListButtonResearchStation1(Clone)", "orbit1/slot0", "ListButtonChainGun(Clone)", "orbit1/slot1", "ListButtonWebber(Clone)", "orbit2/slot0");
+        Press("Button");
+        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)", "ListButtonResearchStation1(Clone)");
+        PlayLevel("ListButtonChainGun(Clone)", "orbit1/slot0", "ListButtonGeneratorSolar(Clone)", "orbit1/slot1", "ListButtonResearchStation1(Clone)", "orbit2/slot0");
     }
 
     /// <summary>Loads the first scene and runs until the main menu is up.</summary>
@@ -101,6 +140,7 @@ public static class Program
     public static void ChooseAndLaunch(params string[] buttons)
     {
         foreach (string button in buttons) Press(button);
+        Say("pre-level of " + LevelCycle.Instance.CurrentLevel.name + " offers: " + string.Join(", ", GameObject.Find("SatelliteList").transform.Cast<Transform>().Select(t => t.name)));
         Say("chosen: " + string.Join(", ", LevelCycle.Instance.SelectedSatellites.Select(s => s.name)));
         for (int note = 0; note < 5 && !GameObject.Find("LaunchLevelButton").GetComponent<BoxCollider>().enabled; note++)
         {
@@ -112,69 +152,114 @@ public static class Program
         RunUntil(() => GameObject.Find("SatelliteScroller(Clone)"), 10);
     }
 
-    /// <summary>Builds the gun, the generator and the research station into slots, then plays until the post-level.</summary>
-    public static void PlayLevel()
+    /// <summary>
+    /// Skips the level's tutorial, if it has one; then builds each button's satellite into its slot
+    /// (a bomb, with no slot, is dropped once an alien nears the habitat) and plays until the
+    /// post-level, reading the new-entry cards there.
+    /// </summary>
+    public static void PlayLevel(params string[] builds)
     {
         LevelSession session = LevelCycle.Instance.ActiveLevelSession;
-        Say("money " + session.Money);
-        Build("ListButtonChainGun(Clone)", "orbit1/slot0");
-        Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot0");
-        Say("a second build on the taken slot: money still " + session.Money);
-        Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot1");
-        Build("ListButtonResearchStation1(Clone)", "orbit2/slot0");
-        Say("money " + session.Money);
+        if (GameObject.Find("TutorialLauncher"))
+        {
+            RunUntil(() => GameTime.TutorialPaused, 3);
+            ReadNote();
+            Input.mousePosition = new Vector3(512 + 400, 384 + 300, 0);
+            Click();
+            Say("the level's tutorial is skipped");
+        }
+        IngameLevel level = MainGameLogic.FindGameLogic().GetIngameLevel();
+        UIScrollList enemies = GameObject.Find("SurveillanceScroller").GetComponent<UIScrollList>();
+        Say("money " + session.Money + ", alien speed x" + level.AlienSpeedFactor + ", damage x" + level.AlienDamageFactor + ", bounty x" + level.AlienBountyFactor
+            + ", surveillance list: " + string.Join(", ", Enumerable.Range(0, enemies.Count).Select(i => enemies.GetItem(i).gameObject.name)));
+        for (int i = 0; i < builds.Length; i += 2)
+        {
+            if (builds[i + 1] == "")
+            {
+                RunUntil(() => GameObject.FindGameObjectsWithTag("Alien").Any(a => a.transform.position.magnitude < 4), 60);
+                int near = GameObject.FindGameObjectsWithTag("Alien").Length;
+                Press(builds[i]);
+                RunUntil(() => false, 2);
+                Say("bomb dropped: aliens in play " + near + " before, " + GameObject.FindGameObjectsWithTag("Alien").Length + " after");
+            }
+            else Build(builds[i], builds[i + 1]);
+            Say("money " + session.Money);
+        }
         WatchLevel();
+        ReadNewCards();
+        Say("result: " + (session.Victory ? "won" : "lost") + ", money " + session.Money + ", research " + session.ResearchPoints + ", enemies destroyed " + StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed
+            + ", score " + StatisticsCollector.Instance.GetLevelStatistics().score + ", upgrade token " + session.UpgradeTokenEarned);
+        Say("medals shown: " + string.Join(", ", GameObject.Find("Results/Medals").GetComponentsInChildren<PackedSprite>().Where(m => !m.IsHidden()).Select(m => m.name)));
+        Say("next level open: " + LevelCycle.Instance.IsNextLevelOpen());
+    }
+
+    /// <summary>On the post-level: reads the new-entry cards it shows, clicking each away.</summary>
+    public static void ReadNewCards()
+    {
         for (int card = 0; card < 10 && (GameObject.Find("NewSatelliteInfo") && Kit.Get<bool>(GameObject.Find("NewSatelliteInfo").GetComponent<NewSatelliteInfo>(), "inputLocked") || GameObject.Find("Encyclopedia")); card++)
         {
             RunUntil(() => false, 1);
             if (GameObject.Find("EncyclopediaCard")) Say("new entry card: " + GameObject.Find("EncyclopediaCard/CardBack/CardHeaderText").GetComponent<SpriteText>().Text);
             Click(Vector3.zero);
         }
-        Say("result: " + (session.Victory ? "won" : "lost") + ", enemies destroyed " + StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed
-            + ", score " + StatisticsCollector.Instance.GetLevelStatistics().score + ", upgrade token " + session.UpgradeTokenEarned);
-        Say("medals: " + string.Join(", ", Enum.GetValues(typeof(MedalManager.Medals)).Cast<MedalManager.Medals>()
-            .Where(m => LevelCycle.Instance.CurrentLevel.HasMedal(LevelCycle.Instance.Difficulty.ActiveDifficulty, m))));
-        Say("next level open: " + LevelCycle.Instance.IsNextLevelOpen());
     }
 
-    /// <summary>The tutorial level: reads and clicks away its notes, builds what it asks for, then skips the rest.</summary>
+    /// <summary>
+    /// The tutorial as a new player meets it: Story, the selection tutorial in the pre-level, then the
+    /// first level's twelve steps, each read and done as it asks, and the level to its end.
+    /// </summary>
     public static void PlayTutorial()
     {
-        LevelCycle.Instance.CurrentLevel = LevelCycle.Instance.StoryLevels[0];
-        Application.LoadLevel("Tutorial");
-        SpriteText progress = null;
-        string step = "";
-        Func<bool> stepChanged = () =>
+        Press("StoryButton");
+        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)", "ListButtonResearchStation1(Clone)");
+        if (!GameObject.Find("TutorialLauncher"))
         {
-            progress = progress ?? (GameObject.Find("TutorialLauncher/ProgressText") ? GameObject.Find("TutorialLauncher/ProgressText").GetComponent<SpriteText>() : null);
-            if (progress == null || progress.Text == step) return false;
+            Say("the tutorial is in the first level until that level is passed: start with a new HOME");
+            return;
+        }
+        SpriteText progress = GameObject.Find("TutorialLauncher/ProgressText").GetComponent<SpriteText>();
+        Satellite gun = null;
+        string step = "";
+        RunUntil(() =>
+        {
+            if (!progress || progress.Text == step || progress.IsHidden()) return !progress;
             step = progress.Text;
             Say(step + (GameTime.TutorialPaused ? ", game paused for a note" : ""));
-            return true;
-        };
-        foreach (string[] action in new[] { new[] { "", "" }, new[] { "ListButtonGeneratorSolar(Clone)", "orbit1/slot1" }, new[] { "", "" }, new[] { "ListButtonResearchStation1(Clone)", "orbit1/slot0" } })
-        {
-            RunUntil(stepChanged, 20);
-            RunUntil(() => false, 1.2f);
-            Click(Vector3.zero);
-            if (action[0] != "") Build(action[0], action[1]);
-        }
-        RunUntil(stepChanged, 20);
-        Say("skip the rest of the tutorial");
-        Input.mousePosition = new Vector3(512 + 400, 384 + 300, 0);
-        Input.PressMouse(0);
-        Frame();
-        Input.ReleaseMouse(0);
-        RunUntil(() => false, 1);
-        Say("tutorial over: " + !GameObject.Find("TutorialLauncher") + ", wormhole open " + GameObject.Find("Timeline/Wormhole").GetComponent<Wormhole>().enabled
-            + ", research " + LevelCycle.Instance.ActiveLevelSession.ResearchPoints);
+            ReadNote();
+            switch (step.Substring(step.LastIndexOf(' ') + 1))
+            {
+                case "2/12": Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot1"); break;
+                case "4/12": Build("ListButtonResearchStation1(Clone)", "orbit1/slot0"); break;
+                case "6/12":
+                    Build("ListButtonChainGun(Clone)", "orbit2/slot0");
+                    gun = GameObject.Find("Environment/Orbits/orbit2/slot0").GetComponent<SatelliteSlot>().GetSatellite().GetComponent<Satellite>();
+                    break;
+                case "7/12":
+                    DragOrbit(7, -90, -60);
+                    Say("the gun's orbit turned: gun at " + gun.transform.position);
+                    break;
+                case "9/12":
+                    Say("the gun is damaged: health " + gun.Health);
+                    Click(gun.transform.position);
+                    break;
+                case "10/12":
+                    Press("RepairButton");
+                    Say("repaired: health " + gun.Health + ", money " + LevelCycle.Instance.ActiveLevelSession.Money);
+                    break;
+            }
+            return false;
+        }, 300);
+        Say("tutorial over: " + !GameObject.Find("TutorialLauncher") + ", enemies destroyed " + StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed);
+        PlayLevel();
     }
 
     /// <summary>Builds a gun and a generator in the arcade and plays waves until the habitat falls.</summary>
     public static void PlayArcade()
     {
         RunUntil(() => GameObject.Find("SatelliteScroller(Clone)"), 5);
-        Say("arcade satellites: " + string.Join(", ", LevelCycle.Instance.CurrentLevel.AvailableSatellites.Select(s => s.name)));
+        Say("arcade satellites: " + string.Join(", ", LevelCycle.Instance.CurrentLevel.AvailableSatellites.Select(s => s.name))
+            + ", build bay: " + string.Join(", ", GameObject.Find("SatelliteScroller(Clone)").transform.Cast<Transform>().Select(t => t.name)));
         Build("ListButtonChainGun(Clone)", "orbit1/slot0");
         int wave = 0;
         bool clicked = false;
@@ -197,22 +282,31 @@ public static class Program
         Say("arcade over: score " + StatisticsCollector.Instance.GetLevelStatistics().score + ", arcade best " + StatisticsCollector.Instance.GetArcadeScore());
     }
 
-    /// <summary>Runs the level to its end, printing the aliens in play, money, research and wave progress.</summary>
+    /// <summary>
+    /// Runs the level to its end, printing the aliens in play, money, research, wave progress, the
+    /// hazards and the weakest satellite as the number of aliens changes, and the achievements.
+    /// </summary>
     public static void WatchLevel()
     {
         LevelSession session = LevelCycle.Instance.ActiveLevelSession;
         int aliens = 0;
         RunUntil(() =>
         {
+            for (; logRead < UnityEngine.Debug.Messages.Count; logRead++)
+                if (UnityEngine.Debug.Messages[logRead].StartsWith("[log] Achievement")) Say(UnityEngine.Debug.Messages[logRead].Substring(6));
             int now = GameObject.FindGameObjectsWithTag("Alien").Length;
             Habitat habitat = MainGameLogic.FindGameLogic() ? MainGameLogic.FindGameLogic().GetHabitat() : null;
             GameObject glow = GameObject.Find("WaveCounter/Glow");
             if (now != aliens && habitat) Say("aliens in play: " + now + ", habitat " + habitat.Health + ", money " + session.Money + ", research " + session.ResearchPoints
-                + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00") + (glow ? ", meter glow at x " + glow.transform.localPosition.x.ToString("0") : ""));
+                + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00") + (glow ? ", meter glow at x " + glow.transform.localPosition.x.ToString("0") : "")
+                + ", asteroids " + GameObject.FindGameObjectsWithTag("Asteroid").Length + (GameObject.Find("SunLancer(Clone)") ? ", sun lance burning" : "")
+                + ", weakest satellite " + GameObject.FindGameObjectsWithTag("Satellite").Select(g => g.GetComponent<Satellite>()).Where(x => x).Select(x => x.Health).DefaultIfEmpty(0).Min().ToString("0")
+                + ", music " + Kit.Get<AudioSource>(BackgroundMusic.Instance, "currentMusic").name);
             aliens = now;
             return Application.loadedLevelName == "PostLevel";
-        }, 120);
+        }, 180);
         Frame();
+        Say("fanfare playing: " + (Kit.Get<AudioSource>(AudioManager.Instance, session.Victory ? "victoryFanfare" : "defeatFanfare").isPlaying ? (session.Victory ? "victory" : "defeat") : "none"));
     }
 
     /// <summary>Presses a build button, then clicks the slot.</summary>
@@ -261,8 +355,41 @@ public static class Program
     public static void Click(Vector3 world)
     {
         Input.mousePosition = MainGameLogic.FindMainCamera().WorldToScreenPoint(world);
+        Click();
+    }
+
+    /// <summary>A click where the mouse is.</summary>
+    static void Click()
+    {
         Input.PressMouse(0);
         Frame();
+        Input.ReleaseMouse(0);
+        Frame();
+    }
+
+    /// <summary>Reads a tutorial note once it has slid in, and closes it with Escape.</summary>
+    static void ReadNote()
+    {
+        RunUntil(() => false, 1.2f);
+        Input.PressKey(KeyCode.Escape);
+        Frame();
+        Input.ReleaseKey(KeyCode.Escape);
+        Frame();
+    }
+
+    /// <summary>Drags along the orbit of the radius from one angle to another, which turns a manual orbit.</summary>
+    public static void DragOrbit(float radius, float from, float to)
+    {
+        Camera camera = MainGameLogic.FindMainCamera();
+        Input.mousePosition = camera.WorldToScreenPoint(radius * new Vector3(Mathf.Cos(from * Mathf.Deg2Rad), 0, Mathf.Sin(from * Mathf.Deg2Rad)));
+        Input.PressMouse(0);
+        Frame();
+        for (int i = 1; i <= 6; i++)
+        {
+            float angle = (from + (to - from) * i / 6) * Mathf.Deg2Rad;
+            Input.mousePosition = camera.WorldToScreenPoint(radius * new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle)));
+            Frame();
+        }
         Input.ReleaseMouse(0);
         Frame();
     }

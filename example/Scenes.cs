@@ -29,7 +29,6 @@ public static class Scenes
         foreach (string level in new[] { "Level1", "Level2", "Challenge1", "Challenge2", "Challenge3" })
             Engine.RegisterScene(level, BuildLevel);
         Engine.RegisterScene("Arcade", BuildArcade);
-        Engine.RegisterScene("Tutorial", BuildTutorial);
     }
 
     static void Cameras()
@@ -54,7 +53,7 @@ public static class Scenes
         settings.AddComponent<DontDestroyOnLoad>();
         Obj("Localizer").AddComponent<Localizer>();
         Obj("Steam").AddComponent<Steam>();
-        Obj("AudioManager").AddComponent<AudioManager>();
+        Sounds(Obj("AudioManager").AddComponent<AudioManager>());
         GameObject effects = Obj("AudioEffects");
         Sounds(effects.AddComponent<AudioEffects>());
         effects.AddComponent<DontDestroyOnLoad>();
@@ -98,30 +97,33 @@ public static class Scenes
         Add<KeypressLevelLoader>(Obj("Splash"), "levelNameToLoad", "Intro", "timeOutForLoad", 1f);
     }
 
-    /// <summary>Two chapters with a story level and challenges each, and the arcade level.</summary>
+    /// <summary>
+    /// Two chapters with a story level and challenges each, and the arcade level. The last story
+    /// level ends with a movie and leads back to the first.
+    /// </summary>
     static void BuildLevelCycle()
     {
         GameObject cycle = Obj("LevelCycle");
         Add<LevelCycle>(cycle, "preLevelName", "PreLevel", "postLevelName", "PostLevel");
+        Satellite[] basic = { Prefabs.Generator, Prefabs.Research, Prefabs.Gun };
 
         GameObject group1 = Obj("Group1", cycle);
         group1.AddComponent<LevelGroup>();
-        Level(Obj("Story", group1), "Level01", "Level1", "", "");
+        Level(Obj("Story", group1), "Level01", "Level1", "", "", basic);
         GameObject challenges = Obj("Challenges", group1);
-        Level(challenges, "Challenge01", "Challenge1", "", "");
-        Level(challenges, "Challenge02", "Challenge2", "", "");
-        Level(Obj("ArcadeLevel", group1), "Arcade", "Arcade", "", "");
+        Level(challenges, "Challenge01", "Challenge1", "", "", Prefabs.Generator, Prefabs.Gun, Prefabs.BeamLink, Prefabs.Shield, Prefabs.Bomb);
+        Level(challenges, "Challenge02", "Challenge2", "", "", Prefabs.Research, Prefabs.Gun, Prefabs.Sweeper, Prefabs.Webber, Prefabs.Radar);
+        Level(Obj("ArcadeLevel", group1), "Arcade", "Arcade", "", "", basic);
 
         GameObject group2 = Obj("Group2", cycle);
         group2.AddComponent<LevelGroup>();
-        Level(Obj("Story", group2), "Level02", "Level2", "Arc2", "");
-        Level(Obj("Challenges", group2), "Challenge03", "Challenge3", "", "");
+        Level(Obj("Story", group2), "Level02", "Level2", "Arc2", "Intro", Prefabs.Generator, Prefabs.Gun, Prefabs.Cannon, Prefabs.SpaceRay, Prefabs.Repair);
+        Level(Obj("Challenges", group2), "Challenge03", "Challenge3", "", "", basic);
     }
 
-    static void Level(GameObject parent, string name, string file, string cutsceneIn, string cutsceneOut)
+    static void Level(GameObject parent, string name, string file, string cutsceneIn, string cutsceneOut, params Satellite[] satellites)
     {
-        Add<LevelParameters>(Obj(name, parent), "levelFile", file, "availableMoney", 300, "AvailableBuildBaySlots", 3,
-            "AvailableSatellites", new[] { Prefabs.Generator, Prefabs.Research, Prefabs.Gun },
+        Add<LevelParameters>(Obj(name, parent), "levelFile", file, "availableMoney", 300, "AvailableBuildBaySlots", 3, "AvailableSatellites", satellites,
             "levelListItem", Prefabs.ListItem, "lockedLevelListItem", Prefabs.LockedListItem,
             "researchPointTarget", 5, "medalMoneyTarget", 100, "cutsceneIn", cutsceneIn, "cutsceneOut", cutsceneOut,
             "encyclopediaEntriesSilentOpen", file == "Level1" ? new[] { "GorgDrone", "GorgSaucer", "SundroidKamikazoid" } : new string[0]);
@@ -139,6 +141,7 @@ public static class Scenes
         player.AddComponent<GUITexture>();
         player.AddComponent<AudioSource>();
         Add<MoviePlayer>(player, "subtitler", subtitler, "forcedVideoName", video, "forcedNextLevelName", next);
+        Obj("CutsceneSelector").AddComponent<CutsceneSelector>();
     }
 
     public static void BuildMainMenu()
@@ -152,16 +155,13 @@ public static class Scenes
         encyclopedia.scriptWithMethodToInvoke = Add<EncyclopediaMenuButton>(encyclopedia.gameObject, "encyclopediaScrollerPrefab", EncyclopediaScrollerPrefab());
         GameObject panels = Obj("MenuPanels", menu);
         Obj("MainPanel", panels).AddComponent<UIPanel>();
+        UIPanelManager panelManager = panels.AddComponent<UIPanelManager>();
         GameObject creditsPanel = Obj("CreditsPanel", panels);
         Add<UIPanel>(creditsPanel, "index", 1);
         Add<Instancer>(creditsPanel, "prefab", CreditsPrefab());
-        UIButton back = Button(creditsPanel, "BackButton", null, "ExitMenu");
-        back.scriptWithMethodToInvoke = creditsPanel.AddComponent<DestroyButton>();
+        PanelButton(creditsPanel, "BackButton", panelManager, 0);
         creditsPanel.SetActiveRecursively(false);
-        GameObject credits = Obj("CreditsButton", buttons);
-        credits.AddComponent<BoxCollider>();
-        Text(credits, "control_text", "Credits");
-        Add<UIBtnChangePanel>(credits, "panelManager", panels.AddComponent<UIPanelManager>(), "panel", 1);
+        PanelButton(buttons, "CreditsButton", panelManager, 1);
         Add<TextButtonList>(buttons, "lineOffset", new Vector3(0, -60, 0), "setFontSize", true, "fontSize", 48f);
 
         GameObject difficulty = Obj("Difficulty", menu);
@@ -178,7 +178,7 @@ public static class Scenes
 
     /// <summary>
     /// The encyclopedia: a scroll list of the unlocked cards with its page dots, the card screen it
-    /// opens, and the close button.
+    /// opens beside the list, and the close button, all under the root that closing removes.
     /// </summary>
     static GameObject EncyclopediaScrollerPrefab()
     {
@@ -190,8 +190,9 @@ public static class Scenes
         cardBack.AddComponent<UIButton>();
 
         GameObject scroller = Prefab("EncyclopediaScrollerPrefab");
-        UIScrollList list = scroller.AddComponent<UIScrollList>();
-        EncyclopediaScroller controls = Add<EncyclopediaScroller>(scroller, "cardOpenedScreenPrefab", EncyclopediaPrefab(false),
+        GameObject cardList = Obj("CardList", scroller);
+        UIScrollList list = cardList.AddComponent<UIScrollList>();
+        EncyclopediaScroller controls = Add<EncyclopediaScroller>(cardList, "cardOpenedScreenPrefab", EncyclopediaPrefab(false),
             "encyclopediaCardBack", cardBack, "encyclopediaCardBackMobile", cardBack, "gorgColor", Color.green);
         list.scriptWithMethodToInvoke = controls;
         list.methodToInvoke = "OpenCard";
@@ -229,7 +230,17 @@ public static class Scenes
         GameObject credits = Prefab("CreditsRoll");
         credits.AddComponent<SpriteText>().Text = "Credits";
         credits.AddComponent<Credits>();
+        Add<AchievementLauncher>(credits, "type", Achievements.AchievementType.CreditsWatched);
         return credits;
+    }
+
+    /// <summary>A button that brings in a panel of the manager.</summary>
+    static void PanelButton(GameObject parent, string name, UIPanelManager manager, int panel)
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<BoxCollider>();
+        Text(go, "control_text", name);
+        Add<UIBtnChangePanel>(go, "panelManager", manager, "panel", panel);
     }
 
     /// <summary>The options: volumes, graphics quality, full screen, subtitles, language, and the Steam and leaderboard buttons.</summary>
@@ -310,16 +321,16 @@ public static class Scenes
         Add<TutorialSkipButton>(skip.gameObject, "tutorialLauncher", launcher, "tutorialContentsId", "tutorial_skip");
     }
 
-    /// <summary>The tutorial level: the first level's field with the mothership wavelet and the tutorial launcher.</summary>
-    public static void BuildTutorial()
+    /// <summary>
+    /// The tutorial of the first level, until that level is passed: its launcher with the cards and
+    /// arrows, the spot on the outer orbit where the aliens' path crosses it, which the gun is turned
+    /// to, and the skip button.
+    /// </summary>
+    static void Tutorial()
     {
-        BuildLevel();
-        GameObject wormhole = GameObject.Find("Timeline/Wormhole");
-        Add<Wavelet>(Obj("5Mothership", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", GameObject.Find("Paths/Path1").GetComponent<NavigationPath>(),
-            "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 20f);
         GameObject launcher = Obj("TutorialLauncher");
         GameObject marker = Obj("ChaingunPositionMarker");
-        marker.transform.position = new Vector3(0, 0, 7);
+        marker.transform.position = Quaternion.AngleAxis(-30, Vector3.up) * new Vector3(7, 0, 0);
         Add<TutorialLauncher>(launcher, "tutorialProgressText", Text(launcher, "ProgressText"), "chaingunPositionMarker", marker.AddComponent<SphereCollider>(),
             "generalInfo", Card("GeneralInfo"), "generatorBuildInfo", Card("GeneratorBuildInfo"), "generatorBuiltMoney", Card("GeneratorBuiltMoney"),
             "researchBuildInfo", Card("ResearchBuildInfo"), "researchPoints", Card("ResearchPoints"), "weaponInfo", Card("WeaponInfo"), "orbitInfo", Card("OrbitInfo"),
@@ -330,11 +341,13 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A level: the habitat at the centre, two orbits with two slots each, a wormhole sending two
-    /// wavelets along a path, the controls and the game logic.
+    /// A level: the habitat at the centre, two orbits with two slots each, a wormhole sending its
+    /// wavelets along a path, the controls and the game logic, and what the level's file adds:
+    /// hazards, win targets and alien factors.
     /// </summary>
     public static void BuildLevel()
     {
+        string file = Application.loadedLevelName;
         Cameras();
         GameObject mainCamera = GameObject.Find("MainCamera");
         Obj("SkyboxCamera", mainCamera);
@@ -351,13 +364,14 @@ public static class Scenes
 
         GameObject orbits = Obj("Orbits", Obj("Environment"));
         Orbit(orbits, "orbit1", 4, OrbitManager.OrbitMovementType.Manual);
-        Orbit(orbits, "orbit2", 7, OrbitManager.OrbitMovementType.Automatic);
+        Orbit(orbits, "orbit2", 7, file == "Level1" ? OrbitManager.OrbitMovementType.Manual : OrbitManager.OrbitMovementType.Automatic);
 
         GameObject habitat = Obj("Habitat");
         habitat.tag = "Habitat";
         habitat.layer = LayerMask.NameToLayer("SatelliteLayer");
         Add<SphereCollider>(habitat, "radius", 1f);
         Sounds(Add<Habitat>(habitat, "health", 200f, "deathExplosion", Effect("HabitatExplosion")));
+        Obj("HabitatName", habitat).AddComponent<Billboard>();
 
         GameObject path = Obj("Path1", Obj("Paths"));
         path.AddComponent<SplineNavigationPath>();
@@ -367,21 +381,58 @@ public static class Scenes
 
         GameObject timeline = Obj("Timeline");
         timeline.AddComponent<Waves>();
-        if (Application.loadedLevelName == "Arcade") return;
+        if (file == "Arcade") return;
         GameObject wormhole = Obj("Wormhole", timeline);
         Add<Wormhole>(wormhole, "openTime", 2f);
         wormhole.transform.position = points[0];
-        NavigationPath navigation = path.GetComponent<NavigationPath>();
-        if (Application.loadedLevelName == "Level2")
+        switch (file)
         {
-            // The second chapter: kamikazes, saucers and a lancer.
-            Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Kamikazoid, "navigationPath", navigation, "numberOfAliensToSpawn", 3, "delayBetweenSpawns", 1f);
-            Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", navigation, "numberOfAliensToSpawn", 2, "spawnTimeFromWormholeStart", 3f);
-            Add<Wavelet>(Obj("Wave3", wormhole), "alienPrefab", Prefabs.Lancer, "navigationPath", navigation, "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 5f);
-            return;
+            case "Level2":
+                // The second chapter: kamikazes, saucers and a lancer, with a higher bounty.
+                Wave(wormhole, "Wave1", Prefabs.Kamikazoid, 3, 0);
+                Wave(wormhole, "Wave2", Prefabs.Saucer, 2, 3);
+                Wave(wormhole, "Wave3", Prefabs.Lancer, 1, 5);
+                Add<AlienBountyFactor>(level, "bountyFactor", 1.5f);
+                break;
+            case "Challenge1":
+                // Abductors in an asteroid field under radiation, faster aliens, won with money saved up.
+                Wave(wormhole, "Wave1", Prefabs.Drone, 2, 0);
+                Wave(wormhole, "Wave2", Prefabs.Abductor, 2, 3, 2);
+                Add<AsteroidSpawner>(Obj("AsteroidSpawner", level), "hazardPrefab", Prefabs.Asteroid, "spawnInterval", 5f);
+                Add<RadiationModifier>(Obj("Radiation", level), "damage", Prefabs.Damage(0.5f, 0));
+                Add<MoneyTarget>(level, "moneyTarget", 400f);
+                Add<AlienSpeedFactor>(level, "speedFactor", 1.2f);
+                break;
+            case "Challenge2":
+                // Breeders, stray hazards and a sun lance for a while; won with research, the meter runs 30 s.
+                Wave(wormhole, "Wave1", Prefabs.Breeder, 2, 0, 2);
+                Wave(wormhole, "Wave2", Prefabs.Drone, 2, 4);
+                GameObject lance = Obj("SunLance", wormhole);
+                lance.transform.position = new Vector3(-12, 0, 0.2f);
+                lance.transform.LookAt(Vector3.zero);
+                Add<Wavelet>(lance, "alienPrefab", Prefabs.SunLancer, "numberOfAliensToSpawn", 0, "spawnTimeFromWormholeStart", 2f, "sceneItemRemovalTime", 6f);
+                Add<HazardSpawner>(Obj("HazardSpawner", level), "hazardPrefab", Prefabs.Asteroid, "spawnInterval", 6f);
+                Add<ResearchTarget>(level, "researchTarget", 15f);
+                Add<AlienDamageFactor>(level, "damageFactor", 0.5f);
+                Add<WaveCounterTime>(level, "endTime", 30f);
+                break;
+            default:
+                // Drones, the mothership, a boss, then saucers and more drones; the first story level holds
+                // the tutorial until it is passed.
+                Wave(wormhole, "Wave1", Prefabs.Drone, 4, 0);
+                Wave(wormhole, "5Mothership", Prefabs.Mothership, 1, 4);
+                Wave(wormhole, "Wave2", Prefabs.Saucer, 1, 12);
+                Wave(wormhole, "Wave3", Prefabs.Drone, 2, 30);
+                LevelParameters current = LevelCycle.Instance.CurrentLevel;
+                if (current == LevelCycle.Instance.StoryLevels[0] && current.LevelCompletionState != LevelParameters.LevelCompletionStates.Passed) Tutorial();
+                break;
         }
-        Add<Wavelet>(Obj("Wave1", wormhole), "alienPrefab", Prefabs.Drone, "navigationPath", navigation, "numberOfAliensToSpawn", 2, "delayBetweenSpawns", 1f);
-        Add<Wavelet>(Obj("Wave2", wormhole), "alienPrefab", Prefabs.Saucer, "navigationPath", navigation, "numberOfAliensToSpawn", 1, "spawnTimeFromWormholeStart", 4f);
+    }
+
+    static Wavelet Wave(GameObject wormhole, string name, GameObject alien, int count, float start, float delay = 1f)
+    {
+        return Add<Wavelet>(Obj(name, wormhole), "alienPrefab", alien, "navigationPath", GameObject.Find("Paths/Path1").GetComponent<NavigationPath>(),
+            "numberOfAliensToSpawn", count, "spawnTimeFromWormholeStart", start, "delayBetweenSpawns", delay);
     }
 
     /// <summary>
@@ -438,6 +489,7 @@ public static class Scenes
         Add<BuildBayManager>(controls, "satelliteScrollerPrefab", Prefabs.SatelliteScroller);
 
         GameObject hud = Obj("Hud", gameLogic);
+        Add<ScreenPlacement>(hud, "viewPortCoordinates", new Vector2(0, 1));
         Add<GuiInfoText>(Text(hud, "MoneyText").gameObject, "infoFieldType", System.Enum.Parse(typeof(GuiInfoText).GetNestedType("FieldType", System.Reflection.BindingFlags.NonPublic), "MoneyInfo"));
         GameObject counter = Obj("WaveCounter", hud);
         Add<WaveCounter>(counter, "waveCounterMeterSprite", Sprite(counter, "Meter"), "waveCounterGlowSprite", Sprite(counter, "Glow"),
@@ -448,7 +500,8 @@ public static class Scenes
         FactionStats(hud);
         GameObject surveillance = Obj("SurveillanceScroller", hud);
         UIScrollList list = surveillance.AddComponent<UIScrollList>();
-        SurveillanceScroller scroller = Add<SurveillanceScroller>(surveillance, "surveillanceListItemPrefab", new[] { SurveillanceItem(Prefabs.Drone), SurveillanceItem(Prefabs.Saucer) },
+        SurveillanceScroller scroller = Add<SurveillanceScroller>(surveillance, "surveillanceListItemPrefab",
+            new[] { Prefabs.Drone, Prefabs.Saucer, Prefabs.Mothership, Prefabs.Kamikazoid, Prefabs.Lancer, Prefabs.Abductor, Prefabs.Breeder }.Select(SurveillanceItem).ToArray(),
             "infoPanelHeaderText", Text(surveillance, "InfoHeader"), "infoPanelText", Text(surveillance, "InfoText"));
         list.scriptWithMethodToInvoke = scroller;
         list.methodToInvoke = "SurveillanceItemClicked";
@@ -478,7 +531,8 @@ public static class Scenes
             GameObject go = Obj(button[0], graphics);
             go.AddComponent<BoxCollider>();
             Text(go, "control_text");
-            Add<UIBtnChangePanel>(go, "panelManager", panelManager, "methodToInvoke", button[1], "scriptWithMethodToInvoke", go.AddComponent<HowToPlayControls>());
+            Add<UIBtnChangePanel>(go, "panelManager", panelManager, "methodToInvoke", button[1], "scriptWithMethodToInvoke", go.AddComponent<HowToPlayControls>(),
+                "panel", button[0] == "BackButton" ? 0 : -1);
         }
         return gameLogic;
     }
@@ -509,16 +563,16 @@ public static class Scenes
     static GameObject UpgradeMenuPrefab()
     {
         GameObject menu = Prefab("UpgradeMenu");
-        foreach (string[] button in new[] { new[] { "UpgradeButton", "UpgradeSatellite" }, new[] { "SellButton", "SellSatellite" } })
+        foreach ((string name, string method, System.Type controls) in new[] { ("UpgradeButton", "UpgradeSatellite", typeof(UpgradeButtonControls)),
+            ("SellButton", "SellSatellite", typeof(SellButtonControls)), ("RepairButton", "RepairSatellite", typeof(RepairButtonControls)) })
         {
-            GameObject go = Obj(button[0], menu);
+            GameObject go = Obj(name, menu);
             go.layer = LayerMask.NameToLayer("EzGui");
             go.AddComponent<BoxCollider>();
             Text(go, "control_text");
             Text(go, "shadow_text");
-            Add<UIButton>(go, "methodToInvoke", button[1]);
-            if (button[0] == "UpgradeButton") go.AddComponent<UpgradeButtonControls>();
-            else go.AddComponent<SellButtonControls>();
+            Add<UIButton>(go, "methodToInvoke", method);
+            go.AddComponent(controls);
         }
         Add<SatelliteUpgradePadControls>(Obj("UpgradePad", menu), "emptyButtonPrefab", Prefab("EmptyButton"));
         return menu;
@@ -539,7 +593,7 @@ public static class Scenes
         }
     }
 
-    /// <summary>The post-level screen: result texts, the victory node, the medals and the continue button.</summary>
+    /// <summary>The post-level screen: result texts, the victory node, the medals, the continue button and a retry.</summary>
     public static void BuildPostLevel()
     {
         Cameras();
@@ -552,6 +606,7 @@ public static class Scenes
         GameObject medals = Obj("Medals", results);
         foreach (MedalManager.Medals medal in System.Enum.GetValues(typeof(MedalManager.Medals)))
             Sprite(medals, medal.ToString());
+        GameObject.Find("Medals/Investor").AddComponent<ChallengeMedal>();
         medals.AddComponent<MedalManager>();
         Add<NewSatelliteInfo>(Obj("NewSatelliteInfo", results), "encyclopediaPrefab", EncyclopediaPrefab(true));
         GameObject upgradeNote = (GameObject)Object.Instantiate(Card("UpgradeInfo", false).gameObject);
@@ -564,5 +619,6 @@ public static class Scenes
         GameObject proceed = Obj("ContinueButton");
         ContinueButtonControls continueControls = proceed.AddComponent<ContinueButtonControls>();
         Button(proceed, "Button", continueControls, "ProceedFromPostLevel");
+        Button(null, "RetryButton", LevelCycle.Instance, "GoToCurrentLevel");
     }
 }

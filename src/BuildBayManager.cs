@@ -71,7 +71,7 @@ public class BuildBayManager : MonoBehaviour
 		bayCreated = true;
 
 		Satellite[] satellites = LevelCycle.Instance.SelectedSatellites;
-		if (satellites.Length == 0)
+		if (satellites.Length == 0 || LevelCycle.Instance.ActiveLevelSession.CurrentGameMode == LevelSession.GameMode.Arcade)
 		{
 			LevelParameters level = LevelCycle.Instance.CurrentLevel;
 			satellites = new Satellite[Mathf.Min(level.AvailableBuildBaySlots, level.AvailableSatellites.Length)];

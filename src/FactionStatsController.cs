@@ -22,9 +22,10 @@ public class FactionStatsController : MonoBehaviour
 	#endregion inspector
 	
 	/// <summary>
-	/// Speed and weakness belong only to aliens, so they start hidden until a card type is shown.
+	/// Speed and weakness belong only to aliens, so they are hidden on creation, before a card type
+	/// can be shown.
 	/// </summary>
-	private void Start()
+	private void Awake()
 	{
 		AssertUtility.IsValid(rangeStat, gameObject,"rangeStat");
 		AssertUtility.IsValid(speedStat, gameObject, "speedStat");

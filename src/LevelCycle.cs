@@ -213,8 +213,8 @@ public class LevelCycle : MonoBehaviour
 	 */
 	private void LoadLastLevel()
 	{
-		// Setting storyLevels[0] first also sets currentStoryLevel; saved numbers then override
-		// the mode fields without changing currentLevel.
+		// Setting storyLevels[0] first also sets currentStoryLevel; a saved story level then becomes
+		// the current level, and a saved challenge sets only its mode field.
 		CurrentLevel = storyLevels[0];
 
 		int lastStoryLevel = GameProgress.GetInt(LastStoryLevelKey, 0);
@@ -222,7 +222,7 @@ public class LevelCycle : MonoBehaviour
 		// levels are removed, are ignored.
 		if (lastStoryLevel > 0 && lastStoryLevel - 1 < storyLevels.Count)
 		{
-			currentStoryLevel = storyLevels[lastStoryLevel - 1];
+			CurrentLevel = storyLevels[lastStoryLevel - 1];
 		}
 
 		int lastChallengeLevel = GameProgress.GetInt(LastChallengeLevelKey, 0);

@@ -187,6 +187,7 @@ public class MainGameLogic : MonoBehaviour
 			LevelCycle.Instance.MarkCurrentLevelPassed();
 
 		session.Victory = levelPassed;
+		AudioManager.Instance.PlayLevelEndFanfare(levelPassed);
 		StatisticsCollector.Instance.GetLevelStatistics().creditsLeft = session.Money;
 		session.EndSession();
 		LevelCycle.Instance.GoToPostLevel(levelPassed);

@@ -18,4 +18,10 @@ public class PersistentScoreTexts : MonoBehaviour
 		AssertUtility.IsValid(totalScoreText, gameObject, "totalScoreText");
 		UpdateText();
 	}
+
+	/** The text lives across scenes, so each loaded scene brings it up to date. */
+	private void OnLevelWasLoaded()
+	{
+		UpdateText();
+	}
 }

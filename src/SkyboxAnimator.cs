@@ -8,8 +8,15 @@ public class SkyboxAnimator : MonoBehaviour
 	[SerializeField]
 	private float degreesPerSecond = 0.5f;
 
-	private void Update()
+	private float angle = 0;
+
+	/**
+	 * The camera controller sets the skybox camera's rotation anew in each Update, so the drift so
+	 * far is turned on top of it afterwards.
+	 */
+	private void LateUpdate()
 	{
-		transform.Rotate(Vector3.up, degreesPerSecond * Time.deltaTime);
+		angle += degreesPerSecond * Time.deltaTime;
+		transform.Rotate(Vector3.up, angle);
 	}
 }

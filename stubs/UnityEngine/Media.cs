@@ -147,10 +147,10 @@ namespace UnityEngine
         public bool ignoreListenerVolume { get; set; }
         public float volume { get; set; } = 1;
         private bool playing;
-        private float startTime, pausedAt;
+        private float startTime, pausedAt, oneShotEnd;
 
         private float Elapsed { get { return playing ? Time.realtimeSinceStartup - startTime : pausedAt; } }
-        public bool isPlaying { get { return playing && clip != null && (loop || Elapsed < clip.length); } }
+        public bool isPlaying { get { return playing && clip != null && (loop || Elapsed < clip.length) || Time.realtimeSinceStartup < oneShotEnd; } }
         public int timeSamples
         {
             get { return clip == null ? 0 : (int)((loop ? Elapsed % Math.Max(clip.length, 1e-3f) : Math.Min(Elapsed, clip.length)) * 44100); }
@@ -159,7 +159,7 @@ namespace UnityEngine
         public void Play() { startTime = Time.realtimeSinceStartup - (playing ? 0 : pausedAt); pausedAt = 0; playing = true; }
         public void Pause() { pausedAt = Elapsed; playing = false; }
         public void Stop() { playing = false; pausedAt = 0; }
-        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip) { if (clip != null) oneShotEnd = Math.Max(oneShotEnd, Time.realtimeSinceStartup + clip.length); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 

@@ -71,21 +71,29 @@ public class BuildTests : HostTest
     }
 
     [Fact]
-    public void J7_AnUpgradeThatCannotBePaidIsOffAndARepairHealsForItsPrice()
+    public void J7_TheRepairButtonHealsForItsPriceAndAnUnpaidRepairOrUpgradeIsRefused()
     {
         StartToMainMenu();
         EnterLevel("Level01");
         Satellite gun = Place(Prefabs.Gun, "orbit1/slot0");
         gun.MaxRankForThisSatellite = 2;
-        Session.ChangeMoney(-270);
+        gun.ApplyTypedDamage(Prefabs.Damage(28, 0));
+        Session.ChangeMoney(-200);
+        Program.Click(SlotPosition("orbit1/slot0"));
+        Assert.Equal("20", GameObject.Find("RepairButton/control_text").GetComponent<SpriteText>().Text);
+        Assert.True(Program.Press("RepairButton"));
+        Assert.Equal(gun.MaxHealth, gun.Health);
+        Assert.Equal(80f, Session.Money);
+        Engine.Frame();
+        Assert.False(GameObject.Find("UpgradeMenu(Clone)"));
+
+        gun.ApplyTypedDamage(Prefabs.Damage(28, 0));
+        Session.ChangeMoney(-70);
         Program.Click(SlotPosition("orbit1/slot0"));
         Run(0.5f);
         Assert.False(Program.Press("UpgradeButton"));
-        Assert.True(gun);
-
-        gun.ApplyTypedDamage(Prefabs.Damage(50, 0));
-        gun.InstantRepair();
-        Assert.Equal(gun.MaxHealth, gun.Health);
+        Assert.True(Program.Press("RepairButton"));
+        Assert.True(gun.Health < gun.MaxHealth);
         Assert.Equal(10f, Session.Money);
     }
 

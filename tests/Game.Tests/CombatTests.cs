@@ -101,7 +101,7 @@ public class CombatTests : HostTest
         Assert.True(first.transform.position.x < start.x);
         Assert.True(GameObject.Find("Paths/Path1").GetComponent<LineRenderer>());
         Run(4);
-        Assert.Equal(new[] { "GorgDrone(Clone)", "GorgDrone(Clone)", "GorgSaucer(Clone)" }, GameObject.FindGameObjectsWithTag("Alien").Select(a => a.name).OrderBy(n => n));
+        Assert.Equal(new[] { "GorgDrone(Clone)", "GorgDrone(Clone)", "GorgDrone(Clone)", "GorgDrone(Clone)", "GorgMothership(Clone)" }, GameObject.FindGameObjectsWithTag("Alien").Select(a => a.name).OrderBy(n => n));
     }
 
     [Fact]

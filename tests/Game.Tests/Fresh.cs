@@ -96,9 +96,10 @@ public abstract class HostTest : Fresh
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
-    /// <summary>Launches the level and waits until its session runs.</summary>
+    /// <summary>Launches the level and waits until its session runs; the first level as passed, without its tutorial.</summary>
     protected static void EnterLevel(string name)
     {
+        if (name == "Level01") Level(name).LevelCompletionState = LevelParameters.LevelCompletionStates.Passed;
         LevelCycle.Instance.CurrentLevel = Level(name);
         LevelCycle.Instance.LaunchLevel();
         Program.RunUntil(() => Application.loadedLevelName == Level(name).levelFile, 10);

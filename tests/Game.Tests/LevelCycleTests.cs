@@ -30,6 +30,15 @@ public class LevelCycleTests : HostTest
         Assert.Equal("Level02", LevelCycle.Instance.CurrentStoryLevel.name);
         Assert.Equal(LevelParameters.LevelCompletionStates.Passed, Level("Level01").LevelCompletionState);
         Assert.True(Level("Level02").IsOpen());
+        Assert.True(Program.Press("StoryButton"));
+        Program.RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        Assert.Equal("Level02", LevelCycle.Instance.CurrentLevel.name);
+
+        Engine.Shutdown();
+        Restart();
+        Scenes.RegisterAll();
+        StartToMainMenu();
+        Assert.Equal("Level02", LevelCycle.Instance.CurrentLevel.name);
     }
 
     [Fact]

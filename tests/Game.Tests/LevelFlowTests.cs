@@ -21,21 +21,25 @@ public class LevelFlowTests : HostTest
         Assert.False(Session.SessionActive);
         Assert.Equal(LevelParameters.LevelCompletionStates.OpenNotPassed, Level("Level02").LevelCompletionState);
         Assert.True(GameObject.Find("GameOverBanner(Clone)"));
+        Assert.True(Kit.Get<AudioSource>(AudioManager.Instance, "defeatFanfare").isPlaying);
+        Program.ReadNewCards();
         Assert.False(GameObject.Find("ContinueButton"));
         Assert.False(Level("Level02").HasMedal(DifficultyManager.DifficultyLevel.Easy, MedalManager.Medals.Survivor));
+
+        Assert.True(Program.Press("RetryButton"));
+        Program.RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        Assert.Equal("Level02", LevelCycle.Instance.CurrentLevel.name);
     }
 
     [Fact]
     public void J13_MoneyTargetHoldsTheWinUntilItIsReached()
     {
-        EnterLevel("Level01");
-        Engine.Build(() => Kit.Add<MoneyTarget>(new GameObject("Target"), "moneyTarget", 1000f));
-        Engine.Frame();
+        EnterLevel("Challenge01");
         foreach (GameObject alien in GameObject.FindGameObjectsWithTag("Alien")) Object.Destroy(alien);
         GameObject.Find("Timeline").SetActiveRecursively(false);
         Run(10);
-        Assert.Equal("Level1", Application.loadedLevelName);
-        Session.ChangeMoney(1000);
+        Assert.Equal("Challenge1", Application.loadedLevelName);
+        Session.ChangeMoney(100);
         Program.RunUntil(() => Application.loadedLevelName == "PostLevel", 3);
         Assert.True(Session.Victory);
     }
@@ -48,15 +52,15 @@ public class LevelFlowTests : HostTest
         Run(0.5f);
         Assert.Equal("342", GameObject.Find("MoneyText").GetComponent<SpriteText>().Text);
         GameObject counter = GameObject.Find("WaveCounter");
-        Assert.Equal(new[] { -33f, 100f }, counter.GetComponentsInChildren<PackedSprite>().Where(s => s.name.EndsWith("(Clone)")).Select(s => Mathf.Round(s.transform.localPosition.x)));
+        Assert.Equal(new[] { -88f, -64f, -15f, 94f }, counter.GetComponentsInChildren<PackedSprite>().Where(s => s.name.EndsWith("(Clone)")).Select(s => Mathf.Round(s.transform.localPosition.x)));
         Run(2.5f);
         float shown = counter.transform.FindChild("Meter").GetComponent<PackedSprite>().truncateRight;
         Assert.Equal(MainGameLogic.FindGameLogic().CurrentWaveProgress(), shown, 1);
         Assert.Equal(-100 + 200 * shown, counter.transform.FindChild("Glow").localPosition.x, 3);
 
         UIScrollList list = GameObject.Find("SurveillanceScroller").GetComponent<UIScrollList>();
-        Assert.Equal(2, list.Count);
-        list.Select(1);
+        Assert.Equal(3, list.Count);
+        list.Select(2);
         Assert.Equal("Gorg Saucer", GameObject.Find("InfoHeader").GetComponent<SpriteText>().Text);
         Assert.Equal(1f, list.ScrollPosition);
     }
@@ -82,6 +86,11 @@ public class LevelFlowTests : HostTest
         Assert.Equal("HOW TO PLAY PAGE 1/4", GameObject.Find("HowToPlayPageText").GetComponent<SpriteText>().Text);
         Assert.True(Program.Press("PreviousPageButton"));
         Assert.Equal(24, panels.CurrentPanel.index);
+        Assert.True(Program.Press("BackButton"));
+        Assert.Equal(0, panels.CurrentPanel.index);
+        Assert.True(Program.Press("HowToPlayButton"));
+        Assert.Equal(21, panels.CurrentPanel.index);
+        Assert.True(GameObject.Find("BackButton").GetComponent<HowToPlayControls>().controlsShown);
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class MenuTests : HostTest
         Encyclopedia.UnlockCardSilently("SolarGenerator");
         Assert.True(Program.Press("EncyclopediaButton"));
         Engine.Frame();
-        UIScrollList list = GameObject.Find("EncyclopediaScroller").GetComponent<UIScrollList>();
+        UIScrollList list = GameObject.Find("EncyclopediaScroller/CardList").GetComponent<UIScrollList>();
         Assert.Equal(new[] { "SolarGenerator", "GorgDrone" }, Enumerable.Range(0, list.Count).Select(i => (string)list.GetItem(i).Data));
         Assert.Equal("GORG DRONE", list.GetItem(1).gameObject.GetComponentInChildren<SpriteText>().Text);
         Assert.Equal(2, GameObject.Find("EncyclopediaScroller/PageDots").transform.childCount);
@@ -26,6 +26,7 @@ public class MenuTests : HostTest
         Engine.Frame();
         GameObject card = GameObject.Find("EncyclopediaCard");
         Assert.Equal("Gorg Drone", card.transform.FindChild("CardBack/CardHeaderText").GetComponent<SpriteText>().Text);
+        Assert.Equal(new[] { true, true, false }, new[] { "Speed", "Weakness", "Range" }.Select(row => card.transform.FindChild("CardBack/FactionStats/" + row).gameObject.active));
         Assert.Equal("About: Gorg Drone", card.transform.FindChild("CardBack/CardDescriptionText").GetComponent<SpriteText>().Text);
         Assert.Equal(0, card.GetComponentInChildren<GUITexture>().texture.width);
         Assert.False(list.GetItem(1).gameObject.active);
@@ -41,6 +42,7 @@ public class MenuTests : HostTest
         Input.ReleaseKey(KeyCode.Escape);
         Engine.Frame();
         Assert.False(GameObject.Find("EncyclopediaScroller"));
+        Assert.False(GameObject.Find("EncyclopediaScreen(Clone)"));
     }
 
     [Fact]
@@ -55,11 +57,7 @@ public class MenuTests : HostTest
         Assert.True(GameObject.Find("Encyclopedia"));
         Assert.Equal("Solar Generator", GameObject.Find("EncyclopediaCard/CardBack/CardHeaderText").GetComponent<SpriteText>().Text);
         Assert.False(Encyclopedia.IsNewEntry("SolarGenerator"));
-        for (int card = 0; card < 3; card++)
-        {
-            Program.Click(Vector3.zero);
-            Run(0.5f);
-        }
+        Program.ReadNewCards();
         Run(1);
         Assert.False(GameObject.Find("Encyclopedia"));
         Assert.False(Encyclopedia.IsNewEntry("ChainGunLevel1"));
@@ -93,6 +91,10 @@ public class MenuTests : HostTest
 
         Assert.True(Program.Press("BackButton"));
         Assert.False(GameObject.Find("CreditsPanel"));
+        Assert.True(GameObject.Find("MainPanel"));
+        Assert.True(Program.Press("CreditsButton"));
+        Assert.Equal(start, GameObject.Find("CreditsPanel/CreditsRoll(Clone)").transform.localPosition.y, 3);
+        Assert.Single(UnityEngine.Debug.Messages, m => m == "[log] Achievement: credits_watched");
     }
 
     [Fact]

@@ -49,7 +49,7 @@ public class StoryTests : HostTest
         Program.RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
         Program.ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)", "ListButtonResearchStation1(Clone)");
         Assert.Equal("Level1", Application.loadedLevelName);
-        Program.PlayLevel();
+        Program.PlayLevel("ListButtonChainGun(Clone)", "orbit1/slot0", "ListButtonGeneratorSolar(Clone)", "orbit1/slot1", "ListButtonResearchStation1(Clone)", "orbit2/slot0");
 
         LevelParameters level = Level("Level01");
         Assert.Equal("PostLevel", Application.loadedLevelName);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -57,6 +58,9 @@ public class TutorialTests : HostTest
             Encyclopedia.UnlockCardSilently(seen);
         GameProgress.SetBool(ArcadeLogic.tutorialKey, true);
         Assert.False(Program.Press("ArcadeButton"));
+        Program.Press("StoryButton");
+        Program.RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+        Program.Press("ListButtonChainGun(Clone)");
         Level("Level01").LevelCompletionState = LevelParameters.LevelCompletionStates.Passed;
         Application.LoadLevel("MainMenu");
         Engine.Frame();
@@ -64,6 +68,8 @@ public class TutorialTests : HostTest
         Program.RunUntil(() => Application.loadedLevelName == "Arcade", 5);
         Program.RunUntil(() => GameObject.Find("SatelliteScroller(Clone)"), 5);
         Assert.Equal(new[] { "ChainGunLevel1", "SolarGenerator" }, LevelCycle.Instance.CurrentLevel.AvailableSatellites.Select(s => s.name));
+        Assert.Equal(new[] { "ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)" },
+            GameObject.Find("SatelliteScroller(Clone)").transform.Cast<Transform>().Select(t => t.name));
         Assert.Equal(LevelSession.GameMode.Arcade, Session.CurrentGameMode);
         Program.Build("ListButtonChainGun(Clone)", "orbit1/slot0");
         Program.RunUntil(() => Session.ArcadeWaveCount >= 3, 120);
@@ -82,37 +88,27 @@ public class TutorialTests : HostTest
     }
 
     [Fact]
-    public void J18_TheTutorialLevelGuidesTheFirstBuildsAndCanBeSkipped()
+    public void J18_TheFirstLevelHoldsTheTutorialAndAPlayerWalksAllItsStepsFromTheStoryButton()
     {
         StartToMainMenu();
-        LevelCycle.Instance.CurrentLevel = Level("Level01");
-        Application.LoadLevel("Tutorial");
-        Program.RunUntil(() => GameObject.Find("GeneralInfo(Clone)"), 3);
-        Assert.Equal("Tutorial Step 1/12", GameObject.Find("TutorialLauncher/ProgressText").GetComponent<SpriteText>().Text);
-        Assert.True(GameTime.TutorialPaused);
-        Assert.False(GameObject.Find("Timeline/Wormhole").GetComponent<Wormhole>().enabled);
-        Assert.False(GameObject.Find("ListButtonChainGun(Clone)").GetComponent<BoxCollider>().enabled);
-        CloseNote();
-        Program.RunUntil(() => GameObject.Find("GeneratorBuildInfo(Clone)"), 3);
-        CloseNote();
+        List<string> steps = new List<string>();
+        float healthAtStep11 = 0;
+        System.Action record = () =>
+        {
+            GameObject progress = GameObject.Find("TutorialLauncher/ProgressText");
+            string text = progress ? progress.GetComponent<SpriteText>().Text : "";
+            if (text == "" || steps.LastOrDefault() == text) return;
+            steps.Add(text);
+            if (text.EndsWith("11/12")) healthAtStep11 = GameObject.Find("Environment/Orbits/orbit2/slot0").GetComponentInChildren<Satellite>().Health;
+        };
+        Engine.Frames += record;
+        try { Program.PlayTutorial(); }
+        finally { Engine.Frames -= record; }
 
-        Assert.False(Program.Press("ListButtonChainGun(Clone)"));
-        Program.Build("ListButtonGeneratorSolar(Clone)", "orbit1/slot1");
-        Program.RunUntil(() => GameObject.Find("GeneratorBuiltMoney(Clone)"), 3);
-        Assert.Equal("Tutorial Step 3/12", GameObject.Find("TutorialLauncher/ProgressText").GetComponent<SpriteText>().Text);
-        CloseNote();
-        Program.RunUntil(() => GameObject.Find("ResearchBuildInfo(Clone)"), 10);
-        Assert.True(Session.Money >= 75);
-        Assert.True(GameObject.Find("ListButtonResearchStation1(Clone)").GetComponent<BoxCollider>().enabled);
-
-        Input.mousePosition = new Vector3(512 + 400, 384 + 300, 0);
-        Input.PressMouse(0);
-        Engine.Frame();
-        Input.ReleaseMouse(0);
-        Run(0.5f);
-        Assert.False(GameObject.Find("TutorialLauncher"));
-        Assert.False(GameTime.TutorialPaused);
-        Assert.True(GameObject.Find("Timeline/Wormhole").GetComponent<Wormhole>().enabled);
-        Assert.True(GameObject.Find("ListButtonChainGun(Clone)").GetComponent<BoxCollider>().enabled);
+        Assert.Equal(Enumerable.Range(1, 12).Select(i => "Tutorial Step " + i + "/12"), steps);
+        Assert.Equal(100f, healthAtStep11);
+        Assert.Equal("PostLevel", Application.loadedLevelName);
+        Assert.True(Session.Victory);
+        AssertNoErrors();
     }
 }
