@@ -49,7 +49,7 @@ public static class Program
         });
         ToMainMenu();
         Say("tuning data version " + VersionManager.GetDataVersion() + ", statistics uploads received " + (Directory.Exists(server.UploadFolder) ? Directory.GetFiles(server.UploadFolder).Length : 0));
-        Say("progress: story level " + LevelCycle.Instance.CurrentStoryLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore()
+        Say("progress: current level " + LevelCycle.Instance.CurrentLevel.name + ", total score " + StatisticsCollector.Instance.GetTotalScore()
             + ", upgrade points " + LevelCycle.Instance.ActiveLevelSession.TotalUpgradePoints);
         if (args.Contains("arcade"))
         {
@@ -206,7 +206,8 @@ public static class Program
 
     /// <summary>
     /// The tutorial as a new player meets it: Story, the selection tutorial in the pre-level, then the
-    /// first level's twelve steps, each read and done as it asks, and the level to its end.
+    /// first level's twelve steps, each read and done as it asks, the level to its end, and on to the
+    /// next level's pre-level.
     /// </summary>
     public static void PlayTutorial()
     {
@@ -252,6 +253,7 @@ public static class Program
         }, 300);
         Say("tutorial over: " + !GameObject.Find("TutorialLauncher") + ", enemies destroyed " + StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed);
         PlayLevel();
+        if (Press("Button")) RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
     }
 
     /// <summary>Builds a gun and a generator in the arcade and plays waves until the habitat falls.</summary>
@@ -296,12 +298,13 @@ public static class Program
                 if (UnityEngine.Debug.Messages[logRead].StartsWith("[log] Achievement")) Say(UnityEngine.Debug.Messages[logRead].Substring(6));
             int now = GameObject.FindGameObjectsWithTag("Alien").Length;
             Habitat habitat = MainGameLogic.FindGameLogic() ? MainGameLogic.FindGameLogic().GetHabitat() : null;
-            GameObject glow = GameObject.Find("WaveCounter/Glow");
+            GameObject glow = GameObject.Find("WaveCounter/Glow"), sky = GameObject.Find("SkyboxCamera");
             if (now != aliens && habitat) Say("aliens in play: " + now + ", habitat " + habitat.Health + ", money " + session.Money + ", research " + session.ResearchPoints
                 + ", wave progress " + MainGameLogic.FindGameLogic().CurrentWaveProgress().ToString("0.00") + (glow ? ", meter glow at x " + glow.transform.localPosition.x.ToString("0") : "")
                 + ", asteroids " + GameObject.FindGameObjectsWithTag("Asteroid").Length + (GameObject.Find("SunLancer(Clone)") ? ", sun lance burning" : "")
                 + ", weakest satellite " + GameObject.FindGameObjectsWithTag("Satellite").Select(g => g.GetComponent<Satellite>()).Where(x => x).Select(x => x.Health).DefaultIfEmpty(0).Min().ToString("0")
-                + ", music " + Kit.Get<AudioSource>(BackgroundMusic.Instance, "currentMusic").name);
+                + ", music " + Kit.Get<AudioSource>(BackgroundMusic.Instance, "currentMusic").name
+                + (sky ? ", skybox yaw " + (Math.Atan2(sky.transform.forward.x, sky.transform.forward.z) * Mathf.Rad2Deg).ToString("0.0") : ""));
             aliens = now;
             return Application.loadedLevelName == "PostLevel";
         }, 180);

@@ -117,6 +117,9 @@ public class LevelFlowTests : HostTest
     public void J29_TheCameraSwitchesToTheTopViewZoomsAndBillboardsFaceIt()
     {
         EnterLevel("Level01");
+        Run(2);
+        Vector3 sky = GameObject.Find("SkyboxCamera").transform.forward;
+        Assert.True(sky.x > 0.01f, "skybox facing " + sky);
         Camera camera = MainGameLogic.FindMainCamera();
         Vector3 start = camera.transform.position;
         Assert.True(Program.Press("TopViewButton"));

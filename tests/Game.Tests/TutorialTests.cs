@@ -107,8 +107,8 @@ public class TutorialTests : HostTest
 
         Assert.Equal(Enumerable.Range(1, 12).Select(i => "Tutorial Step " + i + "/12"), steps);
         Assert.Equal(100f, healthAtStep11);
-        Assert.Equal("PostLevel", Application.loadedLevelName);
-        Assert.True(Session.Victory);
+        Assert.Equal(LevelParameters.LevelCompletionStates.Passed, Level("Level01").LevelCompletionState);
+        Assert.Equal("PreLevel", Application.loadedLevelName);
         AssertNoErrors();
     }
 }
