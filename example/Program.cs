@@ -96,12 +96,44 @@ public static class Program
         {
             RunUntil(() => Application.loadedLevelName == "PreLevel", 10);
             ChooseAndLaunch("ListButtonChainGun(Clone)");
+            for (int visit = 1; visit <= 2; visit++)
+            {
+                Press("HowToPlayButton");
+                Say("how to play, visit " + visit + ": page " + GameObject.Find("HowToPlayPanels").GetComponent<UIPanelManager>().CurrentPanel.index
+                    + ", controls shown " + GameObject.Find("BackButton").GetComponent<HowToPlayControls>().controlsShown);
+                Press("BackButton");
+            }
             Press("ExitButton");
             RunUntil(() => Application.loadedLevelName == "MainMenu", 5);
         }
         Frame();
         Say("main menu: total score shown " + GameObject.Find("PersistentScores/TotalScore").GetComponent<SpriteText>().Text);
+        VisitMenus();
         if (Press("ArcadeButton")) PlayArcade();
+    }
+
+    /// <summary>In the main menu: the credits, twice, and the encyclopedia with an alien's card, closed while it is open.</summary>
+    static void VisitMenus()
+    {
+        for (int visit = 1; visit <= 2 && Press("CreditsButton"); visit++)
+        {
+            RunUntil(() => false, 2);
+            Say("credits, visit " + visit + ": rolled to y " + GameObject.Find("CreditsPanel/CreditsRoll(Clone)").transform.localPosition.y.ToString("0"));
+            Press("BackButton");
+            Say("back in the menu: " + (bool)GameObject.Find("MainPanel"));
+            SayAchievements();
+        }
+        Press("EncyclopediaButton");
+        Frame();
+        UIScrollList cards = GameObject.Find("EncyclopediaScroller/CardList").GetComponent<UIScrollList>();
+        cards.Select(Enumerable.Range(0, cards.Count).First(i => (string)cards.GetItem(i).Data == "GorgSaucer"));
+        RunUntil(() => false, 1);
+        Transform stats = GameObject.Find("EncyclopediaCard/CardBack/FactionStats").transform;
+        Say("encyclopedia card " + GameObject.Find("EncyclopediaCard/CardBack/CardHeaderText").GetComponent<SpriteText>().Text + ": rows shown "
+            + string.Join(", ", stats.Cast<Transform>().Where(t => t.gameObject.active).Select(t => t.name)));
+        Press("CloseButton");
+        Frame();
+        Say("encyclopedia closed, its card screen left behind: " + (bool)GameObject.Find("EncyclopediaScreen(Clone)"));
     }
 
     /// <summary>Plays each challenge of the first chapter's list in turn, and the one the last leads on to.</summary>
@@ -294,8 +326,7 @@ public static class Program
         int aliens = 0;
         RunUntil(() =>
         {
-            for (; logRead < UnityEngine.Debug.Messages.Count; logRead++)
-                if (UnityEngine.Debug.Messages[logRead].StartsWith("[log] Achievement")) Say(UnityEngine.Debug.Messages[logRead].Substring(6));
+            SayAchievements();
             int now = GameObject.FindGameObjectsWithTag("Alien").Length;
             Habitat habitat = MainGameLogic.FindGameLogic() ? MainGameLogic.FindGameLogic().GetHabitat() : null;
             GameObject glow = GameObject.Find("WaveCounter/Glow"), sky = GameObject.Find("SkyboxCamera");
@@ -310,6 +341,13 @@ public static class Program
         }, 180);
         Frame();
         Say("fanfare playing: " + (Kit.Get<AudioSource>(AudioManager.Instance, session.Victory ? "victoryFanfare" : "defeatFanfare").isPlaying ? (session.Victory ? "victory" : "defeat") : "none"));
+    }
+
+    /// <summary>Prints the achievements the game has logged since the last look.</summary>
+    static void SayAchievements()
+    {
+        for (; logRead < UnityEngine.Debug.Messages.Count; logRead++)
+            if (UnityEngine.Debug.Messages[logRead].StartsWith("[log] Achievement")) Say(UnityEngine.Debug.Messages[logRead].Substring(6));
     }
 
     /// <summary>Presses a build button, then clicks the slot.</summary>
