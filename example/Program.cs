@@ -66,7 +66,8 @@ public static class Program
 
     /// <summary>
     /// The story: the first level won (its tutorial skipped), the second lost without defence, then
-    /// retried and won, its closing movie, and back in the main menu the arcade.
+    /// retried and won, its closing movie, the in-game guide in the level it leads to, and back in
+    /// the main menu the credits, the encyclopedia and the arcade.
     /// </summary>
     static void PlayStory()
     {
