@@ -148,17 +148,19 @@ public static class Program
             return;
         }
         ((UIButton)list.GetItem(0)).Press();
-        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
-        ChooseAndLaunch("ListButtonGeneratorSolar(Clone)", "ListButtonChainGun(Clone)", "ListButtonElectroBomb(Clone)");
-        PlayLevel("ListButtonGeneratorSolar(Clone)", "orbit1/slot0", "ListButtonChainGun(Clone)", "orbit1/slot1", "ListButtonElectroBomb(Clone)", "");
-        Press("Button");
-        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
-        ChooseAndLaunch("ListButtonResearchStation1(Clone)", "ListButtonChainGun(Clone)", "ListButtonWebber(Clone)");
-        PlayLevel("ListButtonResearchStation1(Clone)", "orbit1/slot0", "ListButtonChainGun(Clone)", "orbit1/slot1", "ListButtonWebber(Clone)", "orbit2/slot0");
-        Press("Button");
-        RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
-        ChooseAndLaunch("ListButtonChainGun(Clone)", "ListButtonGeneratorSolar(Clone)", "ListButtonResearchStation1(Clone)");
-        PlayLevel("ListButtonChainGun(Clone)", "orbit1/slot0", "ListButtonGeneratorSolar(Clone)", "orbit1/slot1", "ListButtonResearchStation1(Clone)", "orbit2/slot0");
+        string[][] builds =
+        {
+            new[] { "ListButtonGeneratorSolar(Clone)", "orbit1/slot0", "ListButtonChainGun(Clone)", "orbit1/slot1", "ListButtonElectroBomb(Clone)", "" },
+            new[] { "ListButtonResearchStation1(Clone)", "orbit1/slot0", "ListButtonChainGun(Clone)", "orbit1/slot1", "ListButtonWebber(Clone)", "orbit2/slot0" },
+            new[] { "ListButtonChainGun(Clone)", "orbit1/slot0", "ListButtonGeneratorSolar(Clone)", "orbit1/slot1", "ListButtonResearchStation1(Clone)", "orbit2/slot0" },
+        };
+        // After each, the post-level's continue leads to the next challenge; it is not offered while that one is locked.
+        for (int i = 0; i < builds.Length && (i == 0 || Press("Button")); i++)
+        {
+            RunUntil(() => Application.loadedLevelName == "PreLevel", 5);
+            ChooseAndLaunch(builds[i].Where((button, k) => k % 2 == 0).ToArray());
+            PlayLevel(builds[i]);
+        }
     }
 
     /// <summary>Loads the first scene and runs until the main menu is up.</summary>
