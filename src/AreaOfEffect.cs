@@ -219,6 +219,8 @@ public class AreaOfEffect : MonoBehaviour
             foreach( Faction faction in affectedFactions )
                 if( faction ) // it is also possible that faction has been removed (destroyed), so check
                     faction.LeaveAreaOfEffect( id );
+        // Emptied so that a check still running, or the Remove that OnDestroy makes, tells no one again.
+        affectedFactions.Clear();
 
         if( visualEffect )
         {
@@ -256,10 +258,10 @@ public class AreaOfEffect : MonoBehaviour
 
     void Update()
     {
-	    // The active loop starts only after the start sound is absent or finished. The handle
-	    // check keeps it from starting twice.
+	    // The active loop starts only after the start sound is absent or finished, and not once the
+	    // area is being removed. The handle check keeps it from starting twice.
 	    if( ( ! startSound ) || ( ! startSound.isPlaying ) )
-		    if( ! activeSoundHandle )
+		    if( ! activeSoundHandle && ! destructing )
 			    activeSoundHandle = AudioManager.Instance.PlayLoop( activeSound, gameObject );
 
         if( ! destructing )

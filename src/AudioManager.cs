@@ -500,15 +500,15 @@ public class AudioManager : MonoBehaviour {
 
 	void Awake ()
 	{
-		// The instance is registered before any duplicate check, so a second manager is marked as
-		// persistent even though it is not registered.
-		DontDestroyOnLoad(this);
-		
+		// Only the registered manager survives scene loads; a second one removes itself.
 		if (instance != null) {
 			AssertUtility.Error("You can have only one AudioManager in the scene!");
+			Destroy(gameObject);
+			return;
 		} else {
 			instance = this;
 		}
+		DontDestroyOnLoad(this);
 
 		LoadVolumes();
 
@@ -517,8 +517,9 @@ public class AudioManager : MonoBehaviour {
 
 	void Update ()
 	{
-		// The list is copied because a handler update may call StopMusic, which removes items from
-		// musicSources during the loop.
+		// Sources destroyed with their scene are dropped first. The list is copied because a handler
+		// update may call StopMusic, which removes items from musicSources during the loop.
+		musicSources.RemoveAll(source => source == null);
 		List<AudioSource> defensiveCopy = new List<AudioSource>(musicSources);
 		
 		foreach (AudioSource source in defensiveCopy) {

@@ -5,8 +5,8 @@ using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>
-/// Static store of bools, ints and strings. It is loaded lazily on the first read and written out
-/// whole on each change while autoSave is on.
+/// Static store of bools, ints and strings. It is loaded lazily on the first read or change, and
+/// written out whole on each change while autoSave is on.
 /// </summary>
 public class GameProgress
 {
@@ -27,6 +27,7 @@ public class GameProgress
 
     public static void Save()
     {
+        LoadData();
         SaveData();
     }
 
@@ -37,6 +38,7 @@ public class GameProgress
 
     public static void SetBool(string key, bool value)
     {
+        LoadData();
         booleans[key] = value;
 
         if (autoSave)
@@ -45,6 +47,7 @@ public class GameProgress
 
     public static void SetInt(string key, int value)
     {
+        LoadData();
         integers[key] = value;
 
         if (autoSave)
@@ -61,6 +64,7 @@ public class GameProgress
         }
         else
         {
+            LoadData();
             strings[key] = value;
 
             if (autoSave)

@@ -74,9 +74,8 @@ public class GameTime : MonoBehaviour
                 setPause = true;
             }
             
-            // Only the sprites and animations of the latest pause are remembered, so a nested
-            // pause replaces the earlier list.
-            pausedSprites.Clear();
+            // A nested pause adds to the sprites and animations the outer pauses stopped; all of
+            // them resume with the outermost unpause.
             PackedSprite[] sprites = (PackedSprite[])FindObjectsOfType(typeof(PackedSprite));
             foreach (PackedSprite sprite in sprites)
             {
@@ -87,7 +86,6 @@ public class GameTime : MonoBehaviour
                 }
             }
 
-            pausedAnimations.Clear();
             foreach (EZAnimation animation in animations)
             {
                 if (!animation.Paused)
@@ -109,19 +107,22 @@ public class GameTime : MonoBehaviour
             paused = timeScalesBeforePause.Count > 0;
             Time.timeScale = prevTimeScale;
 
-            foreach (PackedSprite sprite in pausedSprites)
+            if (!paused)
             {
-                if (sprite)
+                foreach (PackedSprite sprite in pausedSprites)
                 {
-                    sprite.UnpauseAnim();
+                    if (sprite)
+                    {
+                        sprite.UnpauseAnim();
+                    }
                 }
+                foreach (EZAnimation animation in pausedAnimations)
+                {
+                    animation.Paused = false;
+                }
+                pausedSprites.Clear();
+                pausedAnimations.Clear();
             }
-            foreach (EZAnimation animation in pausedAnimations)
-            {
-                animation.Paused = false;
-            }
-            pausedSprites.Clear();
-            pausedAnimations.Clear();
         }
 
         EventManager.Send(new GameTimePausedEvent(pause));
@@ -144,9 +145,8 @@ public class GameTime : MonoBehaviour
 
     public static void FastForward()
     {
-        // Only one pause level is removed here, so nested pauses are left in place before the
-        // timeScale is overwritten.
-        if (paused)
+        // Every nested pause is removed before the timeScale is overwritten.
+        while (paused)
         {
             Pause(false);
         }

@@ -87,7 +87,7 @@ public class HowToPlayControls : MonoBehaviour
 			yDistance = -yDistance;
 		}
 		
-		AnimatePosition.Do(howToPlayControls, EZAnimation.ANIM_MODE.By, 
+		AnimatePosition.Do(howToPlayControls, EZAnimation.ANIM_MODE.To, 
 											   howToPlayControls.transform.localPosition,
 											   howToPlayControls.transform.localPosition + new Vector3(0, yDistance), 
 											   EZAnimation.sinusInOut, 

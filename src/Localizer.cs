@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
@@ -202,17 +203,17 @@ public class Localizer : MonoBehaviour
 
         if (fontSize != string.Empty)
         {
-			translation.fontSizeFactor = (float)Convert.ToDouble(fontSize);
+			translation.fontSizeFactor = (float)Convert.ToDouble(fontSize, CultureInfo.InvariantCulture);
         }
 
 		if(charSpacing != string.Empty)
 		{
-			translation.characterSpacingFactor = (float)Convert.ToDouble(charSpacing);
+			translation.characterSpacingFactor = (float)Convert.ToDouble(charSpacing, CultureInfo.InvariantCulture);
 		}
 
         if (lineSpacing != string.Empty)
         {
-            translation.lineSpacingFactor = (float)Convert.ToDouble(lineSpacing);
+            translation.lineSpacingFactor = (float)Convert.ToDouble(lineSpacing, CultureInfo.InvariantCulture);
         }
         
         return translation;

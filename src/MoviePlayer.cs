@@ -87,6 +87,9 @@ public class MoviePlayer : MonoBehaviour
 
 	private void LoadNextLevel()
 	{
+		// Update stops here, so the next level is asked for once while it loads.
+		enabled = false;
+
 		// A non-empty forcedNextLevelName loads synchronously and bypasses Loader and the launch
 		// events.
 		if(forcedNextLevelName != string.Empty)
@@ -122,11 +125,12 @@ public class MoviePlayer : MonoBehaviour
 			{
 				AudioListener.volume = AudioManager.Instance.DynamicSoundVolume;
 				LoadNextLevel();
+				return;
 			}
 		}
 
-		// Any key skips the cutscene; this also runs on frames with no video, where
-		// videoAudioSource may not be assigned.
+		// Any key skips the cutscene. Without a video Start has already loaded the next level,
+		// so this runs only while the video plays.
 		if (Input.anyKey)
 		{
 			videoAudioSource.Stop();

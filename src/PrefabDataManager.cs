@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -225,7 +226,7 @@ public class PrefabDataManager : MonoBehaviour {
 
                 if (prefab == null) {
                     UnityEngine.Debug.LogError("Prefab " + nodeBlock.line.name + " is not set to be loaded");
-                    return;
+                    continue;
                 }
 
                 LoadPrefab(node, prefab);
@@ -292,6 +293,10 @@ public class PrefabDataManager : MonoBehaviour {
     private void LoadDataType(Node node, object obj) {
         Block nodeBlock = node as Block;
         var field = FindField(nodeBlock.line.type, nodeBlock.line.name, obj.GetType());
+        if (field == null) {
+            Debug.Log("No match: " + nodeBlock.line.name);
+            return;
+        }
 
         var value = field.GetValue(obj);
         foreach (var childNode in nodeBlock.children) {
@@ -311,7 +316,7 @@ public class PrefabDataManager : MonoBehaviour {
                 bool value = bool.Parse(line.value);
                 field.SetValue(obj, value);
             } else if (field.FieldType.Name == "Single") {
-                float value = float.Parse(line.value);
+                float value = float.Parse(line.value, CultureInfo.InvariantCulture);
                 field.SetValue(obj, value);
             } else if (field.FieldType.Name == "Int32") {
                 int value = int.Parse(line.value);
@@ -537,7 +542,8 @@ public class PrefabDataManager : MonoBehaviour {
             WriteClass(type.BaseType, obj, indent, writer);
         }
 
-        var bindingFlags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic;
+        // The base classes' fields are written above, so only this type's own are written here.
+        var bindingFlags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         FieldInfo[] fields = type.GetFields(bindingFlags);
         foreach (FieldInfo field in fields) {
             if (SerializeField(field)) {
@@ -551,7 +557,7 @@ public class PrefabDataManager : MonoBehaviour {
         if (value != null) {
             if (IsPrimitive(field.FieldType)) {
                 if (field.FieldType != typeof(string))
-                    writer.WriteLine(indent + field.FieldType.Name + " " + field.Name + " = " + value.ToString());
+                    writer.WriteLine(indent + field.FieldType.Name + " " + field.Name + " = " + Convert.ToString(value, CultureInfo.InvariantCulture));
             } else if (SerializeType(field.FieldType)) {
                 writer.WriteLine(indent + field.FieldType.Name + " " + field.Name + ":");
                 WriteClass(field.FieldType, value, indent, writer);

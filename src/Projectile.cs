@@ -96,7 +96,7 @@ public class Projectile : Faction
 
         if( targetingMode == TargetingMode.direct )
         {
-            projectilePhysicsBody.AddForce( direction * speed * Time.deltaTime );
+            projectilePhysicsBody.AddForce( direction * speed, ForceMode.VelocityChange );
             forceAdded = true;
         }
         else

@@ -44,13 +44,9 @@ public class ScrollPositionIndicator : MonoBehaviour {
             // a step of 0.25. A total count of zero would divide by zero.
             indicatorStep = (1f + scrollLengthModifier) / scrollListItemCount;
             List<PackedSprite> fullIndicators = new List<PackedSprite>();
-            // Shifts the row back by half its length so the dots are centred on this object; an
-            // odd count takes off another half step.
-            Vector3 offset = indicatorOffset * scrollListItemCount * 0.5f;
-
-            if (scrollListItemCount % 2 == 1) {
-                offset -= indicatorOffset * 0.5f;
-            }
+            // Shifts the row back by half the distance from its first dot to its last, so the dots
+            // are centred on this object whatever their count.
+            Vector3 offset = indicatorOffset * (scrollListItemCount - 1) * 0.5f;
 
             for (int i = 0; i < scrollListItemCount; ++i) {
                 GameObject ellipsis = (GameObject)Instantiate(indicatorPrefab, transform.position + ellipsisPositionOffset - offset, Quaternion.identity);

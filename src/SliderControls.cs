@@ -123,7 +123,7 @@ public class SliderControls : MonoBehaviour {
             }
         } else {
             // Without an enumeration the label shows a percentage rounded to a whole number.
-            valueText.Text = (sliderValue * 100.0f).ToString("F0") + ">";
+            valueText.Text = (sliderValue * 100.0f).ToString("F0") + "%";
         }
     }
 
@@ -139,12 +139,12 @@ public class SliderControls : MonoBehaviour {
 
         // Limit vertical movement.
         knobPosition.y = originalLocalKnobPosition.y;
-        knobPosition.z = -1.0f;
+        knobPosition.z = originalLocalKnobPosition.z;
         knobTransform.localPosition = knobPosition;
 
         // Get slider ratio
         float value = knobTransform.localPosition.x - knobLimitLeft;
-        value = Mathf.Clamp(value, 0.0f, knobTransform.localPosition.x + knobLimitRight);
+        value = Mathf.Clamp(value, 0.0f, sliderLength);
         sliderValue = Mathf.Clamp(value / sliderLength, 0.0f, 1.0f); 
 
         UpdateSliderIndex();

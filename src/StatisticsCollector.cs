@@ -525,10 +525,11 @@ public class StatisticsCollector : MonoBehaviour
 				// Stops the loader from resolving external entities referenced by the saved file.
 				document.XmlResolver = null;
 
-				// If the load throws, the stream is not closed here.
-				FileStream stream = new FileStream(DataFile(), FileMode.Open, FileAccess.Read);
-				document.Load(stream);
-				stream.Close();
+				// The stream is closed even when the load throws.
+				using (FileStream stream = new FileStream(DataFile(), FileMode.Open, FileAccess.Read))
+				{
+					document.Load(stream);
+				}
 				
 				SubmitData(document);
 			}

@@ -293,7 +293,7 @@ public class Steam : MonoBehaviour
         return get_stat_float(name);
     }
 
-    public void SetStatFloat(string name, int value)
+    public void SetStatFloat(string name, float value)
     {
         set_stat_float(name, value);
     }

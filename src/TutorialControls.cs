@@ -83,7 +83,9 @@ public class TutorialControls : MonoBehaviour {
         BroadcastMessage("RemoveTutorialNote");
 
         uiManager = GameObject.Find("EzGuiManager").GetComponent<UIManager>() as UIManager;
-        uiManager.UnlockInput();
+        if (lockInput) {
+            uiManager.UnlockInput();
+        }
 
         if (pauseDone) {
             GameTime.TutorialPause(false);

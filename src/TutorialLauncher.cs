@@ -311,9 +311,8 @@ public class TutorialLauncher : MonoBehaviour
 
         // Wait for main tutorial to end by detecting the EncyclopediaPage decription
         GameObject encyclopedia = GameObject.Find("Encyclopedia");
-        // encyclopedia is read only once, so this loop ends only through finished, that is,
-        // through skip. The flow continues only if the encyclopedia was already absent on the
-        // first lookup.
+        // encyclopedia is read only once; the loop ends when that encyclopedia is destroyed, as a
+        // destroyed object compares equal to null, or through finished, that is, through skip.
         while (encyclopedia != null)
         {
             yield return 0;

@@ -49,7 +49,7 @@ public class TutorialNote : MonoBehaviour
         {
             AnimatePosition.Do(
                 this.gameObject,
-                EZAnimation.ANIM_MODE.By,
+                EZAnimation.ANIM_MODE.To,
                 hidePosition,
                 originalPosition,
                 EZAnimation.sinusInOut,

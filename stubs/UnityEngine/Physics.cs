@@ -67,8 +67,11 @@ namespace UnityEngine
     {
         public float mass = 1;
         internal Vector3 velocity;
-        public void AddForce(Vector3 force) { velocity += force * (Time.fixedDeltaTime / mass); }
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode) { velocity += mode == ForceMode.VelocityChange ? force : force * (Time.fixedDeltaTime / mass); }
     }
+
+    public enum ForceMode { Force = 0, VelocityChange = 2 }
 
     public class Collision
     {

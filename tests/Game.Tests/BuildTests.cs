@@ -39,7 +39,13 @@ public class BuildTests : HostTest
         Object.Destroy(alien.GetComponent<AttackerNavigator>());
         GameObject.Find("Controls").GetComponent<BuildBayManager>().BuildBomb(Prefabs.Bomb, new Vector3(0, 4, 0));
         Assert.Equal(250f, Session.Money);
-        Run(3);
+        Program.RunUntil(() => GameObject.Find("ElectroBlast(Clone)"), 3);
+        GameObject blast = GameObject.Find("ElectroBlast(Clone)");
+        // The blast ends after half a second, before its start sound does; its loop never plays.
+        Run(1.3f);
+        Assert.True(blast);
+        Assert.DoesNotContain(blast.GetComponentsInChildren<AudioSource>(), s => s.name == "activeSound(Clone)" && s.isPlaying);
+        Run(1);
         Assert.False(alien);
         Assert.True(StatisticsCollector.Instance.GetLevelStatistics().enemiesDestroyed == 1);
     }

@@ -42,6 +42,21 @@ public class CombatTests : HostTest
     }
 
     [Fact]
+    public void J9_ADirectProjectileFliesStraightAtItsSpeed()
+    {
+        Alien alien = Target(Prefabs.Drone, new Vector3(9, 0, 0));
+        Projectile bullet = Spawn<Projectile>(Prefabs.Bullet, new Vector3(3, 0, 0));
+        bullet.targetingMode = Projectile.TargetingMode.direct;
+        bullet.SetTarget(alien.gameObject);
+        bullet.SendMessage("SetDamage", Prefabs.Damage(5, 0));
+        Run(0.2f);
+        Assert.True(bullet.transform.position.x > 5, "bullet at " + bullet.transform.position);
+        Run(0.5f);
+        Assert.False(bullet);
+        Assert.True(alien.Health < 20f);
+    }
+
+    [Fact]
     public void J9_ABeamLinkDamagesWhatCrossesTheBeamBetweenTwoLinks()
     {
         Place(Prefabs.BeamLink, "orbit1/slot0");

@@ -80,6 +80,17 @@ public class LevelFlowTests : HostTest
         Assert.True(Program.Press("FastForwardButton"));
         Assert.Equal(1f, Time.timeScale);
 
+        // A pause during a tutorial note: what the note stopped moves again once both are over.
+        PackedSprite flash = null;
+        Engine.Build(() => flash = new GameObject("Flash").AddComponent<PackedSprite>());
+        flash.PlayAnim(0);
+        GameTime.TutorialPause(true);
+        Assert.True(Program.Press("PauseButton"));
+        Assert.True(Program.Press("ResumeButton"));
+        Assert.False(flash.IsAnimating());
+        GameTime.TutorialPause(false);
+        Assert.True(flash.IsAnimating());
+
         Assert.True(Program.Press("HowToPlayButton"));
         UIPanelManager panels = GameObject.Find("HowToPlayPanels").GetComponent<UIPanelManager>();
         Assert.Equal(21, panels.CurrentPanel.index);
@@ -91,6 +102,12 @@ public class LevelFlowTests : HostTest
         Assert.True(Program.Press("HowToPlayButton"));
         Assert.Equal(21, panels.CurrentPanel.index);
         Assert.True(GameObject.Find("BackButton").GetComponent<HowToPlayControls>().controlsShown);
+        Transform controls = GameObject.Find("HowToPlayControlGraphics").transform;
+        Run(0.5f);
+        float shown = controls.localPosition.y;
+        Assert.True(Program.Press("BackButton"));
+        Run(0.5f);
+        Assert.Equal(shown - 520, controls.localPosition.y, 3);
     }
 
     [Fact]

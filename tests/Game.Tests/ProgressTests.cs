@@ -21,6 +21,19 @@ public class ProgressTests : Fresh
     }
 
     [Fact]
+    public void AValueSetBeforeAnyReadKeepsWhatTheFileHeld()
+    {
+        GameProgress.SetInt("LastStoryLevel", 3);
+
+        Restart();
+        GameProgress.SetBool("1.01s", true);
+        Restart();
+
+        Assert.Equal(3, GameProgress.GetInt("LastStoryLevel"));
+        Assert.True(GameProgress.GetBool("1.01s"));
+    }
+
+    [Fact]
     public void ATamperedFileIsNotLoaded()
     {
         GameProgress.SetInt("LastStoryLevel", 3);

@@ -1,5 +1,8 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Xml;
 using Ionic.Zip;
 using UnityEngine;
 using Xunit;
@@ -45,6 +48,21 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
+    public void J20_ASliderWithALongerLeftSideReachesItsTopValueAtItsRightEnd()
+    {
+        Engine.RegisterScene("MainMenu", () =>
+        {
+            Scenes.BuildMainMenu();
+            VolumeSlider music = GameObject.Find("Options/SliderMusic").GetComponent<VolumeSlider>();
+            Kit.Set(music, "knobLimitLeft", -150f);
+            Kit.Set(music, "knobLimitRight", 50f);
+        });
+        StartToMainMenu();
+        PressSlider("SliderMusic", 50);
+        Assert.Equal(1f, AudioManager.Instance.MusicVolume);
+    }
+
+    [Fact]
     public void J20_ASettingsLineOfTheWrongTypeIsSkipped()
     {
         Directory.CreateDirectory(UserSettings.ApplicationDataFolder());
@@ -78,6 +96,18 @@ public class ServiceTests : HostTest
         Application.LoadLevel("MainMenu");
         Engine.Frame();
         Assert.True(GameObject.Find("GermanOnlyNote"));
+
+        // A text's size factor is written with a point, and read so in a locale whose decimals take a comma.
+        CultureInfo locale = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            XmlDocument entry = new XmlDocument();
+            entry.LoadXml("<german fontsize=\"0.8\">Gorg Drohne</german>");
+            object translation = typeof(Localizer).GetMethod("GenerateTranslation", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Localizer.Instance, new object[] { entry.DocumentElement });
+            Assert.Equal(0.8f, Kit.Get<float>(translation, "fontSizeFactor"));
+        }
+        finally { CultureInfo.CurrentCulture = locale; }
     }
 
     [Fact]
@@ -128,7 +158,10 @@ public class ServiceTests : HostTest
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
-    /// <summary>Serves tuning data in which the chain gun costs 77.</summary>
+    /// <summary>
+    /// Serves tuning data in which the chain gun costs 77 and takes 0.75 of physical damage, after a
+    /// repair station that the game does not load.
+    /// </summary>
     private GameServer TuningServer(bool tampered)
     {
         string served = Path.Combine(home, "served");
@@ -137,7 +170,9 @@ public class ServiceTests : HostTest
         {
             Prefabs.Create();
             Kit.Set(Prefabs.Gun, "moneyToBuy", 77);
-            PrefabDataManager writer = Kit.Add<PrefabDataManager>(Kit.Prefab("Writer"), "dataVersion", 3, "prefabs", new System.Collections.Generic.List<GameObject> { Prefabs.Gun.gameObject });
+            Kit.Set(Prefabs.Gun, "physicalDamageFactor", 0.75f);
+            PrefabDataManager writer = Kit.Add<PrefabDataManager>(Kit.Prefab("Writer"), "dataVersion", 3, "prefabs",
+                new System.Collections.Generic.List<GameObject> { Prefabs.Repair.gameObject, Prefabs.Gun.gameObject });
             Kit.WriteTuningData(writer, Path.Combine(served, "PrefabData"));
         });
         if (tampered)
@@ -167,6 +202,25 @@ public class ServiceTests : HostTest
         StartToMainMenu();
         Assert.Contains(UnityEngine.Debug.Messages, m => m == "[log] Using local copy");
         Assert.Equal(77, Prefabs.Gun.moneyToBuy);
+    }
+
+    [Fact]
+    public void J24_TuningDataKeepsItsPointDecimalsInACommaLocaleAndSkipsAFieldTheGameLacks()
+    {
+        CultureInfo locale = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            using (TuningServer(false)) StartToMainMenu();
+            Assert.Contains("Single physicalDamageFactor = 0.75", File.ReadAllText(Path.Combine(home, "served", "PrefabData.txt")));
+            Assert.Equal(0.75f, Kit.Get<float>(Prefabs.Gun, "physicalDamageFactor"));
+        }
+        finally { CultureInfo.CurrentCulture = locale; }
+
+        PrefabDataManager reader = Kit.Add<PrefabDataManager>(Kit.Prefab("Reader"), "prefabs", new System.Collections.Generic.List<GameObject> { Prefabs.Gun.gameObject });
+        typeof(PrefabDataManager).GetMethod("ReadString", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(reader,
+            new object[] { "GameObject ChainGunLevel1:\n    Component WeaponSatellite:\n        Damage formerDamage:\n            Single physical = 5\n        Int32 moneyToBuy = 55\n" });
+        Assert.Equal(55, Prefabs.Gun.moneyToBuy);
     }
 
     [Fact]
@@ -201,6 +255,17 @@ public class ServiceTests : HostTest
         AudioSource boss = Kit.Get<AudioSource>(BackgroundMusic.Instance, "ingameBoss");
         Assert.Equal(boss, Kit.Get<AudioSource>(BackgroundMusic.Instance, "currentMusic"));
         Assert.True(boss.isPlaying);
+
+        AudioSource levelMusic = null;
+        Engine.Build(() => levelMusic = Kit.Sound(new GameObject("LevelMusic"), "theme"));
+        AudioManager.Instance.PlayMusic(levelMusic);
+        Application.LoadLevel("MainMenu");
+        Engine.Frame();
+        Engine.Frame();
+        Assert.DoesNotContain(levelMusic, AudioManager.Instance.MusicSources);
+        Engine.Build(() => new GameObject("SecondAudioManager").AddComponent<AudioManager>());
+        Engine.Frame();
+        Assert.Single(Object.FindObjectsOfType(typeof(AudioManager)));
     }
 
     [Fact]

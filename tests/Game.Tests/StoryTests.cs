@@ -119,9 +119,26 @@ public class StoryTests : HostTest
         LevelCycle.Instance.CurrentLevel = Level("Level02");
         LevelCycle.Instance.LaunchLevel();
         Program.RunUntil(() => Application.loadedLevelName == "CutscenePlayer", 5);
+        int launches = 0;
+        EventManager.Connect<LevelLaunchEvent>(launch => launches++);
         MovieSubtitler subtitler = GameObject.Find("Subtitles").GetComponent<MovieSubtitler>();
+        Input.PressMouse(0);
         Engine.Frame();
+        Input.ReleaseMouse(0);
         Assert.Equal(2, Kit.Get<System.Array>(subtitler, "subtitleScreens").Length);
+        Program.RunUntil(() => Application.loadedLevelName == "Level2", 5);
+        Assert.Equal("Level2", Application.loadedLevelName);
+        Assert.Equal(1, launches);
+
+        // A missing movie goes straight on to the level; a click meanwhile skips nothing.
+        Application.LoadLevel("MainMenu");
+        Engine.Frame();
+        Kit.Set(Level("Level02"), "cutsceneIn", "Missing");
+        LevelCycle.Instance.LaunchLevel();
+        Program.RunUntil(() => Application.loadedLevelName == "CutscenePlayer", 5);
+        Input.PressMouse(0);
+        Engine.Frame();
+        Input.ReleaseMouse(0);
         Program.RunUntil(() => Application.loadedLevelName == "Level2", 5);
         Assert.Equal("Level2", Application.loadedLevelName);
         AssertNoErrors();

@@ -23,6 +23,8 @@ public class TutorialTests : HostTest
         Engine.Frame();
         Assert.False(Program.Press("LaunchLevelButton"));
         Assert.Equal("Tutorial Step 1/4", GameObject.Find("SelectionTutorial/ProgressText").GetComponent<SpriteText>().Text);
+        Run(1.2f);
+        Assert.Equal(0f, ((TutorialNote)Object.FindObjectOfType(typeof(TutorialNote))).transform.localPosition.magnitude, 2);
 
         SatelliteSelector selector = GameObject.Find("SatelliteSelector").GetComponent<SatelliteSelector>();
         Program.Press("ListButtonChainGun(Clone)");
