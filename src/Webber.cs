@@ -6,9 +6,6 @@ using UnityEngine;
 public class Webber : ResourceSatellite
 {
     public AudioSource soundEffect;
-    public Webber()
-    {
-    }
 
     private void OnEnable()
     {
