@@ -71,7 +71,7 @@ public class FactionStat : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < starAmount; i++) {
 			
 			GameObject fullStar = (GameObject) Instantiate(fullStarPrefab);
 			GameObject emptyStar = (GameObject) Instantiate(emptyStarPrefab);

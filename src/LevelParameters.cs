@@ -186,7 +186,7 @@ public class LevelParameters : MonoBehaviour
 
     public bool IsChallenge()
     {
-        if (this.gameObject.transform.parent.name == "Challenges")
+        if (this.gameObject.transform.parent.name == LevelCycle.ChallengeNodeName)
             return true;
         return false;
     }

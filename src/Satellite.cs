@@ -59,7 +59,7 @@ public abstract class Satellite : Faction
         set
         {
             // Kept within 1 to Ranks, so 0 becomes 1 and 5 becomes 3.
-            maxRankForThisSatellite = Mathf.Clamp(value, 1, Ranks);
+            maxRankForThisSatellite = Mathf.Clamp(value, FirstRankIndex, Ranks);
         }
     }
 
