@@ -95,9 +95,7 @@ public abstract class AlienNavigator : MonoBehaviour
             this.previousValidTangentMagnitude = deltaTangentLength;
             // Dividing by the sampled distance keeps world speed roughly constant: if 0.1 of path
             // time covers 2 units, one second advances time by 0.05 times the speed factors.
-            float tangentMagnitude = Time.deltaTime / this.previousValidTangentMagnitude;
-
-            this.navigationTime += tangentMagnitude * AlienNavigator.DerivationTimeAccuracy * this.speedOnSpline * this.speedFactor * this.ingameLevel.AlienSpeedFactor;
+            this.navigationTime += Time.deltaTime / this.previousValidTangentMagnitude * AlienNavigator.DerivationTimeAccuracy * this.speedOnSpline * this.speedFactor * this.ingameLevel.AlienSpeedFactor;
         }
 
 		this.currentNavigationPoint = this.navigationPath.NavigationPointAt(this.navigationTime);

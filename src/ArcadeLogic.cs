@@ -267,7 +267,7 @@ public class ArcadeLogic : MonoBehaviour, LevelWinCondition {
 		// Larger wavelets spawn faster, down to a quarter of the base interval. With 10 enemies
 		// the interval is halved.
 		if (enemyCount > 5) {
-			spawnInterval /= (float)(enemyCount / 5.0f);
+			spawnInterval /= enemyCount / 5.0f;
 			float minInterval = 0.25f * allowedEnemies[enemyIndex].spawnInterval;
 			if (spawnInterval < minInterval) {
 				spawnInterval = minInterval;
@@ -454,18 +454,18 @@ public class ArcadeLogic : MonoBehaviour, LevelWinCondition {
 					foreach(WaveletInfo wavelet in wavePath.wavelets) {
 						GameObject waveletClone = (GameObject)Instantiate(waveletTemplatePrefab);
 						waveletClone.transform.parent = timeline.transform;
-						var waveletComponenet = waveletClone.GetComponent<Wavelet>();
-						waveletComponenet.navigationPath = path;
+						var waveletComponent = waveletClone.GetComponent<Wavelet>();
+						waveletComponent.navigationPath = path;
 						// Whatever this sets is then overwritten below by the planned wavelet
 						// values.
-						SetRandomEnemyWave(waveCounter, waveletComponenet);
-						waveletComponenet.alienPrefab = wavelet.enemy.alienPrefab;
-						waveletComponenet.SpawnTimeFromWormholeStart = spawnTime;
-						waveletComponenet.NumberOfAliensToSpawn = wavelet.spawnCount;
-						waveletComponenet.DelayBetweenSpawns = wavelet.spawnInterval;
+						SetRandomEnemyWave(waveCounter, waveletComponent);
+						waveletComponent.alienPrefab = wavelet.enemy.alienPrefab;
+						waveletComponent.SpawnTimeFromWormholeStart = spawnTime;
+						waveletComponent.NumberOfAliensToSpawn = wavelet.spawnCount;
+						waveletComponent.DelayBetweenSpawns = wavelet.spawnInterval;
 						// Wavelets in a group are queued one after another along the same path.
 						spawnTime += wavelet.spawnCount * wavelet.spawnInterval;
-						waveletComponenet.SendMessage("LaunchWavelet");
+						waveletComponent.SendMessage("LaunchWavelet");
 					}
 				}
 

@@ -63,13 +63,13 @@ public class Asteroid : Faction
         // possible per frame.
         GameObject closestAlien = this.FindClosest(level.Aliens, cachedTransform.position, this.gameObject);
         GameObject closestSatellite = this.FindClosest(level.Satellites, cachedTransform.position, this.gameObject);
-        GameObject closestSatelliteProjectille = this.FindClosest(level.SatelliteProjectiles, cachedTransform.position, this.gameObject);
-        GameObject closestAlienProjectille = this.FindClosest(level.AlienProjectiles, cachedTransform.position, this.gameObject);
+        GameObject closestSatelliteProjectile = this.FindClosest(level.SatelliteProjectiles, cachedTransform.position, this.gameObject);
+        GameObject closestAlienProjectile = this.FindClosest(level.AlienProjectiles, cachedTransform.position, this.gameObject);
 
         CheckHit(closestAlien);
         CheckHit(closestSatellite);
-        CheckHit(closestSatelliteProjectille);
-        CheckHit(closestAlienProjectille);
+        CheckHit(closestSatelliteProjectile);
+        CheckHit(closestAlienProjectile);
 	}
 
     private void CheckHit(GameObject target)

@@ -152,7 +152,7 @@ public class CameraController : MonoBehaviour
 		float originalTargetHeight = originalHeight + planeAtHeight;
 		
 		// If we moved the camera straight up this is how high we would be positioned to perfectly frame:
-		float topHeight = originalTargetHeight / Mathf.Tan(0.5f * Mathf.Deg2Rad * camera.GetComponent<Camera>().fieldOfView);
+		float topHeight = originalTargetHeight / Mathf.Tan(0.5f * Mathf.Deg2Rad * camera.fieldOfView);
 		topHeight = topHeight * 1.34f;
 		
 		topCameraPosition = new Vector3(0, topHeight, 0) + (planeAtHeight * 1.22f) * cameraHorizontalDirection;

@@ -94,10 +94,10 @@ public abstract class Faction : MonoBehaviour
 
     // This method will be called by the AreaOfEffect to 
     // indicate that it is influencing the faction
-	public void EnterAreaOfEffect(AreaOfEffectParams areaParameters, int areOfEffectId)
+	public void EnterAreaOfEffect(AreaOfEffectParams areaParameters, int areaOfEffectId)
 	{
 	    // Each area id may be entered only once; Dictionary.Add throws on a duplicate id.
-	    this.areaOfEffects.Add(areOfEffectId, areaParameters);
+	    this.areaOfEffects.Add(areaOfEffectId, areaParameters);
 		
 		this.RecalculateCumulativeEffect();
 
@@ -131,9 +131,9 @@ public abstract class Faction : MonoBehaviour
 
     // This method will be called by the AreaOfEffect to 
     // indicate that it is no longer influencing the faction
-	public void LeaveAreaOfEffect(int areOfEffectId)
+	public void LeaveAreaOfEffect(int areaOfEffectId)
 	{
-	    this.areaOfEffects.Remove(areOfEffectId);
+	    this.areaOfEffects.Remove(areaOfEffectId);
 		this.RecalculateCumulativeEffect();
 
 		if (this.CumulativeAreaOfEffect.DamageFactorInArea >= 1)

@@ -127,7 +127,7 @@ public class HitScanShooter : Weapon
 		layerMask = alienLayerMask | alienWeaponLayerMask | asteroidLayerMask;
 
 		// Get muzzle
-		muzzle = FindShootingPivot( shootingEffectHost, muzzleName ).GetComponent<PackedSprite>() as PackedSprite;
+		muzzle = FindShootingPivot( shootingEffectHost, muzzleName ).GetComponent<PackedSprite>();
 		AssertUtility.IsValid( muzzle, gameObject, "muzzle" );
 
 		// One-shot muzzle setup

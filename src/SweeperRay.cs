@@ -108,7 +108,7 @@ public class SweeperRay : Weapon
 		Vector3 rayDirection = this.turretTransform.rotation * Vector3.forward;
 
 		// Position the ray's target's position
-		this.shootingTarget.position = this.cachedTransform.transform.position + ( rayDirection * ( this.CurrentRange - 1.25f ) );
+		this.shootingTarget.position = this.cachedTransform.position + ( rayDirection * ( this.CurrentRange - 1.25f ) );
 		this.shootingTarget.position += new Vector3( 0.0f, 0.85f, 0.0f );
 
 		// Rotate ray renderer to face where we're shooting

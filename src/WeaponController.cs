@@ -204,16 +204,16 @@ public class WeaponController : MonoBehaviour
 
 		if ( this.target ) {
 			// Keep on aiming
-			float AngleToAimingTarget = 0.0f;
+			float aimingDotProduct = 0.0f;
 
 			Vector3 toTarget = cachedTargetTransform.position - cachedTransform.position;
 
 			// Slowly orient towards target
 			cachedTransform.rotation = Quaternion.Lerp(cachedTransform.rotation, Quaternion.LookRotation(toTarget), Time.fixedDeltaTime * this.aimTurningSpeed);
-			AngleToAimingTarget = Vector3.Dot(cachedTransform.forward, toTarget.normalized);
+			aimingDotProduct = Vector3.Dot(cachedTransform.forward, toTarget.normalized);
 
 			// Determine if the dot product is small enough so that we can shoot
-			isAiming = (1.0f - AngleToAimingTarget) < AimToTargetThreshold;
+			isAiming = (1.0f - aimingDotProduct) < AimToTargetThreshold;
 
 			// Check the aiming variables
 			if (!this.useAiming) {

@@ -29,7 +29,7 @@ public class CombatTests : HostTest
     [InlineData("Cannon")]
     [InlineData("SpaceRay")]
     [InlineData("Sweeper")]
-    public void J9_EachWeaponKillsAnAlienInRangeAndTheBountyIsPaid(string weapon)
+    public void EachWeaponKillsAnAlienInRangeAndTheBountyIsPaid(string weapon)
     {
         Place((Satellite)typeof(Prefabs).GetField(weapon).GetValue(null), "orbit1/slot0");
         Alien alien = Target(Prefabs.Drone, new Vector3(4, 0, 3));
@@ -42,7 +42,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J9_ADirectProjectileFliesStraightAtItsSpeed()
+    public void ADirectProjectileFliesStraightAtItsSpeed()
     {
         Alien alien = Target(Prefabs.Drone, new Vector3(9, 0, 0));
         Projectile bullet = Spawn<Projectile>(Prefabs.Bullet, new Vector3(3, 0, 0));
@@ -57,7 +57,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J9_ABeamLinkDamagesWhatCrossesTheBeamBetweenTwoLinks()
+    public void ABeamLinkDamagesWhatCrossesTheBeamBetweenTwoLinks()
     {
         Place(Prefabs.BeamLink, "orbit1/slot0");
         Place(Prefabs.BeamLink, "orbit1/slot1");
@@ -70,7 +70,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J10_TheRepairStationHealsADamagedSatelliteInRange()
+    public void TheRepairStationHealsADamagedSatelliteInRange()
     {
         Satellite gun = Place(Prefabs.Gun, "orbit1/slot0");
         Place(Prefabs.Repair, "orbit2/slot0");
@@ -82,7 +82,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J10_AreaStationsShieldSatellitesSlowAliensAndExtendRanges()
+    public void AreaStationsShieldSatellitesSlowAliensAndExtendRanges()
     {
         Satellite gun = Place(Prefabs.Gun, "orbit1/slot0");
         Place(Prefabs.Shield, "orbit2/slot0");
@@ -99,7 +99,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J11_TheWormholeOpensAndItsWaveletsSpawnAlongThePath()
+    public void TheWormholeOpensAndItsWaveletsSpawnAlongThePath()
     {
         GameObject timeline = GameObject.Find("Timeline");
         Assert.Null(timeline);
@@ -120,7 +120,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J11_AKamikazeBlowsUpOnTheHabitat()
+    public void AKamikazeBlowsUpOnTheHabitat()
     {
         Habitat habitat = MainGameLogic.FindGameLogic().GetHabitat();
         Alien kamikaze = Spawn<Alien>(Prefabs.Kamikazoid, new Vector3(1, 0, 0));
@@ -130,7 +130,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J11_ABreederSpawnsItsParasitesOnItsPathWhenKilled()
+    public void ABreederSpawnsItsParasitesOnItsPathWhenKilled()
     {
         wavelet.CustomSpawn(Prefabs.Breeder, 1);
         Engine.Frame();
@@ -144,7 +144,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J11_AnAbductorAndALancerGoForTheHabitat()
+    public void AnAbductorAndALancerGoForTheHabitat()
     {
         Habitat habitat = MainGameLogic.FindGameLogic().GetHabitat();
         Alien lancer = Spawn<Alien>(Prefabs.Lancer, new Vector3(8, 0, 0));
@@ -156,7 +156,7 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J12_AnAsteroidHitsTheHabitatAndRadiationWearsSatellitesDown()
+    public void AnAsteroidHitsTheHabitatAndRadiationWearsSatellitesDown()
     {
         Habitat habitat = MainGameLogic.FindGameLogic().GetHabitat();
         Satellite generator = Place(Prefabs.Generator, "orbit2/slot0");
@@ -170,9 +170,9 @@ public class CombatTests : HostTest
     }
 
     [Fact]
-    public void J12_SpawnersSendHazardsAndTheSunLanceBurnsWhatItPoints()
+    public void SpawnersSendHazardsAndTheSunLanceBurnsWhatItPoints()
     {
-        Satellite gun = Place(Prefabs.Generator, "orbit1/slot0");
+        Satellite generator = Place(Prefabs.Generator, "orbit1/slot0");
         Engine.Build(() =>
         {
             Kit.Add<AsteroidSpawner>(new GameObject("Spawner"), "hazardPrefab", Prefabs.Asteroid, "spawnInterval", 0.5f);
@@ -182,12 +182,12 @@ public class CombatTests : HostTest
             GameObject turret = Kit.Obj("Turret", lancer);
             turret.transform.localPosition = Vector3.zero;
             turret.AddComponent<SunLanceHost>();
-            turret.transform.LookAt(gun.transform.position);
+            turret.transform.LookAt(generator.transform.position);
             Kit.Add<SunLance>(lancer, "damage", Prefabs.Damage(0, 20), "range", 10f, "soundEffect", Kit.Sound(lancer, "lance"));
         });
         Run(1.2f);
         Assert.True(GameObject.FindGameObjectsWithTag("Asteroid").Length >= 2);
-        Assert.True(gun.Health < 100f);
+        Assert.True(generator.Health < 100f);
     }
 
 }
