@@ -10,7 +10,7 @@ public class BuildTests : HostTest
     }
 
     [Fact]
-    public void J6_ASatelliteIsBuiltIntoAFreeSlotAndPaidForButNotIntoATakenOne()
+    public void ASatelliteIsBuiltIntoAFreeSlotAndPaidForButNotIntoATakenOne()
     {
         StartToMainMenu();
         EnterLevel("Level01");
@@ -31,7 +31,7 @@ public class BuildTests : HostTest
     }
 
     [Fact]
-    public void J6_ADroppedBombFliesFromTheHabitatAndBlastsTheAliensThere()
+    public void ADroppedBombFliesFromTheHabitatAndBlastsTheAliensThere()
     {
         StartToMainMenu();
         EnterLevel("Level01");
@@ -51,7 +51,7 @@ public class BuildTests : HostTest
     }
 
     [Fact]
-    public void J7_TheUpgradeMenuUpgradesWhenAffordableAndSells()
+    public void TheUpgradeMenuUpgradesWhenAffordableAndSells()
     {
         StartToMainMenu();
         EnterLevel("Level01");
@@ -77,7 +77,7 @@ public class BuildTests : HostTest
     }
 
     [Fact]
-    public void J7_TheRepairButtonHealsForItsPriceAndAnUnpaidRepairOrUpgradeIsRefused()
+    public void TheRepairButtonHealsForItsPriceAndAnUnpaidRepairOrUpgradeIsRefused()
     {
         StartToMainMenu();
         EnterLevel("Level01");
@@ -104,7 +104,7 @@ public class BuildTests : HostTest
     }
 
     [Fact]
-    public void J8_DraggingTurnsAManualOrbitAndHighlightsIt()
+    public void DraggingTurnsAManualOrbitAndHighlightsIt()
     {
         StartToMainMenu();
         EnterLevel("Level01");
@@ -133,7 +133,7 @@ public class BuildTests : HostTest
     }
 
     [Fact]
-    public void J8_ChoosingASatelliteHighlightsTheFreeSlotsOnly()
+    public void ChoosingASatelliteHighlightsTheFreeSlotsOnly()
     {
         StartToMainMenu();
         EnterLevel("Level01");

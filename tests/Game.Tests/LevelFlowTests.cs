@@ -11,7 +11,7 @@ public class LevelFlowTests : HostTest
     }
 
     [Fact]
-    public void J13_ALevelIsLostWhenTheHabitatFallsAndTheGameOverFollows()
+    public void ALevelIsLostWhenTheHabitatFallsAndTheGameOverFollows()
     {
         Level("Level02").Unlock();
         EnterLevel("Level02");
@@ -32,7 +32,7 @@ public class LevelFlowTests : HostTest
     }
 
     [Fact]
-    public void J13_MoneyTargetHoldsTheWinUntilItIsReached()
+    public void MoneyTargetHoldsTheWinUntilItIsReached()
     {
         EnterLevel("Challenge01");
         foreach (GameObject alien in GameObject.FindGameObjectsWithTag("Alien")) Object.Destroy(alien);
@@ -45,7 +45,7 @@ public class LevelFlowTests : HostTest
     }
 
     [Fact]
-    public void J16_TheHudShowsMoneyWavesAndTheEnemies()
+    public void TheHudShowsMoneyWavesAndTheEnemies()
     {
         EnterLevel("Level01");
         Session.ChangeMoney(42);
@@ -66,7 +66,7 @@ public class LevelFlowTests : HostTest
     }
 
     [Fact]
-    public void J17_PauseFastForwardAndHowToPlay()
+    public void PauseFastForwardAndHowToPlay()
     {
         EnterLevel("Level01");
         Assert.True(Program.Press("PauseButton"));
@@ -111,7 +111,7 @@ public class LevelFlowTests : HostTest
     }
 
     [Fact]
-    public void J17_ReplaySkipAndExitLeaveTheLevel()
+    public void ReplaySkipAndExitLeaveTheLevel()
     {
         EnterLevel("Level01");
         Run(3);
@@ -131,7 +131,7 @@ public class LevelFlowTests : HostTest
     }
 
     [Fact]
-    public void J29_TheCameraSwitchesToTheTopViewZoomsAndBillboardsFaceIt()
+    public void TheCameraSwitchesToTheTopViewZoomsAndBillboardsFaceIt()
     {
         EnterLevel("Level01");
         Run(2);
