@@ -62,9 +62,7 @@ public class AssertUtility : MonoBehaviour {
 	}
 
 	public static GameObject CheckedFindFromHierarchy(string gameObjectName, GameObject hostGameObject) {
-		GameObject gameObject = CheckedFind(gameObjectName, hostGameObject, "GameObject '" + gameObjectName + "' was no found from hierarcy");
-		
-		return gameObject;
+		return CheckedFind(gameObjectName, hostGameObject, "GameObject '" + gameObjectName + "' was no found from hierarcy");
 	}
 	
 	/// <summary>

@@ -57,8 +57,7 @@ public class FpsCounter : MonoBehaviour {
         if (timeleft <= 0f) {
             float fps = frames / accumTime;
             float fpsRound = Mathf.Round(fps);
-            string format = string.Format("{0:F0}", fpsRound);
-            guiText.text = "Fps: " + format;
+            guiText.text = "Fps: " + string.Format("{0:F0}", fpsRound);
             if (fps < 10)
                 guiText.material.color = Color.red;
             else if (fps < 30)

@@ -184,8 +184,7 @@ public class GameProgress
 
             if (!readFromCloud)
             {
-                string filename = null;
-                filename = DataFile();
+                string filename = DataFile();
 
                 if (!File.Exists(filename))
                 {
@@ -336,8 +335,7 @@ public class GameProgress
         }
         else
         {
-            string filename = null;
-            filename = DataFile();
+            string filename = DataFile();
 
             // FileMode.Create truncates any existing file before writing.
             FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write);

@@ -186,10 +186,9 @@ public class LevelCycle : MonoBehaviour
 		// If we are in editor, load the level set in the Unity editor.
 		if (Application.isEditor)
 		{
-			LevelParameters editorLevel = null;
 			// In the editor, a scene opened directly selects its matching level so play can start
 			// mid-game.
-			editorLevel = FindLevelByFile(Application.loadedLevelName);
+			LevelParameters editorLevel = FindLevelByFile(Application.loadedLevelName);
 
 			if (editorLevel)
 			{
@@ -298,7 +297,7 @@ public class LevelCycle : MonoBehaviour
 	{
 		// The level must sit two levels below its group: Group/Story|Challenges/Level. Any other
 		// nesting gives the wrong group name.
-		return level.gameObject.transform.parent.transform.parent.gameObject.name;
+		return level.transform.parent.parent.name;
 	}
 
 	/** 
@@ -318,9 +317,7 @@ public class LevelCycle : MonoBehaviour
 		// Sort by group name.
 		levelGroups.Sort(delegate (LevelGroup lp1, LevelGroup lp2)
 		{
-			string s1 = lp1.name;
-			string s2 = lp2.name;
-			return s1.CompareTo(s2);
+			return lp1.name.CompareTo(lp2.name);
 		});
 
 		foreach (LevelGroup levelGroup in levelGroups)

@@ -251,9 +251,9 @@ public class PrefabDataManager : MonoBehaviour {
 
                     GameObject childPrefab = null;
                     for (int i = 0; i < prefab.transform.childCount; ++i) {
-                        var transform = prefab.transform.GetChild(i);
-                        if(transform.gameObject.name == childBlock.line.name) {
-                            childPrefab = transform.gameObject;
+                        var child = prefab.transform.GetChild(i);
+                        if(child.gameObject.name == childBlock.line.name) {
+                            childPrefab = child.gameObject;
                         }
                     }
 

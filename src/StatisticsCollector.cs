@@ -120,17 +120,17 @@ public class StatisticsCollector : MonoBehaviour
 
 	private void AddScore(int score)
 	{
-		int multiplier;
+		int scaledScore;
 		
 		// Fast-forward doubles the base score before the difficulty scaling. Normal difficulty and
 		// any other level leave it unchanged.
 		if (Time.timeScale > 1.0f)
 		{
-			multiplier = 2*score;
+			scaledScore = 2*score;
 		}
 		else
 		{
-			multiplier = score;
+			scaledScore = score;
 		}
 
 		// E 0.5f, N 1.0f, H 1.5f, HH 2.0f
@@ -139,18 +139,18 @@ public class StatisticsCollector : MonoBehaviour
 		{
 			// Integer percent scaling truncates. Example: a fast-forwarded 15 becomes 30, and on
 			// Easy 50 * 30 / 100 gives 15. A base of 1 on Easy gives 0.
-			multiplier = 50 * multiplier / 100;
+			scaledScore = 50 * scaledScore / 100;
 		}
 		else if (level == DifficultyManager.DifficultyLevel.Hard)
 		{
-			multiplier = 150 * multiplier / 100;
+			scaledScore = 150 * scaledScore / 100;
 		}
 		else if (level == DifficultyManager.DifficultyLevel.Brutal)
 		{
-			multiplier = 200 * multiplier / 100;
+			scaledScore = 200 * scaledScore / 100;
 		}
 
-		levelStatistics.score += multiplier;
+		levelStatistics.score += scaledScore;
 	}
 
 	public void ScoringFinished()

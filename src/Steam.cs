@@ -180,8 +180,7 @@ public class Steam : MonoBehaviour
     // Returns true if the achievements is unlocked.
     public bool GetAchievementState(string name)
     {
-        bool state = get_achievement_state(name);
-        return state;
+        return get_achievement_state(name);
     }
 
     // Set achievement and correct state will be send to server.
@@ -205,10 +204,9 @@ public class Steam : MonoBehaviour
      */
     public string GetAchievementDisplayAttribute(string name, string key)
     {
-        IntPtr akk = get_achievement_display_attribute(name, key);
+        IntPtr attribute = get_achievement_display_attribute(name, key);
         // A zero pointer yields null rather than an empty string.
-        string str = Marshal.PtrToStringAnsi(akk);
-        return str;
+        return Marshal.PtrToStringAnsi(attribute);
     }
 
     // Requests information about a leaderboard (only name is available, other function return stalled value until request enters)

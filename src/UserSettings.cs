@@ -41,9 +41,9 @@ public static class UserSettings
 		fields = new List<FieldInfo>();
 		foreach( FieldInfo field in typeof( UserSettings ).GetFields( BindingFlags.NonPublic | BindingFlags.Static ) )
 		{
-			foreach( object attribute in (field).GetCustomAttributes( false ) )
+			foreach( object attribute in field.GetCustomAttributes( false ) )
 			{
-				if( (attribute).GetType() == typeof( UserSetting ) )
+				if( attribute.GetType() == typeof( UserSetting ) )
 				{
 					fields.Add( field );
 					break;
@@ -166,11 +166,10 @@ public static class UserSettings
 		foreach( FieldInfo field in fields )
 			WriteField( field.Name, field.GetValue( null ), writer );
 
-		string filename = null;
 		// Ensure application data directory exists
 		Directory.CreateDirectory( ApplicationDataFolder() );
 
-		filename = DataFile();
+		string filename = DataFile();
 
 		// Use filestream, because old (.NET 2.0) implementation did not create folders on the fly
 		FileStream fileStream = new FileStream( filename, FileMode.Create, FileAccess.Write );
@@ -184,9 +183,7 @@ public static class UserSettings
 
 	public static void Load()
 	{
-		string filename = null;
-
-		filename = DataFile();
+		string filename = DataFile();
 
 		// Check the existence of settings file
 		// If it does not exist, create it. Default values will be saved to it.
