@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2: the rules of the level tree: open and locked levels, passing, the next level, the level remembered.</summary>
+/// <summary>The rules of the level tree: open and locked levels, passing, the next level, the level remembered.</summary>
 public class LevelCycleTests : HostTest
 {
     [Fact]

@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>J22: progress is saved to the encrypted file and read back at the next start.</summary>
+/// <summary>Progress is saved to the encrypted file and read back at the next start.</summary>
 public class ProgressTests : Fresh
 {
     [Fact]

@@ -22,7 +22,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J20_ChangedOptionsAreWrittenAndReadBackAtTheNextStart()
+    public void ChangedOptionsAreWrittenAndReadBackAtTheNextStart()
     {
         StartToMainMenu();
         Assert.True(Program.Press("FullscreenButton"));
@@ -48,7 +48,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J20_ASliderWithALongerLeftSideReachesItsTopValueAtItsRightEnd()
+    public void ASliderWithALongerLeftSideReachesItsTopValueAtItsRightEnd()
     {
         Engine.RegisterScene("MainMenu", () =>
         {
@@ -63,7 +63,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J20_ASettingsLineOfTheWrongTypeIsSkipped()
+    public void ASettingsLineOfTheWrongTypeIsSkipped()
     {
         Directory.CreateDirectory(UserSettings.ApplicationDataFolder());
         File.WriteAllText(UserSettings.DataFile(), "Int32 musicVolume = 1\nSingle soundVolume = 0.25\nBoolean nosuchsetting = True\n");
@@ -73,7 +73,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J21_TextsAreLocalizedAndTheLanguageToggleSwitchesToGerman()
+    public void TextsAreLocalizedAndTheLanguageToggleSwitchesToGerman()
     {
         StartToMainMenu();
         SpriteText text = GameObject.Find("HowToPlayPageText") ? null : Kit.Text(new GameObject("Probe"), "Text");
@@ -111,7 +111,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J23_StatisticsAreWrittenAndUploadedZippedAtTheNextStart()
+    public void StatisticsAreWrittenAndUploadedZippedAtTheNextStart()
     {
         string served = Path.Combine(home, "served");
         Directory.CreateDirectory(served);
@@ -146,7 +146,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J23_AnUnreachableStatisticsServerIsOnlyLogged()
+    public void AnUnreachableStatisticsServerIsOnlyLogged()
     {
         StartToMainMenu();
         Engine.Shutdown();
@@ -187,7 +187,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J24_DownloadedTuningDataIsAppliedToThePrefabsAndKeptForWhenTheServerIsDown()
+    public void DownloadedTuningDataIsAppliedToThePrefabsAndKeptForWhenTheServerIsDown()
     {
         using (TuningServer(false))
         {
@@ -205,7 +205,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J24_TuningDataKeepsItsPointDecimalsInACommaLocaleAndSkipsAFieldTheGameLacks()
+    public void TuningDataKeepsItsPointDecimalsInACommaLocaleAndSkipsAFieldTheGameLacks()
     {
         CultureInfo locale = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
@@ -224,7 +224,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J24_TuningDataThatFailsItsHashIsNotApplied()
+    public void TuningDataThatFailsItsHashIsNotApplied()
     {
         using (TuningServer(true))
         {
@@ -235,7 +235,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J25_EffectsPlayOncePerTenthOfASecondAndTheMusicFollowsTheGame()
+    public void EffectsPlayOncePerTenthOfASecondAndTheMusicFollowsTheGame()
     {
         StartToMainMenu();
         AudioSource menuTheme = Kit.Get<AudioSource>(BackgroundMusic.Instance, "menuTheme");
@@ -269,7 +269,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J28_SteamRefusesItsLicenceCheckSoEverySteamFeatureStaysOff()
+    public void SteamRefusesItsLicenceCheckSoEverySteamFeatureStaysOff()
     {
         StartToMainMenu();
         Assert.False(Steam.Instance.SteamEnabled);
@@ -286,7 +286,7 @@ public class ServiceTests : HostTest
     }
 
     [Fact]
-    public void J31_J32_TheFpsCounterTogglesWithF4AndOnlyTheFirstErrorShowsTheDialog()
+    public void TheFpsCounterTogglesWithF4AndOnlyTheFirstErrorShowsTheDialog()
     {
         StartToMainMenu();
         GUIText fps = GameObject.Find("FpsCounter").GetComponent<GUIText>();
@@ -309,7 +309,7 @@ public class ServiceTests : HostTest
     private static extern int setenv(string name, string value, int overwrite);
 
     [Fact]
-    public void J32_CancelOnTheFirstFailedCheckEndsTheRun()
+    public void CancelOnTheFirstFailedCheckEndsTheRun()
     {
         StartToMainMenu();
         setenv("MESSAGEBOX_ANSWER", "Cancel", 1);
