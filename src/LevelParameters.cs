@@ -73,7 +73,7 @@ public class LevelParameters : MonoBehaviour
     {
         // The level object must sit two levels below its LevelGroup (group, then mode container,
         // then level). Otherwise parent is null or the lookup finds nothing.
-        parentGroup = this.gameObject.transform.parent.gameObject.transform.parent.gameObject.GetComponent<LevelGroup>();
+        parentGroup = this.transform.parent.parent.GetComponent<LevelGroup>();
         AssertUtility.IsValid(parentGroup, gameObject, "parentGroup");
 
         if (!IsChallenge())
