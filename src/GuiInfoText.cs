@@ -56,8 +56,7 @@ public class GuiInfoText : MonoBehaviour
         lastValue = value;
 
 		// format numbers without decimals
-		string formatted = string.Format("{0:F0}", value);
-		text.Text = formatted;
+		text.Text = string.Format("{0:F0}", value);
 
 		StartCoroutine(UpdateTexts());
 	}
@@ -82,8 +81,7 @@ public class GuiInfoText : MonoBehaviour
                 if (value != lastValue)
                 {
                     // format numbers without decimals
-					string formatted = string.Format("{0:F0}", value);
-					text.Text = formatted;
+					text.Text = string.Format("{0:F0}", value);
                     lastValue = value;
                 }
             }

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class LeaderboardButtonToggle : MonoBehaviour
 {
-	public LeaderboardButtonToggle ()
-	{
-	}
-	
 	/// <summary>
 	/// The button starts out disabled and hidden until a leaderboard is available.
 	/// </summary>

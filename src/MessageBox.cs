@@ -14,17 +14,13 @@ public class MessageBox : MonoBehaviour {
 
 	public static bool ShowOkCancel(string text)
 	{
-		bool result = false;
-		result = Plugin.MessageBoxOkCancel(text);
-		return result;
+		return Plugin.MessageBoxOkCancel(text);
 	}
 	/// <summary>
 	/// The okText and cancelText arguments are accepted but not passed to the plugin.
 	/// </summary>
 	public static bool ShowOkCancel(string text, string okText, string cancelText)
 	{
-		bool result = false;
-		result = Plugin.MessageBoxOkCancel(text);
-		return result;
+		return Plugin.MessageBoxOkCancel(text);
 	}
 }

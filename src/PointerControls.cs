@@ -136,8 +136,7 @@ public class PointerControls : MonoBehaviour {
 	{
 		foreach (UIButton button in guiButtons) {
 			if (button && button.collider) {
-				Camera camera = guiCamera;
-				Vector3 min = camera.WorldToScreenPoint(button.collider.bounds.min);
+				Vector3 min = guiCamera.WorldToScreenPoint(button.collider.bounds.min);
 				Vector3 max = guiCamera.WorldToScreenPoint(button.collider.bounds.max);
 				Rect r = new Rect( min.x, min.y, max.x-min.x, max.y-min.y );
 				if (r.Contains(mousePosition)) {
@@ -541,10 +540,10 @@ public class PointerControls : MonoBehaviour {
 			GameObject.Destroy( muzzle );
 		}
 		
-		GameObject r = TransformUtility.FindChildRecursive( ghost, "SpaceRay" );
-		if (r) {
-			while (r.transform.childCount > 0) {
-				GameObject go = r.transform.GetChild(0).gameObject;
+		GameObject spaceRay = TransformUtility.FindChildRecursive( ghost, "SpaceRay" );
+		if (spaceRay) {
+			while (spaceRay.transform.childCount > 0) {
+				GameObject go = spaceRay.transform.GetChild(0).gameObject;
 				go.transform.parent = null;
 				GameObject.Destroy( go );
 			}

@@ -25,7 +25,7 @@ public class TutorialControls : MonoBehaviour {
 
     public void ShowTutorialNotes() {
         if (!uiManager) {
-            uiManager = GameObject.Find("EzGuiManager").GetComponent<UIManager>() as UIManager;
+            uiManager = GameObject.Find("EzGuiManager").GetComponent<UIManager>();
         }
 
         SetActive(true);
@@ -41,7 +41,7 @@ public class TutorialControls : MonoBehaviour {
         if (pauseGame && !GameTime.Paused) {
             GameObject gameLogicObject = AssertUtility.CheckedFind("GameLogic", gameObject, "Game logic not found");
             GameObject fastForwardButton = TransformUtility.GetChildRecursive(gameLogicObject, "FastForwardButton");
-            IngameMenuControls ingameMenuControls = fastForwardButton.GetComponent<IngameMenuControls>() as IngameMenuControls;
+            IngameMenuControls ingameMenuControls = fastForwardButton.GetComponent<IngameMenuControls>();
 
             if (ingameMenuControls) {
                 ingameMenuControls.SetFastForward(false);
@@ -64,7 +64,7 @@ public class TutorialControls : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        uiManager =  GameObject.Find("EzGuiManager").GetComponent<UIManager>() as UIManager;
+        uiManager =  GameObject.Find("EzGuiManager").GetComponent<UIManager>();
         AssertUtility.IsValid(uiManager, gameObject, "uiManager");
     }
 
@@ -82,7 +82,7 @@ public class TutorialControls : MonoBehaviour {
         SetActive(false);
         BroadcastMessage("RemoveTutorialNote");
 
-        uiManager = GameObject.Find("EzGuiManager").GetComponent<UIManager>() as UIManager;
+        uiManager = GameObject.Find("EzGuiManager").GetComponent<UIManager>();
         if (lockInput) {
             uiManager.UnlockInput();
         }

@@ -93,9 +93,9 @@ public class TutorialLauncher : MonoBehaviour
         orbit2slot0.enabled = true;
         orbit2slot1.enabled = true;
         wormhole.enabled = true;
-        generatorButton.GetComponent<BoxCollider>().enabled = true;
-        researchButton.GetComponent<BoxCollider>().enabled = true;
-        chaingunButton.GetComponent<BoxCollider>().enabled = true;
+        generatorButton.enabled = true;
+        researchButton.enabled = true;
+        chaingunButton.enabled = true;
         backgroundCollider.enabled = true;
 
         Destroy(gameObject);
@@ -176,12 +176,12 @@ public class TutorialLauncher : MonoBehaviour
         Debug.Log("InitSceneElements");
 
         // Prepare scene for tutorial events
-        GameObject SatelliteScroller = GameObject.Find("SatelliteScroller(Clone)");
-        chaingunButton = TransformUtility.GetChildComponentRecursive<BoxCollider>(SatelliteScroller, "ListButtonChainGun(Clone)");
+        GameObject satelliteScroller = GameObject.Find("SatelliteScroller(Clone)");
+        chaingunButton = TransformUtility.GetChildComponentRecursive<BoxCollider>(satelliteScroller, "ListButtonChainGun(Clone)");
         chaingunButton.enabled = false;
-        researchButton = TransformUtility.GetChildComponentRecursive<BoxCollider>(SatelliteScroller, "ListButtonResearchStation1(Clone)");
+        researchButton = TransformUtility.GetChildComponentRecursive<BoxCollider>(satelliteScroller, "ListButtonResearchStation1(Clone)");
         researchButton.enabled = false;
-        generatorButton = TransformUtility.GetChildComponentRecursive<BoxCollider>(SatelliteScroller, "ListButtonGeneratorSolar(Clone)");
+        generatorButton = TransformUtility.GetChildComponentRecursive<BoxCollider>(satelliteScroller, "ListButtonGeneratorSolar(Clone)");
         generatorButton.enabled = false;
 
         fastForwardButton = GameObject.Find("FastForwardButton").GetComponent<BoxCollider>();
@@ -595,14 +595,14 @@ public class TutorialLauncher : MonoBehaviour
 
         // The chaingun is made clickable again so the player can open its upgrade menu.
         DisableClicking(chaingun, false);
-        float chaingunHealthAck = chaingun.HealthLeftRatio();
+        float chaingunHealth = chaingun.HealthLeftRatio();
         GameObject upgradeMenu = GameObject.Find("UpgradeMenu(Clone)");
         GameObject repairArrow = null;
         GameObject repairCard = null;
 
         // The damage and repair steps (9 and 10) run only if the chaingun has lost at least 1% of
         // its health. Otherwise the flow skips ahead and step 11 follows directly.
-        if (chaingunHealthAck < 0.99f)
+        if (chaingunHealth < 0.99f)
         {
             PauseTime(true);
 
