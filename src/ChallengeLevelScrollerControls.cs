@@ -6,9 +6,7 @@ public class ChallengeLevelScrollerControls : MonoBehaviour
 	
 	UIScrollList    scrollList;
 	
-	public
-
-	LevelGroup AssociatedGroup
+	public LevelGroup AssociatedGroup
 	{
 		get { return associatedGroup; }
 		set { associatedGroup = value; }
@@ -25,22 +23,22 @@ public class ChallengeLevelScrollerControls : MonoBehaviour
 		scrollList = gameObject.GetComponent<UIScrollList> ();
 		AssertUtility.IsValid (scrollList, gameObject, "scrollList");
 		
-		int iter = 0;
-		foreach (LevelParameters cp in challenges)
+		int number = 0;
+		foreach (LevelParameters challengeLevel in challenges)
 		{
 			// Incremented before use, so entries are labelled from "1" rather than "0".
-			++iter;
+			++number;
 		
 			GameObject levelChallengeItem = null;
-			if (cp.IsOpen ())
-				levelChallengeItem = cp.levelListItem;
+			if (challengeLevel.IsOpen ())
+				levelChallengeItem = challengeLevel.levelListItem;
 			else
-				levelChallengeItem = cp.lockedLevelListItem;
+				levelChallengeItem = challengeLevel.lockedLevelListItem;
 			AssertUtility.IsValid (levelChallengeItem, gameObject, "levelListItem");
-			IUIListObject item = scrollList.CreateItem (levelChallengeItem, iter.ToString());
+			IUIListObject item = scrollList.CreateItem (levelChallengeItem, number.ToString());
 			// An open challenge plays when its item is tapped.
-			if (cp.IsOpen ()) {
-				LevelParameters challenge = cp;
+			if (challengeLevel.IsOpen ()) {
+				LevelParameters challenge = challengeLevel;
 				item.AddInputDelegate (delegate (ref POINTER_INFO ptr) {
 					if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
 						levelCycle.GoToLevel (challenge);

@@ -16,7 +16,7 @@ public class Credits : MonoBehaviour {
     private float scrollSpeed;
     private Vector3 position;
 
-    private float MaxY = 4000;
+    private float maxY = 4000;
 
     private float minY = -1120;
 
@@ -51,16 +51,16 @@ public class Credits : MonoBehaviour {
             }
      
 
-            // Scrolling up past MaxY wraps back to the start and grants the achievement, once on
+            // Scrolling up past maxY wraps back to the start and grants the achievement, once on
             // each loop.
-            if (position.y > MaxY && scrollSpeed > 0) {
+            if (position.y > maxY && scrollSpeed > 0) {
                 position = startingPosition;
                 EventManager.Send<AchievementEvent>(new AchievementEvent ("gorg_buff"));
             }
             
             // Dragging down below minY wraps to the top end.
             if (position.y < minY && scrollSpeed < 0) {
-                position = new Vector3(position.x, MaxY, position.z);
+                position = new Vector3(position.x, maxY, position.z);
             }
             
             position += new Vector3(0, Time.deltaTime * scrollSpeed, 0);

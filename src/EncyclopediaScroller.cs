@@ -56,16 +56,16 @@ public class EncyclopediaScroller : MonoBehaviour
 		List<EncyclopediaCardInfo> cardInfos = Encyclopedia.BuildCards(true);
 		for (int i = 0; i< cardInfos.Count; i++)
 		{
-			var arieieObject = null as IUIListObject;
+			IUIListObject cardItem;
 			if (ComputerInfo.Instance.RunningOnMobile()) {
-				arieieObject = scrollList.CreateItem(encyclopediaCardBackMobile);	
+				cardItem = scrollList.CreateItem(encyclopediaCardBackMobile);	
 			}
 			else {
-				arieieObject = scrollList.CreateItem(encyclopediaCardBack);
+				cardItem = scrollList.CreateItem(encyclopediaCardBack);
 			}
-			arieieObject.Data = cardInfos[i].id;
+			cardItem.Data = cardInfos[i].id;
 			
-			Transform cardGraphics = arieieObject.gameObject.transform.FindChild("CardGraphics");
+			Transform cardGraphics = cardItem.gameObject.transform.FindChild("CardGraphics");
 			
 			// Each later card is pushed back by a fifth of a unit, e.g. card 10 gets z offset 20 -
 			// 2 = 18, so cards overlap in a fixed order.

@@ -25,11 +25,11 @@ public class ScrollPositionIndicator : MonoBehaviour {
     }
 
     void Start() {
-        PackedSprite emptyEllipsis = indicatorPrefab.transform.FindChild("Full").GetComponent<PackedSprite>();
-        PackedSprite filledEllipsis = indicatorPrefab.transform.FindChild("Empty").GetComponent<PackedSprite>();
+        PackedSprite fullEllipsis = indicatorPrefab.transform.FindChild("Full").GetComponent<PackedSprite>();
+        PackedSprite emptyEllipsis = indicatorPrefab.transform.FindChild("Empty").GetComponent<PackedSprite>();
 
-        AssertUtility.IsValid(filledEllipsis, gameObject, "scrollPositionIndicatorEmpty");
-        AssertUtility.IsValid(emptyEllipsis, gameObject, "scrollPositionIndicatorFull");
+        AssertUtility.IsValid(emptyEllipsis, gameObject, "scrollPositionIndicatorEmpty");
+        AssertUtility.IsValid(fullEllipsis, gameObject, "scrollPositionIndicatorFull");
     }
 
     /// <summary>

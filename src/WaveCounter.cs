@@ -69,12 +69,12 @@ public class WaveCounter : MonoBehaviour
             // Entries with no alien prefab get no marker.
             if (spawnTimes[i].alienPrefab)
             {
-                var faction = Encyclopedia.ResolveCard(spawnTimes[i].alienPrefab.name);
-                if (faction.group == EncyclopediaCardInfo.CardGroup.Gorg)
+                var card = Encyclopedia.ResolveCard(spawnTimes[i].alienPrefab.name);
+                if (card.group == EncyclopediaCardInfo.CardGroup.Gorg)
                 {
                     marker = (PackedSprite)Instantiate(waveMarkerGorgPrefab);
                 }
-                else if (faction.group == EncyclopediaCardInfo.CardGroup.BrainRider)
+                else if (card.group == EncyclopediaCardInfo.CardGroup.BrainRider)
                 {
                     marker = (PackedSprite)Instantiate(waveMarkerBrainriderPrefab);
                 }
