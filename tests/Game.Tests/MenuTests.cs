@@ -11,7 +11,7 @@ public class MenuTests : HostTest
     }
 
     [Fact]
-    public void J19_TheEncyclopediaListsUnlockedCardsOpensOneAndClosesWithEscape()
+    public void TheEncyclopediaListsUnlockedCardsOpensOneAndClosesWithEscape()
     {
         Encyclopedia.UnlockCardSilently("GorgDrone");
         Encyclopedia.UnlockCardSilently("SolarGenerator");
@@ -46,7 +46,7 @@ public class MenuTests : HostTest
     }
 
     [Fact]
-    public void J19_AfterALevelTheSatellitesNewInTheNextLevelAreShownOnceAsCards()
+    public void AfterALevelTheSatellitesNewInTheNextLevelAreShownOnceAsCards()
     {
         EnterLevel("Level01");
         LevelCycle.Instance.GoToPostLevel(true);
@@ -68,7 +68,7 @@ public class MenuTests : HostTest
     }
 
     [Fact]
-    public void J27_TheCreditsRollByThemselvesFollowADragAndWrapWithTheAchievement()
+    public void TheCreditsRollByThemselvesFollowADragAndWrapWithTheAchievement()
     {
         Assert.True(Program.Press("CreditsButton"));
         Transform roll = GameObject.Find("CreditsPanel/CreditsRoll(Clone)").transform;
@@ -98,7 +98,7 @@ public class MenuTests : HostTest
     }
 
     [Fact]
-    public void J30_TheButtonListStacksVisibleButtonsInNameOrderWithTheUnlockColours()
+    public void TheButtonListStacksVisibleButtonsInNameOrderWithTheUnlockColours()
     {
         Engine.Frame();
         string[] order = GameObject.Find("MenuButtons").GetComponentsInChildren<UIButton>().OrderByDescending(b => b.transform.localPosition.y).Select(b => b.name).ToArray();
@@ -117,7 +117,7 @@ public class MenuTests : HostTest
     }
 
     [Fact]
-    public void J30_AnAsteroidThatLeavesTheViewIsRemoved()
+    public void AnAsteroidThatLeavesTheViewIsRemoved()
     {
         EnterLevel("Level01");
         GameObject.Find("Timeline").SetActiveRecursively(false);

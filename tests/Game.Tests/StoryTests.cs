@@ -19,7 +19,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J1_TheStartTimesOutThroughTheIntroMovieToTheMainMenu()
+    public void TheStartTimesOutThroughTheIntroMovieToTheMainMenu()
     {
         StartToMainMenu();
         Assert.Equal(new[] { "Splash", "Intro", "CutSceneIntro", "MainMenu" }, scenes);
@@ -29,7 +29,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J1_AKeyInTheIntroGoesStraightToTheMainMenuBehindTheWaitingScreen()
+    public void AKeyInTheIntroGoesStraightToTheMainMenuBehindTheWaitingScreen()
     {
         Application.LoadLevel(Scenes.First);
         Program.RunUntil(() => Application.loadedLevelName == "Intro", 5);
@@ -42,7 +42,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J2_J14_APlayedLevelIsPassedWithItsMedalsAndTheNextLevelOpens()
+    public void APlayedLevelIsPassedWithItsMedalsAndTheNextLevelOpens()
     {
         StartToMainMenu();
         Assert.True(Program.Press("StoryButton"));
@@ -70,7 +70,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J3_OpenChallengesAreListedAndPlayedLockedOnesAreNot()
+    public void OpenChallengesAreListedAndPlayedLockedOnesAreNot()
     {
         StartToMainMenu();
         Level("Challenge01").Unlock();
@@ -92,7 +92,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J4_TheChosenDifficultySetsTheDamageFactors()
+    public void TheChosenDifficultySetsTheDamageFactors()
     {
         StartToMainMenu();
         Assert.True(Program.Press("Easy"));
@@ -111,7 +111,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J26_ALevelWithACutscenePlaysItWithSubtitlesAndGoesOn()
+    public void ALevelWithACutscenePlaysItWithSubtitlesAndGoesOn()
     {
         StartToMainMenu();
         UserSettings.Subtitles = true;

@@ -14,7 +14,7 @@ public class TutorialTests : HostTest
     }
 
     [Fact]
-    public void J5_TheSelectionTutorialWalksItsStepsAndTheChoiceGoesIntoTheLevel()
+    public void TheSelectionTutorialWalksItsStepsAndTheChoiceGoesIntoTheLevel()
     {
         StartToMainMenu();
         GameProgress.SetInt(LevelSession.UpgradePointKey, 1);
@@ -53,7 +53,7 @@ public class TutorialTests : HostTest
     }
 
     [Fact]
-    public void J15_TheArcadePlansWavesOnItsPathsPaysRewardsAndKeepsTheScore()
+    public void TheArcadePlansWavesOnItsPathsPaysRewardsAndKeepsTheScore()
     {
         StartToMainMenu();
         foreach (string seen in new[] { "GorgDrone", "GorgSaucer", "SundroidKamikazoid", "ChainGunLevel1", "SolarGenerator" })
@@ -90,7 +90,7 @@ public class TutorialTests : HostTest
     }
 
     [Fact]
-    public void J18_TheFirstLevelHoldsTheTutorialAndAPlayerWalksAllItsStepsFromTheStoryButton()
+    public void TheFirstLevelHoldsTheTutorialAndAPlayerWalksAllItsStepsFromTheStoryButton()
     {
         StartToMainMenu();
         List<string> steps = new List<string>();
